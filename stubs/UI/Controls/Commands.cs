@@ -1,0 +1,460 @@
+// Stand-in for the Welririx framework (its assemblies are not in the repository): the commands an applet sends to its page's controls.
+using System;
+using System.Reflection;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Welririx.Core;
+
+namespace Welririx.UI.Web.Controls
+{
+	#region Base
+	/// <summary>
+	/// A command aimed at one control of the page (found by FindWelririxControl).
+	/// </summary>
+	public abstract class ControlCommand : Command
+	{
+		protected ControlCommand(string controlID)
+		{
+			ControlID = controlID;
+		}
+
+		/// <summary>The ID of the control the command is for.</summary>
+		public string ControlID { get; private set; }
+
+		/// <summary>The target control as T, or null with a failed result.</summary>
+		protected T Find<T>(Page page, ref Result result) where T : class
+		{
+			Control control = page == null ? null : page.FindWelririxControl(ControlID);
+			T target = control as T;
+			if (target == null)
+			{
+				result += new Result(-1, ResultSeverity.Error, GetType().Name + ": the page has no " + typeof(T).Name + " with ID " + ControlID + ".");
+			}
+			return target;
+		}
+	}
+	#endregion
+
+	#region Control commands
+	/// <summary>Sets a property of a control by name ("enabled", "Visible", "ShowPopupWhenDisabled", ...; case-insensitive).</summary>
+	public class CmdSetControlAttribute : ControlCommand
+	{
+		public CmdSetControlAttribute(string controlID, string attribute, object value) : base(controlID)
+		{
+			Attribute = attribute;
+			AttributeValue = value;
+		}
+
+		public string Attribute { get; private set; }
+
+		public object AttributeValue { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Control control = Find<Control>(page, ref result);
+			if (control == null)
+			{
+				return result;
+			}
+			PropertyInfo property = ControlSupport.FindProperty(control.GetType(), Attribute);
+			if (property == null || !property.CanWrite)
+			{
+				WebControl webControl = control as WebControl;
+				if (webControl != null)
+				{
+					webControl.Attributes[Attribute] = ControlSupport.Format(AttributeValue);
+					return result;
+				}
+				result += new Result(-1, ResultSeverity.Error, "The control " + ControlID + " has no property " + Attribute + ".");
+				return result;
+			}
+			object value = AttributeValue;
+			if (property.PropertyType == typeof(bool))
+			{
+				value = CheckBox.ToBool(value);
+			}
+			else if (property.PropertyType.IsEnum)
+			{
+				value = value is string ? Enum.Parse(property.PropertyType, (string)value, true) : Enum.ToObject(property.PropertyType, value);
+			}
+			else if (value != null && !property.PropertyType.IsInstanceOfType(value))
+			{
+				value = Convert.ChangeType(value, property.PropertyType, System.Globalization.CultureInfo.InvariantCulture);
+			}
+			property.SetValue(control, value, null);
+			return result;
+		}
+	}
+
+	/// <summary>Sets a control's value (its IStatefulControl.Value).</summary>
+	public class CmdSetControlValue : ControlCommand
+	{
+		public CmdSetControlValue(string controlID, object value) : base(controlID)
+		{
+			ControlValue = value;
+		}
+
+		public object ControlValue { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			IStatefulControl control = Find<IStatefulControl>(page, ref result);
+			if (control != null)
+			{
+				control.Value = ControlValue;
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Shows a validation message beside a control.</summary>
+	public class CmdSetValidationMsg : ControlCommand
+	{
+		public CmdSetValidationMsg(string controlID, string message) : base(controlID)
+		{
+			Message = message;
+		}
+
+		public string Message { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Control control = Find<Control>(page, ref result);
+			if (control == null)
+			{
+				return result;
+			}
+			PropertyInfo property = control.GetType().GetProperty("ValidationMessage");
+			if (property != null)
+			{
+				property.SetValue(control, Message, null);
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Puts the cursor in a control when the page shows.</summary>
+	public class CmdSetFocus : ControlCommand
+	{
+		public CmdSetFocus(string controlID) : base(controlID)
+		{
+		}
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Control control = Find<Control>(page, ref result);
+			if (control != null)
+			{
+				page.ClientScript.RegisterStartupScript(typeof(CmdSetFocus), "focus",
+					"var wxFocus=document.getElementById('" + ControlSupport.Js(control.ClientID) + "');if(wxFocus&&wxFocus.focus)wxFocus.focus();", true);
+			}
+			return result;
+		}
+	}
+	#endregion
+
+	#region Button commands
+	/// <summary>Shows or hides an internal button: a control with that ID, else a NavigationItem with that ID.</summary>
+	public class CmdSetInternalButtonVisible : ControlCommand
+	{
+		public CmdSetInternalButtonVisible(string buttonID, bool visible) : base(buttonID)
+		{
+			IsVisible = visible;
+		}
+
+		public bool IsVisible { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Control control = page.FindWelririxControl(ControlID);
+			if (control != null)
+			{
+				control.Visible = IsVisible;
+				return result;
+			}
+			NavigationItem item = FindItem(page, null, ControlID);
+			if (item == null)
+			{
+				result += new Result(-1, ResultSeverity.Error, "The page has no button " + ControlID + ".");
+				return result;
+			}
+			item.Visible = IsVisible;
+			return result;
+		}
+
+		/// <summary>The NavigationItem with an ID in a named bar (or in any bar of the page).</summary>
+		internal static NavigationItem FindItem(Page page, string barID, string itemID)
+		{
+			NavigationBar bar = barID == null ? null : page.FindWelririxControl(barID) as NavigationBar;
+			if (bar != null)
+			{
+				return bar.FindItem(itemID);
+			}
+			return FindItem(page, itemID);
+		}
+
+		private static NavigationItem FindItem(Control parent, string itemID)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				NavigationBar bar = child as NavigationBar;
+				NavigationItem item = bar != null ? bar.FindItem(itemID) : FindItem(child, itemID);
+				if (item != null)
+				{
+					return item;
+				}
+			}
+			return null;
+		}
+	}
+
+	/// <summary>Disables or enables a button of a NavigationBar (or a Button control with that ID).</summary>
+	public class CmdSetInternalButtonDisabled : ControlCommand
+	{
+		public CmdSetInternalButtonDisabled(string navigationBarID, string buttonID, bool disabled) : base(navigationBarID)
+		{
+			ButtonID = buttonID;
+			Disabled = disabled;
+		}
+
+		public string ButtonID { get; private set; }
+
+		public bool Disabled { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			NavigationItem item = CmdSetInternalButtonVisible.FindItem(page, ControlID, ButtonID);
+			if (item != null)
+			{
+				item.Enabled = !Disabled;
+				return result;
+			}
+			WebControl button = page.FindWelririxControl(ButtonID) as WebControl;
+			if (button == null)
+			{
+				result += new Result(-1, ResultSeverity.Error, "The page has no button " + ButtonID + " in " + ControlID + ".");
+				return result;
+			}
+			button.Enabled = !Disabled;
+			return result;
+		}
+	}
+	#endregion
+
+	#region Drop-down commands
+	/// <summary>Adds an entry to a drop-down box.</summary>
+	public class CmdAddDropDownSelection : ControlCommand
+	{
+		public CmdAddDropDownSelection(string controlID, string text, string value) : base(controlID)
+		{
+			Text = text;
+			ItemValue = value;
+		}
+
+		public string Text { get; private set; }
+
+		public string ItemValue { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			DropDownBox box = Find<DropDownBox>(page, ref result);
+			if (box != null)
+			{
+				box.AddItem(new DropDownItem(Text, ItemValue, null));
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Removes the entries with a text (or value) from a drop-down box (filling a bound enum box first).</summary>
+	public class CmdRemoveDropDownSelection : ControlCommand
+	{
+		public CmdRemoveDropDownSelection(string controlID, string text) : base(controlID)
+		{
+			Text = text;
+		}
+
+		public string Text { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			DropDownBox box = Find<DropDownBox>(page, ref result);
+			if (box != null)
+			{
+				box.RemoveItem(Text);
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Chooses an entry of a drop-down box by value.</summary>
+	public class CmdSetDropDownBoxSelectedValue : ControlCommand
+	{
+		public CmdSetDropDownBoxSelectedValue(string controlID, string value) : base(controlID)
+		{
+			SelectedValue = value;
+		}
+
+		public string SelectedValue { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			DropDownBox box = Find<DropDownBox>(page, ref result);
+			if (box != null)
+			{
+				box.Value = SelectedValue;
+			}
+			return result;
+		}
+	}
+	#endregion
+
+	#region Tree commands
+	/// <summary>Adds a node at the top of a tree.</summary>
+	public class CmdAddRootTreeNode : ControlCommand
+	{
+		public CmdAddRootTreeNode(string treeID, TreeNodeWeb node) : base(treeID)
+		{
+			Node = node;
+		}
+
+		public TreeNodeWeb Node { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Tree tree = Find<Tree>(page, ref result);
+			if (tree != null)
+			{
+				result += tree.AddRootNode(Node);
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Adds a node under another.</summary>
+	public class CmdAddTreeNode : ControlCommand
+	{
+		public CmdAddTreeNode(string treeID, string parentNodeID, TreeNodeWeb node) : base(treeID)
+		{
+			ParentNodeID = parentNodeID;
+			Node = node;
+		}
+
+		public string ParentNodeID { get; private set; }
+
+		public TreeNodeWeb Node { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Tree tree = Find<Tree>(page, ref result);
+			if (tree != null)
+			{
+				result += tree.AddNode(ParentNodeID, Node);
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Puts a node (with its children) in the place of another.</summary>
+	public class CmdTreeReplaceNode : ControlCommand
+	{
+		public CmdTreeReplaceNode(string treeID, string nodeID, TreeNodeWeb node) : base(treeID)
+		{
+			NodeID = nodeID;
+			Node = node;
+		}
+
+		public string NodeID { get; private set; }
+
+		public TreeNodeWeb Node { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Tree tree = Find<Tree>(page, ref result);
+			if (tree != null)
+			{
+				result += tree.ReplaceNode(NodeID, Node);
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Removes a node from a tree.</summary>
+	public class CmdTreeDeleteNode : ControlCommand
+	{
+		public CmdTreeDeleteNode(string treeID, string nodeID) : base(treeID)
+		{
+			NodeID = nodeID;
+		}
+
+		public string NodeID { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Tree tree = Find<Tree>(page, ref result);
+			if (tree != null)
+			{
+				result += tree.DeleteNode(NodeID);
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Removes a node's children (new ones follow).</summary>
+	public class CmdResetNode : ControlCommand
+	{
+		public CmdResetNode(string treeID, string nodeID) : base(treeID)
+		{
+			NodeID = nodeID;
+		}
+
+		public string NodeID { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Tree tree = Find<Tree>(page, ref result);
+			if (tree != null)
+			{
+				result += tree.ResetNode(NodeID);
+			}
+			return result;
+		}
+	}
+
+	/// <summary>Tells a tree that all of a node's children are there.</summary>
+	public class CmdNoMoreTreeNodes : ControlCommand
+	{
+		public CmdNoMoreTreeNodes(string treeID, string nodeID) : base(treeID)
+		{
+			NodeID = nodeID;
+		}
+
+		public string NodeID { get; private set; }
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			Tree tree = Find<Tree>(page, ref result);
+			if (tree != null)
+			{
+				result += tree.NoMoreNodes(NodeID);
+			}
+			return result;
+		}
+	}
+	#endregion
+}
