@@ -10,6 +10,7 @@ using System.Web;
 using Npgsql;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
 using Welririx.Core.Data;
 
 namespace Welririx.MetaData
@@ -545,9 +546,13 @@ namespace Welririx.MetaData
 			return Identifier(name);
 		}
 
+		/// <summary>
+		/// NOT NULL for a required column and for one whose stored "database accepts nulls" flag is 'N'.
+		/// </summary>
 		private static bool IsNotNull(IColumn column)
 		{
-			return EffectiveColumn(column).IsRequired;
+			IColumn source = EffectiveColumn(column);
+			return source.IsRequired || ((Component)source).GetOriginalDataValue("IsNullable") as string == "N";
 		}
 
 		/// <summary>
@@ -804,8 +809,8 @@ namespace Welririx.MetaData
 							object[] arguments = used.Select(c => row.IsNull(c) ? null : (object)Convert.ToString(row[c], CultureInfo.InvariantCulture)).ToArray();
 							Provider.NewCommand(connection, transaction, statement, arguments).ExecuteNonQuery();
 						}
-						Provider.NewCommand(connection, transaction, "SELECT setval('" + Welririx.Core.Business.Component.KeySequence + "', " +
-							"GREATEST((SELECT last_value FROM " + Welririx.Core.Business.Component.KeySequence + "), " +
+						Provider.NewCommand(connection, transaction, "SELECT setval('" + Component.KeySequence + "', " +
+							"GREATEST((SELECT last_value FROM " + Component.KeySequence + "), " +
 							"(SELECT COALESCE(MAX(" + key + "), 1) FROM METADATA." + table.TableName.ToUpperInvariant() + ")))").ExecuteScalar();
 						logRows.Add(new[] { "Success: " + table.Rows.Count + " row(s) of product family " + family + " imported into METADATA." +
 							table.TableName.ToUpperInvariant(), statement });

@@ -57,7 +57,7 @@ namespace Welririx.MetaData
 		/// <summary>
 		/// The standard code column's database type.
 		/// </summary>
-		public const SqlDatabaseType CodeColumnSqlType = SqlDatabaseType.Varchar;
+		public const SqlDatabaseType CodeColumnSqlType = SqlDatabaseType.VarChar;
 		/// <summary>
 		/// The "Description" column name.
 		/// </summary>

@@ -41,12 +41,17 @@ namespace Welririx.Core
 		}
 		#endregion
 
+		#region Fields
+		private static readonly Result success = new Result(SuccessCode, ResultSeverity.Success, "");
+		private static readonly Result noDataFound = new Result(NoDataFoundCode, ResultSeverity.Warning, "No data found.");
+		#endregion
+
 		#region Properties
-		/// <summary>The operation went well.</summary>
-		public static Result Success { get { return new Result(SuccessCode, ResultSeverity.Success, ""); } }
+		/// <summary>The operation went well (one shared instance: results are not changed once made).</summary>
+		public static Result Success { get { return success; } }
 
 		/// <summary>Nothing was found.</summary>
-		public static Result NoDataFound { get { return new Result(NoDataFoundCode, ResultSeverity.Warning, "No data found."); } }
+		public static Result NoDataFound { get { return noDataFound; } }
 
 		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
