@@ -285,7 +285,7 @@ namespace Welririx.MetaData
 						}
 						else
 						{
-							SetValidationMessage("ebFamily", msg);
+							SetValidationMessage(FamilyDropDownBoxID, msg);
 						}
 					}
 				}
@@ -589,13 +589,13 @@ namespace Welririx.MetaData
 				string prefix;
 				switch (newConstraint.Type)
 				{
-					case ConstraintType.Primary:
+					case ConstraintType.PrimaryKey:
 						prefix = "PK";
 						break;
-					case ConstraintType.Foreign:
+					case ConstraintType.ForeignKey:
 						prefix = "FK";
 						break;
-					case ConstraintType.Unique:
+					case ConstraintType.UniqueKey:
 						prefix = "U";
 						break;
 					default:
@@ -854,13 +854,13 @@ namespace Welririx.MetaData
 
 				switch (oConstraint.Type)
 				{
-					case ConstraintType.Primary:
+					case ConstraintType.PrimaryKey:
 						prefix = "PK";
 						break;
-					case ConstraintType.Foreign:
+					case ConstraintType.ForeignKey:
 						prefix = "FK";
 						break;
-					case ConstraintType.Unique:
+					case ConstraintType.UniqueKey:
 						prefix = "U";
 						break;
 					default:

@@ -1206,17 +1206,17 @@ namespace Welririx.MetaData
             // column's own name does. Both col.Domain and col.Table must be set.
             string colName = (col.Domain.Key > NullPrimaryKey) ? col.Domain.Name : col.Name;
 
-            // Only code-list, code-relation and link tables have mandatory columns. Every other
+            // Only code, standard and link tables have mandatory columns. Every other
             // table type returns false.
             switch (col.Table.Type)
             {
-                case TableType.CodeList:
+                case TableType.CodeTable:
                     if (Array.IndexOf<string>(ColumnsApplet.MandatoryCodeTableColumnNames, colName) >= 0)
                     {
                         isMandatory = true;
                     }
                     break;
-                case TableType.CodeRelation:
+                case TableType.StandardTable:
                     if (Array.IndexOf<string>(ColumnsApplet.MandatoryTableColumnNames, colName) >= 0)
                     {
                         isMandatory = true;

@@ -380,8 +380,8 @@ namespace Welririx.MetaData
                         operativeCollection.Clear();
                         // Looks for another constraint with the same name and a different key, so
                         // the constraint being edited does not match itself.
-                        operativeCollection.Add(new IDOperativeByCommonID("MetaData", "CheckConstraint.Name", ComparisonOperator.Equals, checkConstraint.Name));
-                        operativeCollection.Add(new IDOperativeByCommonID("MetaData", "CheckConstraint.Key", ComparisonOperator.NotEquals, checkConstraint.Key));						
+                        operativeCollection.Add(new IDOperativeByCommonID("MetaData", "CheckConstraint.Name", ComparisonOperator.Equal, checkConstraint.Name));
+                        operativeCollection.Add(new IDOperativeByCommonID("MetaData", "CheckConstraint.Key", ComparisonOperator.NotEqual, checkConstraint.Key));						
                         result = ccCollection.Load(operativeCollection);
                         // Any result other than no-data-found counts as a duplicate, including a
                         // load failure, which also shows the message box.

@@ -6,7 +6,7 @@ using Welririx.Core.Data;
 using Welririx.UI;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.Button;
+using static Welririx.UI.Web.Controls.Button;
 using Welririx.UI.Web.Events;
 
 namespace Welririx.MetaData
@@ -127,7 +127,8 @@ namespace Welririx.MetaData
 			column.PrimaryKey = -1;
 			// Provisional value only; AddData replaces it through AssignColOrder before the link
 			// is stored.
-			columnIndexLink.ColumnOrder = DefaultColumnOrder;
+			if (isAddDialog)
+				columnIndexLink.ColumnOrder = DefaultColumnOrder;
 
 			// Set navigation bar button click rules
 			if (isAddDialog)

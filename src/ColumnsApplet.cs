@@ -11,7 +11,7 @@ using Welririx.Core.Exceptions;
 using Welririx.UI;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.Button;
+using static Welririx.UI.Web.Controls.Button;
 using Welririx.UI.Web.Events;
 
 namespace Welririx.MetaData
@@ -476,7 +476,7 @@ namespace Welririx.MetaData
 		{
 			bool flag = false;
 			ITable table = (ITable)CompList.GetByID(TableID);
-			// Table types other than CodeTable, Simple and Link fall through the switch with no
+			// Table types other than CodeTable, StandardTable and LinkTable fall through the switch with no
 			// mandatory columns.
 			switch (table.Type)
 				{
@@ -486,13 +486,13 @@ namespace Welririx.MetaData
 							flag = true;
 						}
 						break;
-					case TableType.Simple:
+					case TableType.StandardTable:
 						if (Array.IndexOf(MandatoryTableColumnNames,columnName) >= 0)
 						{
 							flag = true;
 						}
 						break;
-					case TableType.Link:
+					case TableType.LinkTable:
 						if (Array.IndexOf(MandatoryLinkTableColumnNames, columnName) >= 0)
 						{
 							flag = true;

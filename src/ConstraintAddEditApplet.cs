@@ -298,7 +298,7 @@ namespace Welririx.MetaData
                 page.IdentitySeedEditBoxControl.Enabled = false;
                 page.IdentityStepEditBoxControl.Enabled = false;
                 page.NavBar.Items.RemoveAt(0);
-                page.NavBar[1].PredefinedType = Button.PredefinedButtons.Close;
+                page.NavBar[1].PredefinedType = Welririx.UI.Web.Controls.Button.PredefinedButtons.Close;
             }
 
             // set the labels
@@ -1257,7 +1257,7 @@ namespace Welririx.MetaData
                 // Once the first nav item is removed, the items shift down by one, so index 1 here
                 // is a different button from index 1 before the removal.
                 page.NavBar.Items.RemoveAt(0);
-                page.NavBar[1].PredefinedType = Button.PredefinedButtons.Close;
+                page.NavBar[1].PredefinedType = Welririx.UI.Web.Controls.Button.PredefinedButtons.Close;
 
                 // disable the controls
                 page.DescriptionEditBoxControl.Enabled = false;

@@ -441,7 +441,7 @@ namespace Welririx.MetaData
 
 			switch (table.Type)
 			{
-				case TableType.Code:
+				case TableType.CodeTable:
 					expectedPKName	= "PK_" + table.Name + "_CODE";
 
 					if (constraintName == expectedPKName)

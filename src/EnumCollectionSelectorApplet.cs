@@ -57,7 +57,7 @@ namespace Welririx.MetaData
             this.noneOptionEnabled = noneOptionEnabled;
 
             IEnumerationGroupingCollection enumColl = (IEnumerationGroupingCollection)ServerApplication.NewComponent(EnumCollectionCollectionClass, null, CurrentUser);
-            result += enumColl.SetOrderBy("Name", OrderByDirection.Asc);
+            result += enumColl.SetOrderBy("Name", OrderByDirection.Ascending);
             result += enumColl.Load();
             // InitialLoad reads this collection by EnumCollectionListID when the window renders.
             AddComponent(enumColl, EnumCollectionListID);

@@ -86,6 +86,7 @@ namespace Welririx.MetaData
 
 			// Add the collection to the applet's component list.
 			this.AddComponent(ics, IndicesID);
+			result += ApplyUserPermissions();
 
 			return result;
 		}

@@ -240,32 +240,40 @@ namespace Welririx.MetaData
 		}
 
 		/// <summary>
-		/// Generates the tables, then their foreign keys (so that tables of one family may refer to each other).
+		/// Generates the tables, then their foreign keys (so that tables of one family may refer to each other). Table 1,
+		/// the "no table" that owns the domains, is no table of the database.
 		/// </summary>
 		private Result Generate(List<int> tableKeys, bool force, IProvider provider)
 		{
 			Result result = Result.Success;
 			List<ITable> done = new List<ITable>();
-			using (NpgsqlConnection connection = Open(provider))
+			try
 			{
-				connection.Notice += (sender, e) => notices.Add(e.Notice.MessageText);
-				foreach (int key in tableKeys)
+				using (NpgsqlConnection connection = Open(provider))
 				{
-					ITable table = (ITable)ServerApplication.NewComponent(TableClass, null, AccessUser.Current);
-					table.PrimaryKey = key;
-					Result loaded = table.LoadByKey();
-					if (!loaded.IsSuccess)
+					connection.Notice += (sender, e) => notices.Add(e.Notice.MessageText);
+					foreach (int key in tableKeys.Where(key => key > NullKey))
 					{
-						result += Fail(provider, "table " + key + " cannot be read: " + loaded.Description, "");
-						continue;
+						ITable table = (ITable)ServerApplication.NewComponent(TableClass, null, AccessUser.Current);
+						table.PrimaryKey = key;
+						Result loaded = table.LoadByKey();
+						if (!loaded.IsSuccess)
+						{
+							result += Fail(provider, "table " + key + " cannot be read: " + loaded.Description, "");
+							continue;
+						}
+						Result generated = GenerateTable(connection, provider, table, force);
+						result += generated;
+						if (generated.IsSuccess)
+							done.Add(table);
 					}
-					Result generated = GenerateTable(connection, provider, table, force);
-					result += generated;
-					if (generated.IsSuccess)
-						done.Add(table);
+					foreach (ITable table in done)
+						result += Synchronise(connection, provider, table, true);
 				}
-				foreach (ITable table in done)
-					result += Synchronise(connection, provider, table, true);
+			}
+			catch (NpgsqlException exception)
+			{
+				result += Fail(provider, exception.Message, "");
 			}
 			return result;
 		}
@@ -281,6 +289,11 @@ namespace Welririx.MetaData
 			if (schema == MetaDataSchema)
 				return Fail(provider, "schema " + MetaDataSchema + " holds the Schema Manager's own tables; table " + table.Name + " is not generated into it", "");
 
+			List<IColumn> columns = table.Columns.Cast<IColumn>().ToList();
+			IColumn untyped = columns.FirstOrDefault(column => TypeOf(column) == null);
+			if (untyped != null)
+				return Fail(provider, "column " + NameOf(untyped) + " of " + name + " has no PostgreSQL type for " + EffectiveColumn(untyped).SqlType, "");
+
 			if (Query(connection, "SELECT 1 FROM pg_namespace WHERE nspname = @p0", schema).Count == 0)
 				result += Execute(connection, provider, "CREATE SCHEMA " + Quote(schema));
 			bool exists = Query(connection, "SELECT to_regclass(@p0)::text", name)[0][0] != null;
@@ -292,22 +305,21 @@ namespace Welririx.MetaData
 			if (!result.IsSuccess)
 				return result;
 
-			List<IColumn> columns = table.Columns.Cast<IColumn>().ToList();
 			string identity = IdentityColumn(table);
+			IConstraint primaryKey = PrimaryKeyOf(table);
+			List<string> keyColumns = primaryKey == null ? new List<string>() : ConstraintColumns(primaryKey, false);
 			if (!exists)
 			{
 				List<string> definitions = new List<string>();
 				foreach (IColumn column in columns)
 				{
 					string type = TypeOf(column);
-					if (type == null)
-						return result + Fail(provider, "column " + NameOf(column) + " of " + name + " has no PostgreSQL type for " + EffectiveColumn(column).SqlType, "");
 					string definition = Quote(NameOf(column)) + " " + type;
 					if (NameOf(column) == identity)
 						definition += " " + IdentityClause(table);
 					else if (DefaultOf(column, type) != null)
 						definition += " DEFAULT " + DefaultOf(column, type);
-					if (IsNotNull(column))
+					if (IsNotNull(column) || keyColumns.Contains(NameOf(column)))
 						definition += " NOT NULL";
 					definitions.Add(definition);
 				}
@@ -315,7 +327,7 @@ namespace Welririx.MetaData
 			}
 			else
 			{
-				result += AlterColumns(connection, provider, table, columns, identity);
+				result += AlterColumns(connection, provider, table, columns, identity, keyColumns);
 			}
 			if (result.IsSuccess)
 				result += Synchronise(connection, provider, table, false);
@@ -326,7 +338,8 @@ namespace Welririx.MetaData
 		/// Adds the missing columns and alters type, nullability, default and identity where they differ. Columns that the
 		/// metadata does not name are kept (a warning row says so).
 		/// </summary>
-		private Result AlterColumns(NpgsqlConnection connection, IProvider provider, ITable table, List<IColumn> columns, string identity)
+		private Result AlterColumns(NpgsqlConnection connection, IProvider provider, ITable table, List<IColumn> columns, string identity,
+			List<string> keyColumns)
 		{
 			Result result = Result.Success;
 			string name = QualifiedName(table);
@@ -340,10 +353,8 @@ namespace Welririx.MetaData
 			{
 				string columnName = NameOf(column);
 				string type = TypeOf(column);
-				if (type == null)
-					return result + Fail(provider, "column " + columnName + " of " + name + " has no PostgreSQL type for " + EffectiveColumn(column).SqlType, "");
 				string defaultValue = columnName == identity ? null : DefaultOf(column, type);
-				bool notNull = IsNotNull(column);
+				bool notNull = IsNotNull(column) || keyColumns.Contains(columnName) || columnName == identity;
 				string quoted = Quote(columnName);
 				object[] current;
 				if (!existing.TryGetValue(columnName, out current))
@@ -370,7 +381,7 @@ namespace Welririx.MetaData
 				if (columnName != identity && NormalDefault(defaultValue) != NormalDefault((string)current[3]))
 					result += Execute(connection, provider, alter + "ALTER COLUMN " + quoted +
 						(defaultValue == null ? " DROP DEFAULT" : " SET DEFAULT " + defaultValue));
-				if (notNull != (bool)current[2] && !(columnName == identity && !notNull))
+				if (notNull != (bool)current[2])
 					result += Execute(connection, provider, alter + "ALTER COLUMN " + quoted + (notNull ? " SET NOT NULL" : " DROP NOT NULL"));
 			}
 			foreach (string extra in existing.Keys)
@@ -415,20 +426,26 @@ namespace Welririx.MetaData
 				}
 			}
 
-			foreach (DbObject old in existing.Values)
-			{
-				DbObject match = wanted.FirstOrDefault(w => w.Name == old.Name && w.IsIndex == old.IsIndex);
-				if (match == null || match.Signature != old.Signature)
-					result += Execute(connection, provider, old.IsIndex ? "DROP INDEX " + Quote(SchemaOf(table)) + "." + Quote(old.Name)
-						: "ALTER TABLE " + name + " DROP CONSTRAINT " + Quote(old.Name));
-			}
-			foreach (DbObject item in wanted)
-			{
-				DbObject old;
-				if (!existing.TryGetValue(item.Name, out old) || old.Signature != item.Signature || old.IsIndex != item.IsIndex)
-					result += Execute(connection, provider, item.CreateSql);
-			}
+			List<DbObject> current = wanted.Where(item => existing.ContainsKey(item.Name) && existing[item.Name].IsIndex == item.IsIndex &&
+				(existing[item.Name].Signature == item.Signature || item.Signature.StartsWith("c:") && LastCreatedAs(connection, item))).ToList();
+			foreach (DbObject old in existing.Values.Where(old => !current.Any(item => item.Name == old.Name)))
+				result += Execute(connection, provider, old.IsIndex ? "DROP INDEX " + Quote(SchemaOf(table)) + "." + Quote(old.Name)
+					: "ALTER TABLE " + name + " DROP CONSTRAINT " + Quote(old.Name));
+			foreach (DbObject item in wanted.Except(current))
+				result += Execute(connection, provider, item.CreateSql);
 			return result;
+		}
+
+		/// <summary>
+		/// True when the change log's last statement creating this check constraint is the one the metadata gives now
+		/// (the server rewrites check expressions, e.g. BETWEEN, so its text alone cannot always be compared).
+		/// </summary>
+		private static bool LastCreatedAs(NpgsqlConnection connection, DbObject item)
+		{
+			string prefix = item.CreateSql.Substring(0, item.CreateSql.IndexOf(" CHECK (", StringComparison.Ordinal) + 8);
+			List<object[]> rows = Query(connection, "SELECT SQLSTATEMENT FROM " + LogTable + " WHERE left(SQLSTATEMENT, @p0) = @p1 " +
+				"AND REPORTEDERROR NOT LIKE 'Error%' ORDER BY LOGKEY DESC LIMIT 1", prefix.Length, prefix);
+			return rows.Count == 1 && (string)rows[0][0] == item.CreateSql;
 		}
 
 		/// <summary>

@@ -13,7 +13,7 @@ namespace Welririx.MetaData
 	/// The table add applet.
 	/// Handles all business logic for adding a new table.
 	/// </summary>
-	public class TableAddApplet : ChildVisualApplet
+	public class TableAddApplet : Welririx.UI.Web.ChildVisualApplet
 	{		
 		#region Welririx Code
 

@@ -18,6 +18,8 @@ namespace Welririx.MetaData {
         protected Welririx.UI.Web.Controls.CheckBox RequiresLicenseCheckBox;
         protected Welririx.UI.Web.Controls.EditBox SystemLicenseEditBox;
         protected Welririx.UI.Web.Controls.CheckBox NullRecCheckBox;
+        protected Welririx.UI.Web.Controls.CheckBox ReadyForReleaseCheckBox;
+        protected Welririx.UI.Web.Controls.EditBox TableSystemLicenseEditBox;
 
         private void Page_Load(object sender, System.EventArgs e) {
         }

@@ -221,11 +221,11 @@ namespace Welririx.MetaData
             // "Y" for enhancement families, "N" otherwise
             if (ProductFamiliesRootNodeText == ProductFamiliesRootNodeText_Agency)
             {
-                restrict.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.IsEnhancementFamily", ComparisonOperator.EqualTo, 'Y'));
+                restrict.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.IsEnhancementFamily", ComparisonOperator.Equal, 'Y'));
             }
             else
             {
-                restrict.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.IsEnhancementFamily", ComparisonOperator.EqualTo, 'N'));
+                restrict.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.IsEnhancementFamily", ComparisonOperator.Equal, 'N'));
             }
 
 			// Sorts the loaded product families by name, so that they 

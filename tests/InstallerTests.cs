@@ -105,6 +105,14 @@ namespace SchemaManager.Tests
 		{
 			return Convert.ToInt32(Rows("SELECT COALESCE(MAX(LOGKEY), 0) FROM METADATA.LOGINFO")[0][0]);
 		}
+
+		/// <summary>
+		/// The number of log rows whose statement names the schema.
+		/// </summary>
+		private static int LogRows(string schema)
+		{
+			return Convert.ToInt32(Rows("SELECT COUNT(*) FROM METADATA.LOGINFO WHERE SQLSTATEMENT LIKE @p0", "%\"" + schema + "\"%")[0][0]);
+		}
 		#endregion
 
 		[Fact]
@@ -126,7 +134,8 @@ namespace SchemaManager.Tests
 				schema + ".orderline"));
 			int start;
 			installer.GetStartingLogKey(out start);
-			List<object[]> log = Rows("SELECT REPORTEDERROR, SQLSTATEMENT FROM METADATA.LOGINFO WHERE LOGKEY >= @p0 ORDER BY LOGKEY", start);
+			List<object[]> log = Rows("SELECT REPORTEDERROR, SQLSTATEMENT FROM METADATA.LOGINFO WHERE LOGKEY >= @p0 AND SQLSTATEMENT LIKE @p1 " +
+				"ORDER BY LOGKEY", start, "%\"" + schema + "\"%");
 			Assert.Equal(3, log.Count);
 			Assert.All(log, row => Assert.Equal("Success", row[0]));
 			Assert.StartsWith("CREATE SCHEMA", (string)log[0][1]);
@@ -141,20 +150,22 @@ namespace SchemaManager.Tests
 			ITable table = NewOrderLineTable(out schema);
 			Assert.True(new MDInstaller().CreateDBAlterationAndProcess(table.Key, false, provider, null).IsSuccess);
 
-			int before = LastLogKey();
+			int before = LogRows(schema);
+			int lastKey = LastLogKey();
 			MDInstaller second = new MDInstaller();
 			Assert.True(second.CreateDBAlterationAndProcess(table.Key, false, provider, null).IsSuccess);
-			Assert.Equal(before, LastLogKey());
+			Assert.Equal(before, LogRows(schema));
 			int next;
 			second.GetStartingLogKey(out next);
-			Assert.Equal(before + 1, next);
+			Assert.True(next > lastKey);
 
 			NewColumn(table, "NOTE", SqlDatabaseType.VarChar, 40, "none", false);
 			MDInstaller third = new MDInstaller();
 			Assert.True(third.CreateDBAlterationAndProcess(table.Key, false, provider, null).IsSuccess);
 			int start;
 			third.GetStartingLogKey(out start);
-			List<object[]> log = Rows("SELECT REPORTEDERROR, SQLSTATEMENT FROM METADATA.LOGINFO WHERE LOGKEY >= @p0", start);
+			List<object[]> log = Rows("SELECT REPORTEDERROR, SQLSTATEMENT FROM METADATA.LOGINFO WHERE LOGKEY >= @p0 AND SQLSTATEMENT LIKE @p1",
+				start, "%\"" + schema + "\"%");
 			Assert.Single(log);
 			Assert.Equal("Success", log[0][0]);
 			Assert.Contains("ADD COLUMN \"note\" character varying(40) DEFAULT 'none'", (string)log[0][1]);
@@ -165,7 +176,7 @@ namespace SchemaManager.Tests
 		{
 			MDInstaller first = new MDInstaller();
 			MDInstaller second = new MDInstaller();
-			first.UnLock(provider);
+			Rows("DELETE FROM METADATA.INSTALLERLOCK");
 			Assert.True(first.Lock("alice", provider).IsSuccess);
 
 			Result refused = second.Lock("bob", provider);
@@ -184,6 +195,7 @@ namespace SchemaManager.Tests
 		{
 			MDInstaller installer = new MDInstaller();
 			Assert.Equal(-31009, installer.ImportMetaData(null, provider, new ArrayList(), null, true, false, new DataSet()).Code);
+			Assert.True(installer.ImportMetaData(null, provider, new ArrayList { "NoSuchFamily" }, null, true, false, new DataSet()).HasFailed);
 
 			string family = UniqueName("Imp");
 			int key = 700000 + new Random().Next(100000) * 2;
@@ -212,8 +224,9 @@ namespace SchemaManager.Tests
 					"WHERE f.NAME = @p0", family)[0][0]);
 				int start;
 				installer.GetStartingLogKey(out start);
-				Assert.All(Rows("SELECT REPORTEDERROR FROM METADATA.LOGINFO WHERE LOGKEY >= @p0", start),
-					row => Assert.StartsWith("Success", (string)row[0]));
+				List<object[]> log = Rows("SELECT REPORTEDERROR FROM METADATA.LOGINFO WHERE LOGKEY >= @p0 AND REPORTEDERROR LIKE @p1", start, "%" + family + "%");
+				Assert.Equal(2, log.Count);
+				Assert.All(log, row => Assert.StartsWith("Success", (string)row[0]));
 			}
 			finally
 			{

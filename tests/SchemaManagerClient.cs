@@ -22,7 +22,7 @@ namespace Welririx.MetaData.Tests
 		public SchemaManagerClient()
 		{
 			client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
-			client.BaseAddress = new Uri(ConfigurationManager.AppSettings["BaseUrl"]);
+			client.BaseAddress = new Uri(Environment.GetEnvironmentVariable("SCHEMA_MANAGER_URL") ?? ConfigurationManager.AppSettings["BaseUrl"]);
 		}
 		#endregion
 

@@ -45,6 +45,24 @@ namespace Welririx.MetaData
 		public ITable Table { get { return GetReference<ITable>("Table"); } set { SetReference("Table", value); } }
 		public IColumnConstraintLinkCollection ColumnConstraintLinks { get { return GetChildren<IColumnConstraintLinkCollection>("ColumnConstraintLinks"); } }
 		#endregion
+
+		#region Methods
+		/// <summary>
+		/// A foreign key is added only when each of its columns has the same sql type as the column it refers to.
+		/// </summary>
+		public override Result Add()
+		{
+			if (Type == ConstraintType.ForeignKey)
+			{
+				foreach (IColumnConstraintLink link in ColumnConstraintLinks)
+				{
+					if (link.ReferencedColumn.Key > Welririx.MetaData.Column.NullKey && link.Column.SqlType != link.ReferencedColumn.SqlType)
+						return new Result(-1, ResultSeverity.Error, "The column " + link.Column.Name + " must have the same sql type as the column " + link.ReferencedColumn.Name + " it refers to.");
+				}
+			}
+			return base.Add();
+		}
+		#endregion
 	}
 
 	/// <summary>

@@ -94,7 +94,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter writer)
 		{
 			string text = PredefinedType != PredefinedButtons.None ? PredefinedText(PredefinedType) : Text;
-			RenderButton(writer, this, ClientID, text, ToolTip, EffectiveRule(ClickRuleId, PredefinedType, Text), ID, Enabled);
+			RenderButton(writer, this, ClientID, text, ToolTip, EffectiveRule(ClickRuleId, PredefinedType, Text), "", Enabled);
 		}
 		#endregion
 	}

@@ -94,12 +94,12 @@ namespace Welririx.UI.Web.Controls
 				string script = null;
 				if (!string.IsNullOrEmpty(CheckedRuleId) || !string.IsNullOrEmpty(UncheckedRuleId))
 				{
-					script = "if(this.checked){" + (string.IsNullOrEmpty(CheckedRuleId) ? "" : ControlSupport.RuleScript(this, CheckedRuleId, ID)) + "}else{"
-						+ (string.IsNullOrEmpty(UncheckedRuleId) ? "" : ControlSupport.RuleScript(this, UncheckedRuleId, ID)) + "}";
+					script = "if(this.checked){" + (string.IsNullOrEmpty(CheckedRuleId) ? "" : ControlSupport.RuleScript(this, CheckedRuleId, "")) + "}else{"
+						+ (string.IsNullOrEmpty(UncheckedRuleId) ? "" : ControlSupport.RuleScript(this, UncheckedRuleId, "")) + "}";
 				}
 				else if (!string.IsNullOrEmpty(ClickRuleId))
 				{
-					script = ControlSupport.RuleScript(this, ClickRuleId, ID);
+					script = ControlSupport.RuleScript(this, ClickRuleId, "");
 				}
 				if (script != null)
 				{

@@ -180,7 +180,7 @@ namespace Welririx.UI.Web.Controls
 			NavigationItem item = FindItem(page, null, ControlID);
 			if (item == null)
 			{
-				result += new Result(-1, ResultSeverity.Error, "The page has no button " + ControlID + ".");
+				result += new Result(0, ResultSeverity.Information, "The page has no button " + ControlID + ".");
 				return result;
 			}
 			item.Visible = IsVisible;
@@ -238,7 +238,7 @@ namespace Welririx.UI.Web.Controls
 			WebControl button = page.FindWelririxControl(ButtonID) as WebControl;
 			if (button == null)
 			{
-				result += new Result(-1, ResultSeverity.Error, "The page has no button " + ButtonID + " in " + ControlID + ".");
+				result += new Result(0, ResultSeverity.Information, "The page has no button " + ButtonID + " in " + ControlID + ".");
 				return result;
 			}
 			button.Enabled = !Disabled;

@@ -10,7 +10,6 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>
 	/// One entry of a DropDownBox.
 	/// </summary>
-	[Serializable]
 	public class DropDownItem
 	{
 		#region Construction
@@ -30,9 +29,7 @@ namespace Welririx.UI.Web.Controls
 		public string Value { get; set; }
 
 		/// <summary>Anything the applet keeps with the entry (not kept across posts).</summary>
-		[NonSerialized]
-		private object tag;
-		public object Tag { get { return tag; } set { tag = value; } }
+		public object Tag { get; set; }
 		#endregion
 	}
 

@@ -117,7 +117,7 @@ namespace Welririx.UI.Web.Controls
 			if (HasPopupButton && !string.IsNullOrEmpty(PopupRuleId) && ((Enabled && !Read_only) || ShowPopupWhenDisabled))
 			{
 				writer.Write(" <input type=\"button\" class=\"wx-popup\" id=\"" + ControlSupport.Attr(ClientID) + "_popup\" value=\"...\" onclick=\""
-					+ ControlSupport.Attr(ControlSupport.RuleScript(this, PopupRuleId, ID)) + "\" />");
+					+ ControlSupport.Attr(ControlSupport.RuleScript(this, PopupRuleId, "")) + "\" />");
 			}
 		}
 		#endregion

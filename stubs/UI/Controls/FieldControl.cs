@@ -277,7 +277,7 @@ namespace Welririx.UI.Web.Controls
 			{
 				return "";
 			}
-			return " " + eventName + "=\"" + ControlSupport.Attr(ControlSupport.RuleScript(this, rule, ID)) + "\"";
+			return " " + eventName + "=\"" + ControlSupport.Attr(ControlSupport.RuleScript(this, rule, "")) + "\"";
 		}
 		#endregion
 	}

@@ -472,19 +472,19 @@ namespace Welririx.UI.Web.Controls
 			{
 				if (CanAdd && !string.IsNullOrEmpty(AddRuleId))
 				{
-					Button.RenderButton(writer, this, ClientID + "_add", "Add", "", AddRuleId, ID, true);
+					Button.RenderButton(writer, this, ClientID + "_add", "Add", "", AddRuleId, "", true);
 				}
 				if (CanDelete && !string.IsNullOrEmpty(DeleteRuleId))
 				{
-					Button.RenderButton(writer, this, ClientID + "_delete", "Delete", "Delete the ticked rows", DeleteRuleId, ID, true);
+					Button.RenderButton(writer, this, ClientID + "_delete", "Delete", "Delete the ticked rows", DeleteRuleId, "", true);
 				}
 				if (editCells)
 				{
-					Button.RenderButton(writer, this, ClientID + "_save", "Save rows", "", RowUpdatedRuleId, ID, true);
+					Button.RenderButton(writer, this, ClientID + "_save", "Save rows", "", RowUpdatedRuleId, "", true);
 				}
 				if (addRow)
 				{
-					Button.RenderButton(writer, this, ClientID + "_addrow", "Add row", "", RowAddedRuleId, ID, true);
+					Button.RenderButton(writer, this, ClientID + "_addrow", "Add row", "", RowAddedRuleId, "", true);
 				}
 			}
 			writer.Write("</div>");

@@ -9,7 +9,6 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>
 	/// One button of a NavigationBar (markup: &lt;cc1:NavigationItem Text=".." ToolTip=".." ClickRuleId=".."/&gt;).
 	/// </summary>
-	[Serializable]
 	public class NavigationItem
 	{
 		#region Construction
@@ -144,7 +143,7 @@ namespace Welririx.UI.Web.Controls
 					string text = i.PredefinedType != Button.PredefinedButtons.None ? Button.PredefinedText(i.PredefinedType) : i.Text;
 					string clientID = ClientID + "_" + (string.IsNullOrEmpty(i.ID) ? "item" + index : i.ID);
 					Button.RenderButton(writer, this, clientID, text, i.ToolTip, Button.EffectiveRule(i.ClickRuleId, i.PredefinedType, i.Text),
-						string.IsNullOrEmpty(i.ID) ? ID : i.ID, i.Enabled && Enabled);
+						"", i.Enabled && Enabled);
 					writer.Write(" ");
 				}
 				index++;

@@ -584,9 +584,12 @@ namespace Welririx.UI.Web.Controls
 			if (source != null && OwnerOf(source) != null)
 				targets.Add(OwnerOf(source));
 			targets.AddRange(applets);
+			// A grid row's key posts as text; a whole number goes on as an int, as the rules cast it ((int)key).
+			int number;
+			object posted = int.TryParse(argument, out number) ? (object)number : argument;
 			object[][] shapes = string.IsNullOrEmpty(argument)
 				? new[] { new object[0], new object[] { null }, new object[] { null, false } }
-				: new[] { new object[] { argument }, new object[0], new object[] { argument, false } };
+				: new[] { new object[] { posted }, new object[0], new object[] { posted, false } };
 			foreach (VisualApplet target in targets.Distinct())
 			{
 				foreach (object[] args in shapes)

@@ -61,6 +61,9 @@ namespace Welririx.UI.Web.Controls
 			set { ViewState["MultiSelect"] = value; }
 		}
 
+		/// <summary>The message shown under the tree for this request.</summary>
+		public string ValidationMessage { get; set; }
+
 		/// <summary>Accepted from the markup (texts are shown as given).</summary>
 		public bool LocalizeText { get; set; }
 
@@ -362,7 +365,14 @@ namespace Welririx.UI.Web.Controls
 			base.OnInit(e);
 			if (!string.IsNullOrEmpty(XmlFile))
 			{
-				LoadXml(XmlPath()).Assert();
+				try
+				{
+					LoadXml(XmlPath()).Assert();
+				}
+				catch (Exception exception)
+				{
+					ValidationMessage = "The tree file " + XmlFile + " cannot be read: " + exception.Message;
+				}
 			}
 		}
 		#endregion
@@ -418,6 +428,7 @@ namespace Welririx.UI.Web.Controls
 				+ "if(op!='expand'){document.getElementById(c+'_sel').value=id;}else{wxTreeOpen(c,id,true);}}"
 				+ "function wxTreeOpen(c,id,on){var e=document.getElementById(c+'_exp');var l=e.value.split('\\n');var i=l.indexOf(id);"
 				+ "if(on&&i<0)l.push(id);if(!on&&i>=0)l.splice(i,1);e.value=l.join('\\n');}"
+				+ "function wxTreeMenu(c,m){var l=document.getElementById(c).getElementsByTagName('span');for(var i=0;i<l.length;i++){if(l[i].className=='wx-menu')l[i].style.display=l[i].id==m?'':'none';}}"
 				+ "var wxTreeTimer=null;function wxTreeLater(el,f){if(wxTreeTimer)clearTimeout(wxTreeTimer);wxTreeTimer=f?setTimeout(function(){wxTreeTimer=null;f.call(el);},350):null;}"
 				+ "function wxTreeToggle(c,id,ul){var u=document.getElementById(ul);var on=u.style.display=='none';u.style.display=on?'':'none';wxTreeOpen(c,id,on);return false;}"
 				+ "</script>");
@@ -428,6 +439,7 @@ namespace Welririx.UI.Web.Controls
 				RenderNode(writer, node, ref counter);
 			}
 			writer.Write("</ul>");
+			FieldControl.RenderValidationMessage(writer, ValidationMessage);
 			writer.Write("</div>");
 		}
 
@@ -463,7 +475,7 @@ namespace Welririx.UI.Web.Controls
 				writer.Write("<img src=\"" + ControlSupport.Attr(node.IconUrl) + "\" alt=\"\" width=\"16\" height=\"16\" /> ");
 			}
 			bool selected = node.ID == selectedId;
-			string click = "wxTree('" + c + "','select','" + id + "');"
+			string click = "wxTree('" + c + "','select','" + id + "');wxTreeMenu('" + c + "','" + listId + "_m');"
 				+ (string.IsNullOrEmpty(SelectionChangeRuleId) ? "" : ControlSupport.RuleScript(this, SelectionChangeRuleId, node.ID));
 			if (!string.IsNullOrEmpty(NodeDoubleClick))
 			{
@@ -480,9 +492,9 @@ namespace Welririx.UI.Web.Controls
 				}
 			}
 			writer.Write(">" + ControlSupport.Html(node.DisplayText) + "</a>");
-			if (selected && enabled && node.ContextMenu.Count > 0)
+			if (enabled && node.ContextMenu.Count > 0)
 			{
-				writer.Write(" <span class=\"wx-menu\" style=\"font-size:smaller\">");
+				writer.Write(" <span class=\"wx-menu\" id=\"" + listId + "_m\" style=\"font-size:smaller" + (selected ? "" : ";display:none") + "\">");
 				foreach (object item in node.ContextMenu)
 				{
 					MenuCommand command = item as MenuCommand;
