@@ -30,6 +30,7 @@ namespace Welririx.MetaData
 			{
 				IProductFamilyCollection families = (IProductFamilyCollection)ServerApplication.NewComponent("Welririx.MetaData.ProductFamilyCollection", null, AccessUser.Current);
 				families.SetOrderBy("Name", OrderByDirection.Ascending);
+				families.Load();
 				FamilyDropDownBox.AddItem(new DropDownItem("", "0", null));
 				foreach (IProductFamily family in families)
 				{

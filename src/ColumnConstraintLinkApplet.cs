@@ -48,6 +48,7 @@ namespace Welririx.MetaData
 		private const string IsAddDialogSVID = "IsAddDialog";
 		private const string IsPrimaryOrUniqueKeyConstraintSVID = "PrimaryKeyConstraint";
 		private const string InitialLinkCountSVID = "InitialLinkCount";
+		private const string ColumnOrderSVID = "ColumnOrder";
 
 		private const string AddDialogTitle = "Create Column-Constraint Link";
 		private const string EditDialogTitle = "Edit Column-Constraint Link";
@@ -183,6 +184,7 @@ namespace Welririx.MetaData
 
 			if(!isAddDialog)
 			{
+				SaveStateValue(ColumnOrderSVID, columnConstraintLink.ColumnOrder);
 				result = result + SetColumn((int)columnConstraintLink.Column.PrimaryKey);
 				result = result + SetReferencedTable((int)columnConstraintLink.ReferencedColumn.Table.PrimaryKey);
 				result = result + SetReferencedColumn((int)columnConstraintLink.ReferencedColumn.PrimaryKey);
@@ -740,15 +742,8 @@ namespace Welririx.MetaData
 			}
 			else
 			{
-				//If not an add dialog, try to find the column order of the corrosponding link
-				foreach(IColumnConstraintLink columnConstraintLinkIter in columnConstraintLinks)
-				{
-					if((int)columnConstraintLinkIter.Column.PrimaryKey == (int)columnConstraintLink.Column.PrimaryKey
-						&& (int)columnConstraintLinkIter.ReferencedColumn.PrimaryKey == (int)columnConstraintLink.ReferencedColumn.PrimaryKey)
-					{
-						existingColumnOrder = columnConstraintLinkIter.ColumnOrder;
-					}
-				}
+				//If not an add dialog, the link is in the list with its new order: take the order it had when the dialog opened
+				existingColumnOrder = (int)GetStateValue(ColumnOrderSVID);
 			}
 
 			//If the new column order is higher, lower the existing by 1
@@ -756,7 +751,7 @@ namespace Welririx.MetaData
 			{
 				foreach(IColumnConstraintLink columnConstraintLinkIter in columnConstraintLinks)
 				{
-					if(columnConstraintLinkIter.ColumnOrder > existingColumnOrder
+					if(columnConstraintLinkIter != columnConstraintLink && columnConstraintLinkIter.ColumnOrder > existingColumnOrder
 						&& columnConstraintLinkIter.ColumnOrder <= inputColumnOrder)
 					{
 						columnConstraintLinkIter.ColumnOrder -= 1;
@@ -771,7 +766,7 @@ namespace Welririx.MetaData
 			{
 				foreach(IColumnConstraintLink columnConstraintLinkIter in columnConstraintLinks)
 				{
-					if(columnConstraintLinkIter.ColumnOrder >= inputColumnOrder
+					if(columnConstraintLinkIter != columnConstraintLink && columnConstraintLinkIter.ColumnOrder >= inputColumnOrder
 						&& columnConstraintLinkIter.ColumnOrder < existingColumnOrder)
 					{
 						columnConstraintLinkIter.ColumnOrder += 1;

@@ -42,6 +42,7 @@ namespace Welririx.MetaData
 		//Sticky Value ID Constants
 		private const string DomainKeySVID = "DomainKey";
 		private const string IsAddDialogSVID = "IsAddDialog";
+		private const string CheckConstraintKeySVID = "CheckConstraintKey";
 
 		private const SqlDatabaseType DefaultSqlType = SqlDatabaseType.String;
 		private const int NullPrimaryKey = 1;
@@ -343,8 +344,10 @@ namespace Welririx.MetaData
 		{
 			Result result = Result.Success;
 
+			ICheckConstraint checkConstraint = (ICheckConstraint)ServerApplication.NewComponent( CheckConstraintClass, null, CurrentUser );
+			checkConstraint.Column = (IColumn)CompList.GetByID(DomainID);
 			result += CallChildApplet( CheckConstraintAddAppletMoniker, new EventDelegate( OnCheckConstraintAddDialogClose ), 
-				true, this.domainKey, -1 );
+				true, checkConstraint );
 						
 			return result;
 		}
@@ -353,8 +356,11 @@ namespace Welririx.MetaData
 		{
 			Result result = Result.Success;
 			
+			IComponent component = null;
+			((IColumn)CompList.GetByID(DomainID)).CheckConstraints.FindByKey( checkConstraintKey, ref component );
+			SaveStateValue( CheckConstraintKeySVID, (int)checkConstraintKey );
 			result += CallChildApplet( CheckConstraintEditAppletMoniker, 
-				new EventDelegate( OnCheckConstraintEditDialogClose ), false, this.domainKey, (int)checkConstraintKey );
+				new EventDelegate( OnCheckConstraintEditDialogClose ), false, (ICheckConstraint)component );
 
 			return result;
 		}
@@ -392,18 +398,23 @@ namespace Welririx.MetaData
 			return result;
 		}
 
+		public Result AddCheckConstraint( ICheckConstraint checkConstraint )
+		{
+			return checkConstraint.Add();
+		}
+
 		public Result OnCheckConstraintEditDialogClose( params object[] args ) 
 		{
 			Result result = Result.Success;
 
-			int checkConstraintKey = (int)args[0];
+			int checkConstraintKey = (int)GetStateValue( CheckConstraintKeySVID );
 			ICheckConstraint checkConstraint = null;
 			IComponent component = null;
 
 			IColumn domainColumn = (IColumn)CompList.GetByID(DomainID);
-			domainColumn.CheckConstraints.FindByKey(checkConstraintKey, out component);
+			domainColumn.CheckConstraints.FindByKey(checkConstraintKey, ref component);
 			checkConstraint = component as ICheckConstraint;
-			checkConstraint.LoadByKey();
+			result += checkConstraint.Update();
 
 			GridState gridState = GetControlValue(CheckConstraintsGridID) as GridState;
 			gridState.Refresh(true);

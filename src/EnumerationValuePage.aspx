@@ -7,7 +7,7 @@
     <link rel="stylesheet" href="../../css/NewLook.css" />
 
     <script language="javascript" type="text/javascript">
-        function Page_Load() { PageMethods.SetFirstFocus('<%=DescriptionEditBoxControl.ClientID %>'); }
+        function Page_Load() { PageMethods.SetFirstFocus('<%=DescriptionEditBox.ClientID %>'); }
     </script>
 
 </head>

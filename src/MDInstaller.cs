@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Web;
 using Npgsql;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
@@ -182,14 +181,14 @@ namespace Welririx.MetaData
 		/// <summary>
 		/// Runs one statement and logs it: "Success", "Warning: " with the server's notices, or "Error: " with its message.
 		/// </summary>
-		private Result Execute(NpgsqlConnection connection, IProvider provider, string sql, params object[] values)
+		private Result Execute(NpgsqlConnection connection, IProvider provider, string sql)
 		{
 			Result result = Result.Success;
 			string outcome;
 			notices.Clear();
 			try
 			{
-				using (NpgsqlCommand command = Provider.NewCommand(connection, null, sql, values))
+				using (NpgsqlCommand command = Provider.NewCommand(connection, null, sql))
 				{
 					command.ExecuteNonQuery();
 				}
@@ -750,7 +749,8 @@ namespace Welririx.MetaData
 		#region Import
 		/// <summary>
 		/// Imports the definitions of the named product families: every XML file of
-		/// "Deployment Files/ProductFamilies/&lt;family&gt;/" under the web root (or under the folder given as arg) is read as a
+		/// "Deployment Files/ProductFamilies/&lt;family&gt;/" under the web root (the application domain's base folder), or
+		/// "&lt;arg&gt;/&lt;family&gt;/" when arg is a folder, is read as a
 		/// DataSet whose tables are METADATA tables; each row is added, or updated when its key is there already. One log
 		/// row per table and family. Returns code -31009 when no family is named.
 		/// </summary>
@@ -760,7 +760,7 @@ namespace Welririx.MetaData
 			Result result = Result.Success;
 			if (productFamilies == null || productFamilies.Count == 0)
 				return new Result(NoProductFamiliesCode, ResultSeverity.Error, "No product families have been selected.");
-			string root = arg as string ?? Path.Combine(HttpRuntime.AppDomainAppPath ?? AppDomain.CurrentDomain.BaseDirectory, DeploymentFolder);
+			string root = arg as string ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DeploymentFolder);
 			foreach (object family in productFamilies)
 			{
 				string folder = Path.Combine(root, family.ToString());

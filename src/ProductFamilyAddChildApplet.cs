@@ -188,7 +188,7 @@ namespace Welririx.MetaData
       {
         iProductFamilyParentNode = (IProductFamily)ServerApplication.NewComponent(ProductFamilyClass, null, CurrentUser);
         iProductFamilyParentNode.ProductFamilyKey = productFamilyKey;
-        iProductFamilyParentNode.LoadByKey();
+        result = iProductFamilyParentNode.LoadByKey();
         //if product family not existed
         if ((!result.IsSuccess) && (result == Result.NoDataFound))
         {
@@ -278,7 +278,7 @@ namespace Welririx.MetaData
     public override Result DefaultCancelRule()
     {
       //Close the popup window.
-      return CloseModalView(true, DisplayText, productFamilyKey);
+      return CloseModalView(true, DisplayText, -1);
 
     }
 

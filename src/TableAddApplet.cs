@@ -170,6 +170,7 @@ namespace Welririx.MetaData
 		
 			// A new table defaults to having a null record.
 			NewTable.HasANullRec = true;
+			result += ApplyUserPermissions();
 
 			// In studio mode change the deployed flag to not visible
 			if(ServerApplication.SysConfig.RuntimeMode == Welririx8Config.RuntimeModes.Studio)
@@ -386,7 +387,7 @@ namespace Welririx.MetaData
 		public Result OnTableTypeChanged()
 		{
 			Result result = Result.Success;
-
+			result += ApplyTableTypeSelection();
 			return result;
 		}
 

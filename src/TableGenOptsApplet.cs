@@ -168,7 +168,7 @@ namespace Welririx.MetaData
 
 			// m_sNode is dereferenced here before the null checks below, so a null node throws at
 			// this point. Both product-families root nodes generate nothing.
-			if(m_sNode.ToString().ToUpper().CompareTo("HANSENPRODUCTFAMILIES")==0 || m_sNode.ToString().ToUpper().CompareTo("AGENCYPRODUCTFAMILIES")==0)
+			if(m_sNode.ToString().ToUpper().CompareTo("WELRIRIXPRODUCTFAMILIES")==0 || m_sNode.ToString().ToUpper().CompareTo("AGENCYPRODUCTFAMILIES")==0)
 			{
 			}
 			else if (m_sNode!=null &&

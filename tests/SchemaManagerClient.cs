@@ -142,7 +142,7 @@ namespace Welririx.MetaData.Tests
 				string attributes = input.Groups[1].Value;
 				string name = Attribute(attributes, "name");
 				string type = Attribute(attributes, "type") ?? "text";
-				if (name != null && type != "button" && type != "submit" && (type != "checkbox" || attributes.Contains("checked")))
+				if (name != null && type != "button" && type != "submit" && (type != "checkbox" || Regex.IsMatch(attributes, "\\schecked(=|\\s|$)")))
 				{
 					fields[name] = Attribute(attributes, "value") ?? (type == "checkbox" ? "on" : "");
 				}

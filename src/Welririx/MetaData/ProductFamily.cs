@@ -34,11 +34,11 @@ namespace Welririx.MetaData
 
 		#region Methods
 		/// <summary>
-		/// Loads by key, or else by Name (a family's names are unique).
+		/// Loads by Name (a family's names are unique), or else by key.
 		/// </summary>
 		public override Result Load()
 		{
-			return ProductFamilyKey > 0 ? LoadByKey() : LoadByID();
+			return LoadByID();
 		}
 
 		/// <summary>

@@ -399,6 +399,8 @@ namespace Welririx.Core.Business
 			if (result.HasFailed)
 				return result;
 			SyncReferences();
+			foreach (FieldMap field in Map.Fields.Where(f => f.Kind == FieldKind.Reference && GetValue(f.Property) == null))
+				values[field.Property] = field.NullKey;
 			StampAudit(true);
 			List<string> columns = new List<string> { Map.KeyColumn };
 			List<object> arguments = new List<object>();
@@ -428,9 +430,22 @@ namespace Welririx.Core.Business
 			{
 				return result + Transactions.Error(exception);
 			}
+			JoinParents();
 			if (ProcessCollectionsRecursively)
 				result += SaveChildren();
 			return result;
+		}
+
+		/// <summary>
+		/// A new row joins the loaded child lists of the components it refers to (a column added for a table shows in
+		/// that table's Columns).
+		/// </summary>
+		private void JoinParents()
+		{
+			foreach (KeyValuePair<string, Component> reference in references)
+				if (reference.Value != null)
+					foreach (ComponentCollection collection in reference.Value.children.Values)
+						collection.Join(this, reference.Key);
 		}
 
 		/// <summary>

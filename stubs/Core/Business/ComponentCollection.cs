@@ -108,7 +108,8 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>
-		/// Loads the items that meet the conditions, sorted by the order operands when there are any.
+		/// Loads the items that meet the conditions, sorted by the order operands when there are any; when none does,
+		/// the result is a success that is also no-data-found (the check-constraint validations ask for both).
 		/// </summary>
 		public Result Load(DBOperativeCollection where, DBOperativeCollection order)
 		{
@@ -131,7 +132,10 @@ namespace Welririx.Core.Business
 				foreach (IDOperativeByCommonID operative in order)
 					orderBy.Add(new KeyValuePair<string, bool>(operative.PropertyPath, operative.Direction == OrderByDirection.Descending));
 			}
-			return LoadItems(conditions.Count == 0 ? null : string.Join(" AND ", conditions), arguments.ToArray());
+			Result result = LoadItems(conditions.Count == 0 ? null : string.Join(" AND ", conditions), arguments.ToArray());
+			if (result.IsSuccess && items.Count == 0)
+				result = new Result(Result.NoDataFoundCode, ResultSeverity.Information, "No data found.");
+			return result;
 		}
 
 		/// <summary>
@@ -205,6 +209,15 @@ namespace Welririx.Core.Business
 				item.AttachParent(parentProperty, parent);
 			items.Add(item);
 			return Result.Success;
+		}
+
+		/// <summary>
+		/// Takes in a new item whose parent reference (property) is this list's parent, when the list is already loaded.
+		/// </summary>
+		internal void Join(Component item, string property)
+		{
+			if (loaded && property == parentProperty && item.GetType().FullName == ItemClassName && !items.Contains(item))
+				items.Add(item);
 		}
 
 		/// <summary>

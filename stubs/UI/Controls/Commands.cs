@@ -87,7 +87,7 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>Sets a control's value (its IStatefulControl.Value).</summary>
+	/// <summary>Sets a control's value (its IStatefulControl.Value), and a bound control's component property, as SetControlValue.</summary>
 	public class CmdSetControlValue : ControlCommand
 	{
 		public CmdSetControlValue(string controlID, object value) : base(controlID)
@@ -101,7 +101,12 @@ namespace Welririx.UI.Web.Controls
 		{
 			Result result = Result.Success;
 			IStatefulControl control = Find<IStatefulControl>(page, ref result);
-			if (control != null)
+			Welririx.UI.Web.VisualApplet owner = control == null ? null : page.OwnerOf((Control)control);
+			if (owner != null)
+			{
+				result += owner.SetValueOf(control, ControlValue);
+			}
+			else if (control != null)
 			{
 				control.Value = ControlValue;
 			}

@@ -34,7 +34,8 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>
-	/// A caption and a &lt;select name=UniqueID&gt;. Items come from AddItem / CmdAddDropDownSelection; a box bound to an enum
+	/// A caption and a &lt;select name=UniqueID&gt;. Items come from AddItem / CmdAddDropDownSelection, or from the collection
+	/// named by ContentBoundComponent (DataTextField / DataValueField of each item); a box bound to an enum
 	/// property with no items fills itself from the enum (value: the name, text: the name split into words, e.g.
 	/// "Equipment Asset"). Items are kept across posts.
 	/// </summary>
@@ -58,6 +59,15 @@ namespace Welririx.UI.Web.Controls
 			get { return ControlSupport.Get(ViewState, "SelectedValue", ""); }
 			set { ViewState["SelectedValue"] = value ?? ""; }
 		}
+
+		/// <summary>Path of a collection (a CompList ID or a property path) whose items are the entries.</summary>
+		public string ContentBoundComponent { get; set; }
+
+		/// <summary>The item property shown for each entry of ContentBoundComponent.</summary>
+		public string DataTextField { get; set; } = "Name";
+
+		/// <summary>The item property posted and bound for each entry of ContentBoundComponent.</summary>
+		public string DataValueField { get; set; } = "PrimaryKey";
 
 		/// <summary>The rule posted when the user picks another entry.</summary>
 		public string ChangeRuleId
@@ -101,11 +111,21 @@ namespace Welririx.UI.Web.Controls
 			return removed > 0;
 		}
 
-		/// <summary>Fills an empty, never-filled box from the enum its BoundProperty resolves to.</summary>
+		/// <summary>Fills an empty, never-filled box from its ContentBoundComponent, else from the enum its BoundProperty resolves to.</summary>
 		internal void EnsureItems()
 		{
 			if (itemsReady || items.Count > 0)
 			{
+				return;
+			}
+			IEnumerable content = string.IsNullOrEmpty(ContentBoundComponent) ? null : ControlSupport.ResolveBoundValue(this, ContentBoundComponent) as IEnumerable;
+			if (content != null)
+			{
+				foreach (object item in content)
+				{
+					items.Add(new DropDownItem(ControlSupport.Format(ControlSupport.GetPath(item, DataTextField)), ControlSupport.Format(ControlSupport.GetPath(item, DataValueField)), null));
+				}
+				itemsReady = true;
 				return;
 			}
 			object bound = ControlSupport.ResolveBoundValue(this, BoundProperty);

@@ -379,7 +379,7 @@ namespace Welririx.UI.Web.Controls
 
 		/// <summary>
 		/// The browser goes to the page showing the applet (SetViewPage, OpenModalWindow); the form posted now is kept
-		/// so that the page comes back as it was when the applet closes.
+		/// so that the page comes back as it was when the applet closes (with the control that opened it as the source).
 		/// </summary>
 		internal void NavigateTo(AppletRecord record)
 		{
@@ -390,7 +390,6 @@ namespace Welririx.UI.Web.Controls
 				NameValueCollection form = new NameValueCollection(Request.Form);
 				form[RuleField] = "";
 				form[ArgumentField] = "";
-				form[SourceField] = "";
 				form[AppletField] = "";
 				MainRecord.SavedForm = form;
 			}

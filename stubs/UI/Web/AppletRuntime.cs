@@ -384,10 +384,11 @@ namespace Welririx.UI.Web
 			value = null;
 			type = null;
 			string[] parts = path.Split('.');
-			object current = components.GetByID(parts[0]);
+			int first;
+			object current = PathRoot(components, parts, out first);
 			if (current == null)
 				return false;
-			for (int i = 1; i < parts.Length; i++)
+			for (int i = first; i < parts.Length; i++)
 			{
 				if (current == null)
 					return false;
@@ -408,10 +409,11 @@ namespace Welririx.UI.Web
 		public static bool TrySetPath(ComponentList components, string path, object value)
 		{
 			string[] parts = path.Split('.');
-			object current = components.GetByID(parts[0]);
-			if (current == null || parts.Length < 2)
+			int first;
+			object current = PathRoot(components, parts, out first);
+			if (current == null || parts.Length <= first)
 				return false;
-			for (int i = 1; i < parts.Length - 1; i++)
+			for (int i = first; i < parts.Length - 1; i++)
 			{
 				PropertyInfo step = FindProperty(current.GetType(), parts[i]);
 				if (step == null)
@@ -430,6 +432,26 @@ namespace Welririx.UI.Web
 			if (!Equals(old, converted))
 				property.SetValue(current, converted, null);
 			return true;
+		}
+
+		/// <summary>
+		/// Where a path starts: the component whose ID is its first part (the other parts are properties), else the first
+		/// component that has the first part as a property ("Name" on a page showing one component).
+		/// </summary>
+		private static object PathRoot(ComponentList components, string[] parts, out int first)
+		{
+			first = 1;
+			object root = components.GetByID(parts[0]);
+			if (root != null)
+				return root;
+			first = 0;
+			foreach (string id in components.IDs)
+			{
+				object component = components.GetByID(id);
+				if (component != null && FindProperty(component.GetType(), parts[0]) != null)
+					return component;
+			}
+			return null;
 		}
 
 		private static PropertyInfo FindProperty(Type type, string name)

@@ -1,5 +1,6 @@
 // Stand-in for the Welririx framework (its assemblies are not in the repository): applets called by other applets.
 using System;
+using System.Linq;
 using System.Web;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
@@ -45,7 +46,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>The rule of the Cancel button: closes without values.</summary>
-		public virtual Result DefaultCancelRule()
+		public override Result DefaultCancelRule()
 		{
 			return CloseModalView();
 		}
@@ -62,11 +63,14 @@ namespace Welririx.UI.Web
 
 		/// <summary>
 		/// Closes the applet: the browser goes back to the caller's page, where the caller's callback runs with these
-		/// values before the page shows.
+		/// values before the page shows; a leading bool is the dialog's "ok" flag and is not handed on.
 		/// </summary>
 		protected Result CloseModalView(params object[] returnValues)
 		{
-			return Close(returnValues ?? new object[0]);
+			returnValues = returnValues ?? new object[0];
+			if (returnValues.Length > 0 && returnValues[0] is bool)
+				returnValues = returnValues.Skip(1).ToArray();
+			return Close(returnValues);
 		}
 
 		/// <summary>
@@ -87,11 +91,12 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// The text of a local string (see LoadLocalString(key, args)).
+		/// The text of a local string: the setting "LocalString.&lt;key&gt;" when there is one, else the text given stays
+		/// (the key when none is given).
 		/// </summary>
 		protected Result LoadLocalString(ref string text, string key)
 		{
-			text = LoadLocalString(key);
+			text = System.Configuration.ConfigurationManager.AppSettings["LocalString." + key] ?? text ?? key;
 			return Result.Success;
 		}
 

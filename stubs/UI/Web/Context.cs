@@ -14,6 +14,9 @@ namespace Welririx.UI.Web
 	/// </summary>
 	public class Context
 	{
+		/// <summary>The applet the context was made for (an applet given it works on that applet's page).</summary>
+		internal VisualApplet Applet { get; set; }
+
 		/// <summary>The user of this application (the configured user).</summary>
 		public IAccessUser CurrentUser
 		{

@@ -1,6 +1,7 @@
 // Stand-in for the Welririx framework (its assemblies are not in the repository): applets that search a table and list the rows.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Web.UI;
 using Welririx.Core;
@@ -12,9 +13,10 @@ namespace Welririx.Search
 {
 	/// <summary>
 	/// A search: its view holds search fields (controls bound to qualified common IDs such as "LogInfo.ReportedError";
-	/// a filled text field searches with LIKE '%text%') and a grid whose columns are bound to qualified common IDs.
-	/// PerformSearch (also a rule) runs the SELECT built from the fields and the applet's own conditions and fills the
-	/// grid. The product family is the conditions' one, else the last part of the applet's namespace.
+	/// a filled text field searches with LIKE '%text%', a SearchRange limits its SearchField to From..To) and a grid
+	/// whose columns are bound to qualified common IDs. PerformSearch (also a rule) runs the SELECT built from the fields
+	/// and the applet's own conditions and fills the grid. The product family is the conditions' one, else the last part
+	/// of the applet's namespace.
 	/// </summary>
 	public abstract class SearchApplet : VisualApplet
 	{
@@ -80,6 +82,13 @@ namespace Welririx.Search
 			{
 				foreach (IStatefulControl field in Page.StatefulControls(Container))
 				{
+					SearchRange range = field as SearchRange;
+					if (range != null && range.SearchField.IndexOf('.') > 0 && Page.OwnerOf(range) == this)
+					{
+						AddRangeEnd(conditions, family, range.SearchField, ComparisonOperator.GreaterThanOrEqualTo, range.From);
+						AddRangeEnd(conditions, family, range.SearchField, ComparisonOperator.LessThanOrEqualTo, range.To);
+						continue;
+					}
 					string text = field.Value as string;
 					if (field is Grid || string.IsNullOrEmpty(field.BoundProperty) || field.BoundProperty.IndexOf('.') < 1
 						|| string.IsNullOrWhiteSpace(text) || Page.OwnerOf((Control)field) != this)
@@ -129,6 +138,20 @@ namespace Welririx.Search
 			if (grid != null && pager != null && pager.Tables.Count > 0)
 				result += grid.AddData(pager.Tables[0], true);
 			return result;
+		}
+
+		/// <summary>
+		/// A search range's end as a condition: a number, a date or a text; an empty end adds none.
+		/// </summary>
+		private static void AddRangeEnd(List<IDOperativeByCommonID> conditions, string family, string field, ComparisonOperator op, string text)
+		{
+			decimal number;
+			DateTime date;
+			if (string.IsNullOrWhiteSpace(text))
+				return;
+			object value = decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out number) ? (object)number
+				: DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? (object)date : text.Trim();
+			conditions.Add(new IDOperativeByCommonID(family, field, op, value));
 		}
 		#endregion
 	}

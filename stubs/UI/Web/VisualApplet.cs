@@ -97,7 +97,7 @@ namespace Welririx.UI.Web
 		/// <summary>The container showing this applet's view, when it is contained.</summary>
 		internal UserControlContainer Container
 		{
-			get { return page == null || record.ContainerId == null ? null : page.FindContainer(record.ContainerId); }
+			get { return page == null || record == null || record.ContainerId == null ? null : page.FindContainer(record.ContainerId); }
 		}
 		#endregion
 
@@ -150,8 +150,14 @@ namespace Welririx.UI.Web
 		/// <summary>What the applet runs in (the user).</summary>
 		public Context Context
 		{
-			get { return context ?? (context = new Context()); }
-			set { context = value; }
+			get { return context ?? (context = new Context { Applet = this }); }
+			set
+			{
+				context = value;
+				// An applet made with new and given another applet's context works on that applet's page.
+				if (page == null && value != null && value.Applet != null)
+					page = value.Applet.page;
+			}
 		}
 
 		/// <summary>The request: its page, posted control values and the control that posted.</summary>
@@ -469,6 +475,22 @@ namespace Welririx.UI.Web
 				return result;
 			}
 			child.RunSave();
+			return result;
+		}
+
+		/// <summary>
+		/// The rule of a Cancel/Close button: closes the applet; the browser goes back to the page of the applet that
+		/// started it (ChildVisualApplet closes with values for the caller's callback instead).
+		/// </summary>
+		public virtual Result DefaultCancelRule()
+		{
+			Result result = Result.Success;
+			AppletRecord parent = AppletRuntime.GetRecord(record.ParentId);
+			CleanUpStateSettings();
+			record.Closed = true;
+			AppletRuntime.RemoveRecord(record.Id);
+			if (Page != null)
+				Page.ReturnTo(parent);
 			return result;
 		}
 

@@ -85,7 +85,7 @@ namespace Welririx.Core.RoleBasedFilters
 
 				Refresh();
 
-				Result result = SwapView("AccessRoleView", this.PagePath + "/../../MetaData/MetadataApplets/FiltersView.ascx");
+				Result result = SwapView("AccessRoleView", this.PagePath + "/FiltersView.ascx");
 
 				if (!result.IsSuccess)
 				{
@@ -166,7 +166,7 @@ namespace Welririx.Core.RoleBasedFilters
 					throw;
 				}
 
-				return Result.Success;
+				return Refresh();
 			}
 			catch (ResultException exception)
 			{
