@@ -217,7 +217,7 @@ namespace Welririx.MetaData
             Result result = Result.Success;
             // Get the data from the result of the dialog
             int primaryKey = (int)args[0];
-            //GUARDTEST
+            if (primaryKey == -1) { return result; }
             IColumn column = (IColumn)ServerApplication.NewComponent(ColumnClass, null, CurrentUser);
             column.PrimaryKey = primaryKey;
             column.LoadByKey();

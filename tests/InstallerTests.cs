@@ -16,6 +16,7 @@ namespace SchemaManager.Tests
 	/// MDInstaller on the real database (bash scripts/db.sh --reset): generation, the lock and the import.
 	/// Each test makes its own product family with a name of its own, so that the tests leave each other alone.
 	/// </summary>
+	[Collection("Installer lock")]
 	public class InstallerTests
 	{
 		#region Helpers
