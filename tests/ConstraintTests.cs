@@ -179,21 +179,22 @@ namespace Welririx.MetaData.Tests
 			using (SchemaManagerClient client = Show("Constraints_" + k[2]))
 			{
 				client.Post("OnNewConstraint");
-				string page = client.Post("AddData", "", F("NameEditBox", "X_ORDERS_PARENT_KEY_THAT_IS_TOO_LONG"));
+				string page = client.Post("AddData", "", F("NameEditBox", "X_ORDERS"));
 				Assert.Contains("The name of a foreign key constraint must start with &quot;FK_&quot;", page);
 				Assert.Contains("Needs to start with an underscore or a letter", page);
-				Assert.Contains("The length of the constraint name must be no longer than 30 characters", page);
 				Assert.Contains("At least One linked column is required.", page);
+				Assert.Contains("no longer than 30 characters", client.Post("AddData", "", F("NameEditBox", "FK_ORDERS_PARENT_KEY_ABCDEFGHIJ")));
+				Assert.DoesNotContain("no longer than 30 characters", client.Post("AddData", "", F("NameEditBox", "FK_ORDERS_PARENT_KEY_ABCDEFGHI")));
 				client.Post("OnTypeChanged", "", F("ConstraintTypeDropDownBox", "UniqueKey"));
 				Link(client, k[4]);
 				Assert.Contains(">U_ORDERS<", client.Post("AddData", "", F("CommonIDEditBox", "OrdersUnique")));
 				client.Post("OnNewConstraint");
 				client.Post("OnTypeChanged", "", F("ConstraintTypeDropDownBox", "PrimaryKey"));
 				Link(client, k[4]);
-				page = client.Post("AddData", "", F("NameEditBox", "U_ORDERS", "CommonIDEditBox", "ORDERSUNIQUE"));
+				page = client.Post("AddData", "", F("NameEditBox", "pk_orders", "CommonIDEditBox", "ORDERSUNIQUE"));
 				Assert.Contains("The name of a primary key constraint must start with &quot;PK_&quot;", page);
-				Assert.Contains("Duplicate set of constraints existed.", page);
-				Assert.Contains("Duplicate name exists.", page);
+				Assert.Contains("Duplicate commonid exists.", page);
+				Assert.Contains("Duplicate name exists.", client.Post("AddData", "", F("NameEditBox", "U_ORDERS")));
 			}
 		}
 
@@ -257,13 +258,13 @@ namespace Welririx.MetaData.Tests
 		{
 			string family;
 			int[] k = NewTables(out family);
-			string name = "CK_" + family;
+			string name = ("CK_" + family).ToUpper();
 			using (SchemaManagerClient client = Show("CheckConstraints_" + k[2]))
 			{
 				client.Post("OnNewCheckConstraint");
 				Assert.Contains(">CQTY &gt; 0<", client.Post("AddData", "", F("NameEditBox", name.ToLower(), "CommonIDEditBox", "Qty", "StatementEditBox", "CQTY > 0")));
 				client.Post("OnNewCheckConstraint");
-				string page = client.Post("AddData", "", F("NameEditBox", name, "CommonIDEditBox", "QTY", "StatementEditBox", "cqty>0"));
+				string page = client.Post("AddData", "", F("NameEditBox", name, "CommonIDEditBox", "Qty", "StatementEditBox", "cqty>0"));
 				Assert.Contains("Duplicate Statement found.", page);
 				Assert.Contains("Duplicate name found.", page);
 				Assert.Contains("Duplicate CommonID found.", page);

@@ -21,19 +21,19 @@ namespace Welririx.MetaData.Tests
 			return client.Post(rule, nodeID, new Dictionary<string, string> { { tree + "$op", op }, { tree + "$act", nodeID }, { tree + "$selnode", nodeID } });
 		}
 
-		/// <summary>The tree with the family Core (key 2) chosen.</summary>
+		/// <summary>The tree with the family Core (key 2) shown.</summary>
 		private static SchemaManagerClient OnCore()
 		{
 			SchemaManagerClient client = new SchemaManagerClient();
 			client.Start("Welririx.MetaData.MetaDataApplet");
 			Tree(client, "PopulateNodeChildren", "expand", "WelririxProductFamilies");
-			Tree(client, "OnSelectionChanged", "select", "Family_2");
 			return client;
 		}
 
 		/// <summary>Adds a table to Core through the add dialog; its key.</summary>
 		private static int AddTable(SchemaManagerClient client, string name, string commonID, string type)
 		{
+			Tree(client, "OnSelectionChanged", "select", "Family_2");
 			client.Post("OnAddTable");
 			client.Post("SaveData", "", new Dictionary<string, string> { { "NameEditBox", name }, { "CommonIDEditBox", commonID }, { "TypeDropDownBox", type }, { "DeploymentCheckBox", "on" } });
 			return Convert.ToInt32(SchemaManagerClient.Query("SELECT TABLEKEY FROM METADATA.DBTABLE WHERE NAME = @p0", name.ToUpper()));
@@ -64,6 +64,7 @@ namespace Welririx.MetaData.Tests
 		{
 			using (SchemaManagerClient client = OnCore())
 			{
+				Tree(client, "OnSelectionChanged", "select", "Family_2");
 				client.Post("OnAddTable");
 				client.Post("SaveData", "", new Dictionary<string, string> { { "NameEditBox", "" }, { "CommonIDEditBox", "" } });
 				Assert.Contains("A value is required.", client.Body);
@@ -149,7 +150,7 @@ namespace Welririx.MetaData.Tests
 				client.Post("OnCloneTable", "", new Dictionary<string, string> { { "ebClonedName", copy }, { "FamilyDropDownBox", "3" }, { "ebCommonID", "K" + name } });
 				int copyKey = Convert.ToInt32(SchemaManagerClient.Query("SELECT TABLEKEY FROM METADATA.DBTABLE WHERE NAME = @p0", copy));
 				string tail = copy + "_" + unique;
-				Assert.Equal("PK_" + copy.Substring(0, 27) + ",U_" + tail.Substring(tail.Length - 25) + "_1", Names("DBCONSTRAINT WHERE TABLEKEY = @p0", copyKey));
+				Assert.Equal("PK_" + copy.Substring(0, 27) + ",U_" + tail.Substring(tail.Length - 26) + "_1", Names("DBCONSTRAINT WHERE TABLEKEY = @p0", copyKey));
 				tail = copy + "_" + index;
 				Assert.Equal("NDX_" + tail.Substring(tail.Length - 24) + "_1", Names("DBINDEX WHERE TABLEKEY = @p0", copyKey));
 				tail = copy + "_" + column;

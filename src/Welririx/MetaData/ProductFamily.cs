@@ -34,7 +34,7 @@ namespace Welririx.MetaData
 
 		#region Methods
 		/// <summary>
-		/// Loads by Name (a family's names are unique), or else by key.
+		/// Loads by key, or else by Name (a family's names are unique).
 		/// </summary>
 		public override Result Load()
 		{
@@ -42,11 +42,11 @@ namespace Welririx.MetaData
 		}
 
 		/// <summary>
-		/// Loads the family by its ID, the (qualified) Name; by key when no name is set.
+		/// Loads the family by its key when one is set, else by its ID, the (qualified) Name.
 		/// </summary>
 		public Result LoadByID()
 		{
-			return Name.Length == 0 ? LoadByKey() : LoadWhere("NAME = @p0", Name);
+			return ProductFamilyKey > 0 || Name.Length == 0 ? LoadByKey() : LoadWhere("NAME = @p0", Name);
 		}
 		#endregion
 	}
