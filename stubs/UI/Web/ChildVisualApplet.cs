@@ -45,12 +45,6 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>The rule of the Cancel button: closes without values.</summary>
-		public override Result DefaultCancelRule()
-		{
-			return CloseModalView();
-		}
-
 		protected object NewComponent(string className)
 		{
 			return ServerApplication.NewComponent(className, null, CurrentUser);

@@ -480,7 +480,7 @@ namespace Welririx.UI.Web
 
 		/// <summary>
 		/// The rule of a Cancel/Close button: closes the applet; the browser goes back to the page of the applet that
-		/// started it (ChildVisualApplet closes with values for the caller's callback instead).
+		/// started it, whose callback does not run (a dialog that hands values back closes with CloseModalView).
 		/// </summary>
 		public virtual Result DefaultCancelRule()
 		{
