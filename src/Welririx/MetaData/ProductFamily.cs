@@ -34,11 +34,11 @@ namespace Welririx.MetaData
 
 		#region Methods
 		/// <summary>
-		/// Loads by key, or else by Name (a family's names are unique).
+		/// Loads by Name (a family's names are unique), or else by key.
 		/// </summary>
 		public override Result Load()
 		{
-			return LoadByID();
+			return Name.Length == 0 ? LoadByKey() : LoadWhere("NAME = @p0", Name);
 		}
 
 		/// <summary>
@@ -46,7 +46,7 @@ namespace Welririx.MetaData
 		/// </summary>
 		public Result LoadByID()
 		{
-			return ProductFamilyKey > 0 || Name.Length == 0 ? LoadByKey() : LoadWhere("NAME = @p0", Name);
+			return ProductFamilyKey > 0 ? LoadByKey() : Load();
 		}
 		#endregion
 	}

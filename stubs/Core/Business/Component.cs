@@ -171,7 +171,8 @@ namespace Welririx.Core.Business
 			{
 				FieldMap field = Map.FindField(property);
 				component = (Component)ServerApplication.NewComponent(field.ClassName, null, UserInfo);
-				object stored = GetValue(property);
+				// A reference never set is the null record (key 1: "no table", "no column", ...), as it is saved.
+				object stored = GetValue(property) ?? field.NullKey;
 				if (stored != null)
 				{
 					component.PrimaryKey = stored;
