@@ -87,11 +87,11 @@ namespace Welririx.MetaData.Tests
 			{
 				client.Post("OnAddProductFamily");
 				Assert.Contains("A value is required.", Save(client, ""));
-				Assert.Contains("NoDatabaseReservedWords", Save(client, "select"));
-				Assert.Contains("NoDatabaseReservedWords", Save(client, "class"));
-				Assert.Contains("No_Space_Validation_Message", Save(client, "Sales Parts"));
-				Assert.Contains("ContainAtLeastOneCharacter", Save(client, "123"));
-				Assert.Contains("No_Leading_Numbers_Validation", Save(client, "1abc"));
+				Assert.Contains("No database reserved words allowed.", Save(client, "select"));
+				Assert.Contains("No database reserved words allowed.", Save(client, "class"));
+				Assert.Contains("No spaces allowed.", Save(client, "Sales Parts"));
+				Assert.Contains("should have at least one character.", Save(client, "123"));
+				Assert.Contains("cannot begin with a number.", Save(client, "1abc"));
 				Assert.Contains("Product Family Name cannot contain a &quot;.&quot;", Save(client, "a.b"));
 				Assert.Contains("Product family already existed.", Save(client, "Works"));
 				Assert.Contains("ProductFamilyAddPage.aspx", client.Url.ToString());
@@ -129,10 +129,10 @@ namespace Welririx.MetaData.Tests
 			using (SchemaManagerClient client = OpenFamily(parentKey))
 			{
 				client.Post("OnAddChildProductFamily");
-				Assert.Contains("Product_Family_Name_To_Long", Save(client, "Abcdefghijklmnopqrstu"));
+				Assert.Contains("must not exceed 30 characters.", Save(client, "Abcdefghijklmnopqrstu"));
 				Assert.Contains("Not Valid", Save(client, "a1_x"));
-				Assert.Contains("No_Space_Validation_Message", Save(client, "x y"));
-				Assert.Contains("No_Period_Validation_Message", Save(client, "a.b"));
+				Assert.Contains("No spaces allowed.", Save(client, "x y"));
+				Assert.Contains("cannot contain a ", Save(client, "a.b"));
 				string page = client.Post("DefaultCancelRule", "", new Dictionary<string, string> { { "ProductFamilyName", "Oops" } });
 				Assert.Single(System.Text.RegularExpressions.Regex.Matches(page, "data-node=\"Family_" + parentKey + "\""));
 			}
