@@ -33,6 +33,30 @@ namespace Welririx.UI.Web.Controls
 			return target;
 		}
 	}
+
+	/// <summary>
+	/// A command aimed at one control of a given kind: it is applied when the page has that control.
+	/// </summary>
+	public abstract class ControlCommand<T> : ControlCommand where T : class
+	{
+		protected ControlCommand(string controlID) : base(controlID)
+		{
+		}
+
+		public override Result Apply(Page page)
+		{
+			Result result = Result.Success;
+			T control = Find<T>(page, ref result);
+			if (control != null)
+			{
+				result += ApplyTo(control);
+			}
+			return result;
+		}
+
+		/// <summary>Applies the command to its control.</summary>
+		protected abstract Result ApplyTo(T control);
+	}
 	#endregion
 
 	#region Control commands
@@ -142,22 +166,17 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>Puts the cursor in a control when the page shows.</summary>
-	public class CmdSetFocus : ControlCommand
+	public class CmdSetFocus : ControlCommand<Control>
 	{
 		public CmdSetFocus(string controlID) : base(controlID)
 		{
 		}
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(Control control)
 		{
-			Result result = Result.Success;
-			Control control = Find<Control>(page, ref result);
-			if (control != null)
-			{
-				page.ClientScript.RegisterStartupScript(typeof(CmdSetFocus), "focus",
-					"var wxFocus=document.getElementById('" + ControlSupport.Js(control.ClientID) + "');if(wxFocus&&wxFocus.focus)wxFocus.focus();", true);
-			}
-			return result;
+			control.Page.ClientScript.RegisterStartupScript(typeof(CmdSetFocus), "focus",
+				"var wxFocus=document.getElementById('" + ControlSupport.Js(control.ClientID) + "');if(wxFocus&&wxFocus.focus)wxFocus.focus();", true);
+			return Result.Success;
 		}
 	}
 	#endregion
@@ -254,7 +273,7 @@ namespace Welririx.UI.Web.Controls
 
 	#region Drop-down commands
 	/// <summary>Adds an entry to a drop-down box.</summary>
-	public class CmdAddDropDownSelection : ControlCommand
+	public class CmdAddDropDownSelection : ControlCommand<DropDownBox>
 	{
 		public CmdAddDropDownSelection(string controlID, string text, string value) : base(controlID)
 		{
@@ -266,20 +285,15 @@ namespace Welririx.UI.Web.Controls
 
 		public string ItemValue { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(DropDownBox box)
 		{
-			Result result = Result.Success;
-			DropDownBox box = Find<DropDownBox>(page, ref result);
-			if (box != null)
-			{
-				box.AddItem(new DropDownItem(Text, ItemValue, null));
-			}
-			return result;
+			box.AddItem(new DropDownItem(Text, ItemValue, null));
+			return Result.Success;
 		}
 	}
 
 	/// <summary>Removes the entries with a text (or value) from a drop-down box (filling a bound enum box first).</summary>
-	public class CmdRemoveDropDownSelection : ControlCommand
+	public class CmdRemoveDropDownSelection : ControlCommand<DropDownBox>
 	{
 		public CmdRemoveDropDownSelection(string controlID, string text) : base(controlID)
 		{
@@ -288,20 +302,15 @@ namespace Welririx.UI.Web.Controls
 
 		public string Text { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(DropDownBox box)
 		{
-			Result result = Result.Success;
-			DropDownBox box = Find<DropDownBox>(page, ref result);
-			if (box != null)
-			{
-				box.RemoveItem(Text);
-			}
-			return result;
+			box.RemoveItem(Text);
+			return Result.Success;
 		}
 	}
 
 	/// <summary>Chooses an entry of a drop-down box by value.</summary>
-	public class CmdSetDropDownBoxSelectedValue : ControlCommand
+	public class CmdSetDropDownBoxSelectedValue : ControlCommand<DropDownBox>
 	{
 		public CmdSetDropDownBoxSelectedValue(string controlID, string value) : base(controlID)
 		{
@@ -310,22 +319,17 @@ namespace Welririx.UI.Web.Controls
 
 		public string SelectedValue { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(DropDownBox box)
 		{
-			Result result = Result.Success;
-			DropDownBox box = Find<DropDownBox>(page, ref result);
-			if (box != null)
-			{
-				box.Value = SelectedValue;
-			}
-			return result;
+			box.Value = SelectedValue;
+			return Result.Success;
 		}
 	}
 	#endregion
 
 	#region Tree commands
 	/// <summary>Adds a node at the top of a tree.</summary>
-	public class CmdAddRootTreeNode : ControlCommand
+	public class CmdAddRootTreeNode : ControlCommand<Tree>
 	{
 		public CmdAddRootTreeNode(string treeID, TreeNodeWeb node) : base(treeID)
 		{
@@ -334,20 +338,14 @@ namespace Welririx.UI.Web.Controls
 
 		public TreeNodeWeb Node { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(Tree tree)
 		{
-			Result result = Result.Success;
-			Tree tree = Find<Tree>(page, ref result);
-			if (tree != null)
-			{
-				result += tree.AddRootNode(Node);
-			}
-			return result;
+			return tree.AddRootNode(Node);
 		}
 	}
 
 	/// <summary>Adds a node under another.</summary>
-	public class CmdAddTreeNode : ControlCommand
+	public class CmdAddTreeNode : ControlCommand<Tree>
 	{
 		public CmdAddTreeNode(string treeID, string parentNodeID, TreeNodeWeb node) : base(treeID)
 		{
@@ -359,20 +357,14 @@ namespace Welririx.UI.Web.Controls
 
 		public TreeNodeWeb Node { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(Tree tree)
 		{
-			Result result = Result.Success;
-			Tree tree = Find<Tree>(page, ref result);
-			if (tree != null)
-			{
-				result += tree.AddNode(ParentNodeID, Node);
-			}
-			return result;
+			return tree.AddNode(ParentNodeID, Node);
 		}
 	}
 
 	/// <summary>Puts a node (with its children) in the place of another.</summary>
-	public class CmdTreeReplaceNode : ControlCommand
+	public class CmdTreeReplaceNode : ControlCommand<Tree>
 	{
 		public CmdTreeReplaceNode(string treeID, string nodeID, TreeNodeWeb node) : base(treeID)
 		{
@@ -384,20 +376,14 @@ namespace Welririx.UI.Web.Controls
 
 		public TreeNodeWeb Node { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(Tree tree)
 		{
-			Result result = Result.Success;
-			Tree tree = Find<Tree>(page, ref result);
-			if (tree != null)
-			{
-				result += tree.ReplaceNode(NodeID, Node);
-			}
-			return result;
+			return tree.ReplaceNode(NodeID, Node);
 		}
 	}
 
 	/// <summary>Removes a node from a tree.</summary>
-	public class CmdTreeDeleteNode : ControlCommand
+	public class CmdTreeDeleteNode : ControlCommand<Tree>
 	{
 		public CmdTreeDeleteNode(string treeID, string nodeID) : base(treeID)
 		{
@@ -406,20 +392,14 @@ namespace Welririx.UI.Web.Controls
 
 		public string NodeID { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(Tree tree)
 		{
-			Result result = Result.Success;
-			Tree tree = Find<Tree>(page, ref result);
-			if (tree != null)
-			{
-				result += tree.DeleteNode(NodeID);
-			}
-			return result;
+			return tree.DeleteNode(NodeID);
 		}
 	}
 
 	/// <summary>Removes a node's children (new ones follow).</summary>
-	public class CmdResetNode : ControlCommand
+	public class CmdResetNode : ControlCommand<Tree>
 	{
 		public CmdResetNode(string treeID, string nodeID) : base(treeID)
 		{
@@ -428,20 +408,14 @@ namespace Welririx.UI.Web.Controls
 
 		public string NodeID { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(Tree tree)
 		{
-			Result result = Result.Success;
-			Tree tree = Find<Tree>(page, ref result);
-			if (tree != null)
-			{
-				result += tree.ResetNode(NodeID);
-			}
-			return result;
+			return tree.ResetNode(NodeID);
 		}
 	}
 
 	/// <summary>Tells a tree that all of a node's children are there.</summary>
-	public class CmdNoMoreTreeNodes : ControlCommand
+	public class CmdNoMoreTreeNodes : ControlCommand<Tree>
 	{
 		public CmdNoMoreTreeNodes(string treeID, string nodeID) : base(treeID)
 		{
@@ -450,15 +424,9 @@ namespace Welririx.UI.Web.Controls
 
 		public string NodeID { get; private set; }
 
-		public override Result Apply(Page page)
+		protected override Result ApplyTo(Tree tree)
 		{
-			Result result = Result.Success;
-			Tree tree = Find<Tree>(page, ref result);
-			if (tree != null)
-			{
-				result += tree.NoMoreNodes(NodeID);
-			}
-			return result;
+			return tree.NoMoreNodes(NodeID);
 		}
 	}
 	#endregion
