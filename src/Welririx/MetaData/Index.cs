@@ -14,6 +14,7 @@ namespace Welririx.MetaData
 		private static readonly ComponentMap map = new ComponentMap("METADATA.DBINDEX", "INDEXKEY")
 			.Text("Name", "NAME")
 			.Text("CommonID", "COMMONID")
+			.Text("Description", "DESCRIPTION")
 			.YesNo("IsUnique", "ISUNIQUE")
 			.Reference("Table", "TABLEKEY", "Welririx.MetaData.Table", Welririx.MetaData.Table.NoTableKey)
 			.Child("ColumnIndexLinks", "Welririx.MetaData.ColumnIndexLinkCollection", "Index");
@@ -25,6 +26,7 @@ namespace Welririx.MetaData
 		public int Key { get { return KeyValue; } set { KeyValue = value; } }
 		public string Name { get { return GetText("Name"); } set { SetValue("Name", value); } }
 		public string CommonID { get { return GetText("CommonID"); } set { SetValue("CommonID", value); } }
+		public string Description { get { return GetText("Description"); } set { SetValue("Description", value); } }
 		public ITable Table { get { return GetReference<ITable>("Table"); } set { SetReference("Table", value); } }
 		/// <summary>The index allows each combination of values once.</summary>
 		public bool IsUnique { get { return GetBool("IsUnique"); } set { SetBool("IsUnique", value); } }
