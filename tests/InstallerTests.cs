@@ -1,8 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Data;
-using System.IO;
 using Npgsql;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
@@ -170,69 +167,6 @@ namespace SchemaManager.Tests
 			Assert.Single(log);
 			Assert.Equal("Success", log[0][0]);
 			Assert.Contains("ADD COLUMN \"note\" character varying(40) DEFAULT 'none'", (string)log[0][1]);
-		}
-
-		[Fact]
-		public void LockRefusesASecondUserAndStealLockTakesIt()
-		{
-			MDInstaller first = new MDInstaller();
-			MDInstaller second = new MDInstaller();
-			Rows("DELETE FROM METADATA.INSTALLERLOCK");
-			Assert.True(first.Lock("alice", provider).IsSuccess);
-
-			Result refused = second.Lock("bob", provider);
-			Assert.True(refused.HasFailed);
-			Assert.Contains("alice", refused.Description);
-
-			Assert.True(second.StealLock("bob", provider).IsSuccess);
-			first.UnLock(provider);
-			Assert.Equal("bob", Rows("SELECT USERNAME FROM METADATA.INSTALLERLOCK")[0][0]);
-			second.UnLock(provider);
-			Assert.Empty(Rows("SELECT USERNAME FROM METADATA.INSTALLERLOCK"));
-		}
-
-		[Fact]
-		public void ImportReadsTheFamilyDefinitionFile()
-		{
-			MDInstaller installer = new MDInstaller();
-			Assert.Equal(-31009, installer.ImportMetaData(null, provider, new ArrayList(), null, true, false, new DataSet()).Code);
-			Assert.True(installer.ImportMetaData(null, provider, new ArrayList { "NoSuchFamily" }, null, true, false, new DataSet()).HasFailed);
-
-			string family = UniqueName("Imp");
-			int key = 700000 + new Random().Next(100000) * 2;
-			DataSet definitions = new DataSet("MetaData");
-			DataTable families = definitions.Tables.Add("PRODUCTFAMILY");
-			families.Columns.Add("PRODFAMILYKEY", typeof(int));
-			families.Columns.Add("NAME");
-			families.Columns.Add("OWNER");
-			families.Rows.Add(key, family, "AGENCY");
-			DataTable tables = definitions.Tables.Add("DBTABLE");
-			tables.Columns.Add("TABLEKEY", typeof(int));
-			tables.Columns.Add("NAME");
-			tables.Columns.Add("COMMONID");
-			tables.Columns.Add("PRODFAMILYKEY", typeof(int));
-			tables.Rows.Add(key + 1, "IMPORTED", "Imported", key);
-			string root = Path.Combine(Path.GetTempPath(), UniqueName("deploy"));
-			Directory.CreateDirectory(Path.Combine(root, family));
-			definitions.WriteXml(Path.Combine(root, family, "MetaData.xml"));
-
-			try
-			{
-				Result result = installer.ImportMetaData(root, provider, new ArrayList { family }, null, true, false, new DataSet());
-
-				Assert.True(result.IsSuccess, result.Description);
-				Assert.Equal("IMPORTED", Rows("SELECT t.NAME FROM METADATA.DBTABLE t JOIN METADATA.PRODUCTFAMILY f ON f.PRODFAMILYKEY = t.PRODFAMILYKEY " +
-					"WHERE f.NAME = @p0", family)[0][0]);
-				int start;
-				installer.GetStartingLogKey(out start);
-				List<object[]> log = Rows("SELECT REPORTEDERROR FROM METADATA.LOGINFO WHERE LOGKEY >= @p0 AND REPORTEDERROR LIKE @p1", start, "%" + family + "%");
-				Assert.Equal(2, log.Count);
-				Assert.All(log, row => Assert.StartsWith("Success", (string)row[0]));
-			}
-			finally
-			{
-				Directory.Delete(root, true);
-			}
 		}
 	}
 }

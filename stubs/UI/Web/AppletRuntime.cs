@@ -51,8 +51,6 @@ namespace Welririx.UI.Web
 		public readonly Hashtable ControlValues = new Hashtable();
 		/// <summary>Page applets: the text each bound control showed when the page was last rendered, by UniqueID.</summary>
 		public readonly Hashtable RenderedValues = new Hashtable();
-		public string QuestionText;
-		public string QuestionCallback;
 	}
 
 	/// <summary>
