@@ -1,4 +1,4 @@
-// Stand-in for the Welririx framework (its assemblies are not in the repository): one database transaction per user,
+// Stand-in for the Welririx framework (its assemblies are not in the repository): one database transaction per user in a request,
 // shared by all that user's components between BeginTransaction and CommitTransaction / RollBackTransaction.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using Welririx.Core.Data;
 namespace Welririx.Core.Business
 {
 	/// <summary>
-	/// The open transactions, one per user name. Begin calls nest: the transaction commits when the outermost
+	/// The open transactions, one per user name within a request. Begin calls nest: the transaction commits when the outermost
 	/// CommitTransaction comes; a rollback at any depth rolls back everything and ends it.
 	/// Outside a transaction each statement runs on a connection of its own and commits at once.
 	/// </summary>
@@ -25,7 +25,16 @@ namespace Welririx.Core.Business
 		#endregion
 
 		#region Fields
-		private static readonly Dictionary<string, UserTransaction> open = new Dictionary<string, UserTransaction>();
+		/// <summary>The transactions of the requests running on this thread: each request works on a thread of its own.</summary>
+		[ThreadStatic]
+		private static Dictionary<string, UserTransaction> open;
+		#endregion
+
+		#region Properties
+		private static Dictionary<string, UserTransaction> Open
+		{
+			get { return open ?? (open = new Dictionary<string, UserTransaction>()); }
+		}
 		#endregion
 
 		#region Methods
@@ -35,23 +44,20 @@ namespace Welririx.Core.Business
 		public static Result Begin(IAccessUser user)
 		{
 			Result result = Result.Success;
-			lock (open)
+			UserTransaction current;
+			if (Open.TryGetValue(NameOf(user), out current))
 			{
-				UserTransaction current;
-				if (open.TryGetValue(NameOf(user), out current))
-				{
-					current.Depth++;
-					return result;
-				}
-				try
-				{
-					NpgsqlConnection connection = ProviderOf(user).OpenConnection();
-					open[NameOf(user)] = new UserTransaction { Connection = connection, Transaction = connection.BeginTransaction(), Depth = 1 };
-				}
-				catch (Exception exception)
-				{
-					result += Error(exception);
-				}
+				current.Depth++;
+				return result;
+			}
+			try
+			{
+				NpgsqlConnection connection = ProviderOf(user).OpenConnection();
+				Open[NameOf(user)] = new UserTransaction { Connection = connection, Transaction = connection.BeginTransaction(), Depth = 1 };
+			}
+			catch (Exception exception)
+			{
+				result += Error(exception);
 			}
 			return result;
 		}
@@ -62,24 +68,21 @@ namespace Welririx.Core.Business
 		public static Result Commit(IAccessUser user)
 		{
 			Result result = Result.Success;
-			lock (open)
+			UserTransaction current;
+			if (!Open.TryGetValue(NameOf(user), out current) || --current.Depth > 0)
+				return result;
+			Open.Remove(NameOf(user));
+			try
 			{
-				UserTransaction current;
-				if (!open.TryGetValue(NameOf(user), out current) || --current.Depth > 0)
-					return result;
-				open.Remove(NameOf(user));
-				try
-				{
-					current.Transaction.Commit();
-				}
-				catch (Exception exception)
-				{
-					result += Error(exception);
-				}
-				finally
-				{
-					current.Connection.Dispose();
-				}
+				current.Transaction.Commit();
+			}
+			catch (Exception exception)
+			{
+				result += Error(exception);
+			}
+			finally
+			{
+				current.Connection.Dispose();
 			}
 			return result;
 		}
@@ -90,24 +93,21 @@ namespace Welririx.Core.Business
 		public static Result RollBack(IAccessUser user)
 		{
 			Result result = Result.Success;
-			lock (open)
+			UserTransaction current;
+			if (!Open.TryGetValue(NameOf(user), out current))
+				return result;
+			Open.Remove(NameOf(user));
+			try
 			{
-				UserTransaction current;
-				if (!open.TryGetValue(NameOf(user), out current))
-					return result;
-				open.Remove(NameOf(user));
-				try
-				{
-					current.Transaction.Rollback();
-				}
-				catch (Exception exception)
-				{
-					result += Error(exception);
-				}
-				finally
-				{
-					current.Connection.Dispose();
-				}
+				current.Transaction.Rollback();
+			}
+			catch (Exception exception)
+			{
+				result += Error(exception);
+			}
+			finally
+			{
+				current.Connection.Dispose();
 			}
 			return result;
 		}
@@ -117,8 +117,7 @@ namespace Welririx.Core.Business
 		/// </summary>
 		public static bool IsOpen(IAccessUser user)
 		{
-			lock (open)
-				return open.ContainsKey(NameOf(user));
+			return Open.ContainsKey(NameOf(user));
 		}
 
 		/// <summary>
@@ -127,12 +126,10 @@ namespace Welririx.Core.Business
 		public static T Run<T>(IAccessUser user, Func<NpgsqlConnection, NpgsqlTransaction, T> work)
 		{
 			UserTransaction current;
-			lock (open)
-				open.TryGetValue(NameOf(user), out current);
+			Open.TryGetValue(NameOf(user), out current);
 			if (current != null)
 			{
-				lock (current)
-					return work(current.Connection, current.Transaction);
+				return work(current.Connection, current.Transaction);
 			}
 			using (NpgsqlConnection connection = ProviderOf(user).OpenConnection())
 				return work(connection, null);
