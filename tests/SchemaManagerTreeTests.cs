@@ -10,11 +10,12 @@ namespace Welririx.MetaData.Tests
 	{
 		private const string MetaDataAppletMoniker = "Welririx.MetaData.MetaDataApplet";
 
+		/// <summary>Expands a node as the browser does: the expanded nodes go with the post, one a line (CR LF).</summary>
 		private static string Expand(SchemaManagerClient client, string nodeID)
 		{
 			return client.Post("PopulateNodeChildren", nodeID, new System.Collections.Generic.Dictionary<string, string>
 			{
-				{ "MetaDataTree$op", "expand" }, { "MetaDataTree$act", nodeID }
+				{ "MetaDataTree$op", "expand" }, { "MetaDataTree$act", nodeID }, { "MetaDataTree$exp", client.Field("MetaDataTree$exp") + "\r\n" + nodeID }
 			});
 		}
 
@@ -36,6 +37,7 @@ namespace Welririx.MetaData.Tests
 				Assert.Matches(">Works</a>", page);
 
 				page = Expand(client, "Family_2");
+				Assert.Matches("data-node=\"WelririxProductFamilies\"><a[^>]*>\\[-\\]", page);
 				Assert.Contains("data-node=\"Family_90\"", page);
 				Assert.Matches(">Assets</a>", page);
 				Assert.Contains("data-node=\"Table_10\"", page);

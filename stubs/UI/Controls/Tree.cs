@@ -234,7 +234,7 @@ namespace Welririx.UI.Web.Controls
 			string expanded = form[UniqueID + "$exp"];
 			if (expanded != null)
 			{
-				List<string> open = new List<string>(expanded.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
+				List<string> open = new List<string>(expanded.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
 				SetExpanded(roots, open);
 			}
 			if (act.Length > 0 && op != "expand")
@@ -470,7 +470,8 @@ namespace Welririx.UI.Web.Controls
 				writer.Write("<input type=\"checkbox\" name=\"" + ControlSupport.Attr(UniqueID) + "$chk\" value=\"" + ControlSupport.Attr(node.ID) + "\""
 					+ (checkedIds.Contains(node.ID) ? " checked=\"checked\"" : "") + (enabled ? "" : " disabled=\"disabled\"") + " /> ");
 			}
-			if (!string.IsNullOrEmpty(node.IconUrl) && !string.Equals(node.IconUrl, "none", StringComparison.OrdinalIgnoreCase))
+			// A file is shown; a built-in icon name ("folder", "page", "none") has no picture here.
+			if (!string.IsNullOrEmpty(node.IconUrl) && node.IconUrl.Contains("."))
 			{
 				writer.Write("<img src=\"" + ControlSupport.Attr(node.IconUrl) + "\" alt=\"\" width=\"16\" height=\"16\" /> ");
 			}
