@@ -109,12 +109,6 @@ namespace Welririx.Core.Business
 			return value == null ? (short)0 : Convert.ToInt16(value);
 		}
 
-		protected double GetNumber(string property)
-		{
-			object value = GetValue(property);
-			return value == null ? 0 : Convert.ToDouble(value);
-		}
-
 		protected bool GetBool(string property)
 		{
 			return GetText(property) == "Y";

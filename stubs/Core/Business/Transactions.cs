@@ -113,14 +113,6 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>
-		/// True while the user has a transaction open.
-		/// </summary>
-		public static bool IsOpen(IAccessUser user)
-		{
-			return Open.ContainsKey(NameOf(user));
-		}
-
-		/// <summary>
 		/// Runs work on the user's open transaction, or else on a connection of its own (committing at once).
 		/// </summary>
 		public static T Run<T>(IAccessUser user, Func<NpgsqlConnection, NpgsqlTransaction, T> work)

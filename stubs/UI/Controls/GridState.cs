@@ -329,11 +329,6 @@ namespace Welririx.UI.Web.Controls
 			return rows.Find(r => r.RowID == rowID);
 		}
 
-		internal GridRow FindRowByKey(string keyText)
-		{
-			return rows.Find(r => r.KeyText == keyText);
-		}
-
 		/// <summary>The ID of the column bound to a property path, or null.</summary>
 		internal string ColumnIDFor(string boundProperty)
 		{
