@@ -64,6 +64,9 @@ namespace Welririx.MetaData.Tests
 			using (SchemaManagerClient client = OpenFilters())
 			{
 				string tick = Regex.Match(client.Body, "name=\"([^\"]*FiltersGrid\\$sel)\"").Groups[1].Value;
+				// The Edit Filter button opens the ticked filter.
+				Assert.Contains("value=\"" + gone + "\"", client.Post("OnEditFilter", "", new Dictionary<string, string> { { tick, goneKey.ToString() } }));
+				client.Post("OnCancelClicked");
 				Assert.Contains(">" + gone + "<", client.Post("OnDeleteFilter", "", new Dictionary<string, string> { { tick, null } }));
 				string page = client.Post("OnDeleteFilter", "", new Dictionary<string, string> { { tick, goneKey.ToString() } });
 				Assert.DoesNotContain(">" + gone + "<", page);

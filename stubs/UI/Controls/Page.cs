@@ -566,6 +566,23 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
+		/// The key of the one row ticked in a single-row grid of the page; null when there is none.
+		/// </summary>
+		private object SingleSelectedKey()
+		{
+			foreach (Grid grid in AllControls(this).OfType<Grid>())
+			{
+				Hashtable selected = grid.State.GetSelectedList();
+				if (string.Equals(grid.GridSelectMode, "SingleRow", StringComparison.OrdinalIgnoreCase) && selected.Count == 1)
+				{
+					foreach (object key in selected.Keys)
+						return key;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// Runs the posted rule on the applet it is meant for (the named applet, else the owner of the posting control),
 		/// falling back to the page's other applets when that one has no such method.
 		/// </summary>
@@ -586,8 +603,10 @@ namespace Welririx.UI.Web.Controls
 			// A grid row's key posts as text; a whole number goes on as an int, as the rules cast it ((int)key).
 			int number;
 			object posted = int.TryParse(argument, out number) ? (object)number : argument;
+			// A rule posted without an argument (an "Edit" button) takes the row ticked in a single-row grid, if any.
+			object selectedKey = string.IsNullOrEmpty(argument) ? SingleSelectedKey() : null;
 			object[][] shapes = string.IsNullOrEmpty(argument)
-				? new[] { new object[0], new object[] { null }, new object[] { null, false } }
+				? new[] { new object[0], new object[] { selectedKey }, new object[] { selectedKey, false } }
 				: new[] { new object[] { posted }, new object[0], new object[] { posted, false } };
 			foreach (VisualApplet target in targets.Distinct())
 			{
