@@ -194,6 +194,7 @@ namespace Welririx.MetaData.Tests
 				page = client.Post("AddData", "", F("NameEditBox", "pk_orders", "CommonIDEditBox", "ORDERSUNIQUE"));
 				Assert.Contains("The name of a primary key constraint must start with &quot;PK_&quot;", page);
 				Assert.Contains("Duplicate commonid exists.", page);
+				Assert.Contains("Duplicate set of constraints existed.", page);
 				Assert.Contains("Duplicate name exists.", client.Post("AddData", "", F("NameEditBox", "U_ORDERS")));
 			}
 		}
