@@ -560,9 +560,9 @@ namespace Welririx.MetaData
 					isValid = false;
 				}
 		
-				// Validate that the length in at least 1 character (for string and integer only)
+				// Validate that the length in at least 1 character (for string only)
 				SqlDatabaseType sqlType = domainColumn.SqlType;
-				if( (sqlType == SqlDatabaseType.String || sqlType == SqlDatabaseType.Integer) && domainColumn.Length <= 0 ) 
+				if( sqlType == SqlDatabaseType.String && domainColumn.Length <= 0 ) 
 				{
 					SetValidationMessage(LengthEditBoxID, ZeroLengthValidationMessage);
 					isValid = false;

@@ -156,6 +156,19 @@ namespace Welririx.MetaData.Tests
 		}
 
 		[Fact]
+		public void AnIntegerDomainIsAddedWithoutALength()
+		{
+			string name = Unique("DI").ToUpperInvariant();
+			using (SchemaManagerClient client = Open("Domains"))
+			{
+				client.Post("OnNewDomain");
+				client.Post("OnSqlTypeSelected", "", Set("SqlTypeDropDownBox", "Integer", "NameEditBox", name, "CommonIDEditBox", "DomInt"));
+				Assert.Contains("<td>" + name + "</td><td>DomInt</td>", client.Post("SaveData"));
+			}
+			Assert.Equal("I", SchemaManagerClient.Query("SELECT SQLTYPE FROM METADATA.DBCOLUMN WHERE NAME = @p0 AND TABLEKEY = 1", name));
+		}
+
+		[Fact]
 		public void TheEnumerationTreeShowsCollectionsWithTheirValuesAndDeletesThem()
 		{
 			string name = Unique("Grp");
