@@ -103,6 +103,8 @@ namespace Welririx.MetaData.Tests
 			using (SchemaManagerClient client = OpenColumns(table))
 			{
 				client.Post("OnNewColumn");
+				client.Post("OnDomainSelected", "", Set("DomainDropDownBox", "2"));
+				client.Post("OnDomainSelected", "", Set("DomainDropDownBox", "-1"));
 				string page = client.Post("SaveData", "", Set("NameEditBox", "qty", "CommonIDEditBox", "Qty", "LengthEditBox", "12"));
 				Assert.Contains("<td>QTY</td><td>Qty</td>", page);
 				object key = SchemaManagerClient.Query("SELECT COLUMNKEY FROM METADATA.DBCOLUMN WHERE TABLEKEY = @p0 AND NAME = 'QTY'", table);
@@ -148,6 +150,23 @@ namespace Welririx.MetaData.Tests
 				client.Post("SaveData");
 			}
 			Assert.Equal(0L, SchemaManagerClient.Query("SELECT COUNT(*) FROM METADATA.DBCHECKCONSTRAINT WHERE COLUMNKEY = @p0", column));
+		}
+
+		[Fact]
+		public void ACheckConstraintWithoutACollectionLetsAColumnWithoutNullsBeSaved()
+		{
+			int table = NewTable("StandardTable");
+			int column = (int)SchemaManagerClient.Query("INSERT INTO METADATA.DBCOLUMN (COLUMNKEY, NAME, COMMONID, SQLTYPE, LENGTH, DEFAULTVALUE, ISNULLABLE, DOMAINKEY, TABLEKEY) "
+				+ "VALUES (nextval('METADATA.KEYSEQ'), 'KIND', 'Kind', 'S', 20, 'NONE', 'N', 1, @p0) RETURNING COLUMNKEY", table);
+			string name = "CK_" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+			using (SchemaManagerClient client = OpenColumns(table))
+			{
+				client.Post("OnEditColumn", column.ToString());
+				client.Post("OnNewCheckConstraint");
+				client.Post("SaveData", "", Set("NameEditBox", name, "CommonIDEditBox", "CkKind", "StatementEditBox", "KIND <> ''"));
+				Assert.DoesNotContain("A default value is required", client.Post("SaveData"));
+			}
+			Assert.Equal("KIND <> ''", SchemaManagerClient.Query("SELECT CHECKSTATEMENT FROM METADATA.DBCHECKCONSTRAINT WHERE COLUMNKEY = @p0 AND NAME = @p1", column, name));
 		}
 
 		[Fact]
