@@ -147,7 +147,7 @@ namespace Welririx.MetaData.Tests
 			using (SchemaManagerClient client = OpenFamily(parentKey, key))
 			{
 				Assert.Equal(child, client.Field("ProductFamilyName"));
-				client.Post("OnSave", "", new Dictionary<string, string> { { "ProductFamilyName", child + "X" }, { "ProductFamilyOwner", "ACME" } });
+				Assert.Contains(">" + child + "X</a>", client.Post("OnSave", "", new Dictionary<string, string> { { "ProductFamilyName", child + "X" }, { "ProductFamilyOwner", "ACME" } }));
 			}
 			Assert.Equal(parent + "." + child + "X ACME", SchemaManagerClient.Query("SELECT NAME || ' ' || OWNER FROM METADATA.PRODUCTFAMILY WHERE PRODFAMILYKEY = @p0", key));
 		}

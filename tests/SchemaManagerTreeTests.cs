@@ -45,5 +45,29 @@ namespace Welririx.MetaData.Tests
 				Assert.DoesNotContain("data-node=\"Table_20\"", page);
 			}
 		}
+
+		[Fact]
+		public void ATableAddedUnderAFamilyNotYetOpenedComesWithTheFamilysOtherChildrenWhenItOpens()
+		{
+			string name = "TREE" + System.Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+			using (SchemaManagerClient client = new SchemaManagerClient())
+			{
+				client.Start(MetaDataAppletMoniker);
+				Expand(client, "WelririxProductFamilies");
+				client.Post("OnSelectionChanged", "Family_2", new System.Collections.Generic.Dictionary<string, string>
+				{
+					{ "MetaDataTree$op", "select" }, { "MetaDataTree$act", "Family_2" }, { "MetaDataTree$selnode", "Family_2" }
+				});
+				client.Post("OnAddTable");
+				client.Post("SaveData", "", new System.Collections.Generic.Dictionary<string, string>
+				{
+					{ "NameEditBox", name }, { "CommonIDEditBox", "T" + name }, { "TypeDropDownBox", "CodeTable" }
+				});
+				Assert.Matches("data-node=\"Family_2\"><a[^>]*class=\"wx-expand\"", client.Body);
+				string page = Expand(client, "Family_2");
+				Assert.Contains("data-node=\"Table_10\"", page);
+				Assert.Single(Regex.Matches(page, ">" + name + "</a>"));
+			}
+		}
 	}
 }

@@ -106,7 +106,7 @@ namespace Welririx.UI.Web.Controls
 			return result;
 		}
 
-		/// <summary>Adds a node under another.</summary>
+		/// <summary>Adds a node under another; a parent whose children were never loaded stays so (opening it loads them all).</summary>
 		internal Result AddNode(string parentId, TreeNodeWeb node)
 		{
 			Result result = Result.Success;
@@ -118,7 +118,6 @@ namespace Welririx.UI.Web.Controls
 			}
 			node.Arrive();
 			parent.Children.Add(node);
-			parent.Loaded = true;
 			return result;
 		}
 
@@ -133,6 +132,15 @@ namespace Welririx.UI.Web.Controls
 				return result;
 			}
 			node.Arrive();
+			// A node that comes without children keeps those of the node it replaces.
+			if (node.Children.Count == 0 && node.ID == old.ID && old.Loaded)
+			{
+				foreach (TreeNodeWeb child in old.Children)
+				{
+					node.Children.Add(child);
+				}
+				node.Loaded = true;
+			}
 			node.Expanded = node.Expanded || old.Expanded;
 			TreeNodeWebCollection siblings = old.Parent == null ? roots : old.Parent.Children;
 			siblings.Replace(siblings.IndexOf(old), node);
