@@ -13,7 +13,7 @@
 				<cc1:EditBox id="ConstraintEditBox" runat="server" Caption="Constraint" Read_only="True" BoundProperty="ColumnConstraintLink.Constraint.Name"></cc1:EditBox>
 				<cc1:EditBox id="TableEditBox" runat="server" Caption="Table" Read_only="True" BoundProperty="ColumnConstraintLink.Constraint.Table.Name"></cc1:EditBox>
 				<cc1:EditBox id="ColumnOrderEditBox" runat="server" Caption="Column Order" Required="True" BoundProperty="ColumnConstraintLink.ColumnOrder"></cc1:EditBox>
-				<cc1:EditBox id="ColumnEditBox" runat="server" Caption="Column" Read_only="True" ShowPopupWhenDisabled="True" HasPopupButton="True" PopupRuleId="OnColumnPopup" BoundProperty="DisplayColumn.Name"></cc1:EditBox>
+				<cc1:EditBox id="ColumnEditBox" runat="server" Caption="Column" Required="True" Read_only="True" ShowPopupWhenDisabled="True" HasPopupButton="True" PopupRuleId="OnColumnPopup" BoundProperty="DisplayColumn.Name"></cc1:EditBox>
 				<cc1:EditBox id="ReferencedTableEditBox" runat="server" Caption="Referenced Table" HasPopupButton="True" PopupRuleId="OnReferencedTablePopup" ChangeRuleId="OnReferencedTableChanged"></cc1:EditBox>
 				<cc1:EditBox id="ReferencedColumnEditBox" runat="server" Caption="Referenced Column" Enabled="False" HasPopupButton="True" PopupRuleId="OnReferencedColumnPopup" BoundProperty="DisplayReferencedColumn.Name"></cc1:EditBox>
 			</cc1:GroupBox>

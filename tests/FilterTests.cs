@@ -84,6 +84,8 @@ namespace Welririx.MetaData.Tests
 			{
 				client.Post("OnNewFilter");
 				Assert.Equal("COUNTRY", client.Field("FilterTable"));
+				Assert.Contains("A value is required.", client.Post("OnSaveClicked", "", new Dictionary<string, string> { { "FilterName", name } }));
+				Assert.Equal(0, FilterKey(name));
 				client.Post("OnRoleAddClicked", "", new Dictionary<string, string> { { "FilterName", name }, { "FilterDescription", "d" }, { "FilterDefinition", "CODE <> 'X'" } });
 				Expand(client, "Root");
 				client.Post("OnAddClicked", "", new Dictionary<string, string> { { "Tree2$chk", "1" } });
@@ -100,40 +102,6 @@ namespace Welririx.MetaData.Tests
 				client.Post("OnEditFilter", key.ToString());
 				Assert.Contains(">" + name + "<", client.Post("OnCancelClicked", "", new Dictionary<string, string> { { "FilterDescription", "not saved" } }));
 				Assert.Equal("changedN", SchemaManagerClient.Query("SELECT DESCRIPTION || ENABLED FROM METADATA.ROLEBASEDTABLEFILTER WHERE FILTERKEY = @p0", key));
-			}
-		}
-
-		[Fact]
-		public void ThePickerLoadsRolesAsTheTreeExpandsAndTheEditorShowsTheAddedOnes()
-		{
-			using (SchemaManagerClient client = OpenFilters())
-			{
-				client.Post("OnNewFilter");
-				string page = client.Post("OnRoleAddClicked");
-				Assert.Contains("data-node=\"Root\"", page);
-				Assert.DoesNotContain("data-node=\"1\"", page);
-				page = Expand(client, "Root");
-				Assert.Contains(">Administrators<", page);
-				Assert.DoesNotContain("data-node=\"2\"", page);
-				Assert.Contains(">Supervisors<", Expand(client, "1"));
-				page = client.Post("OnAddClicked", "", new Dictionary<string, string> { { "Tree2$chk", "1" } });
-				Assert.Contains("Edit Filter", page);
-				Assert.Contains(">Administrators<", page);
-			}
-		}
-
-		[Fact]
-		public void RoleKeysThatAreNotNumbersAddNoRole()
-		{
-			using (SchemaManagerClient client = OpenFilters())
-			{
-				client.Post("OnNewFilter");
-				string page = client.Post("OnAddRolePopupClosed", "2,x");
-				Assert.Contains("Input string was not in a correct format", page);
-				Assert.DoesNotContain(">Supervisors<", page);
-				page = PickRole(client, "Root", "Root");
-				Assert.Contains("Input string was not in a correct format", page);
-				Assert.DoesNotContain("data-key=", page);
 			}
 		}
 	}

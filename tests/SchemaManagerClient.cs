@@ -137,7 +137,7 @@ namespace Welririx.MetaData.Tests
 		private static Dictionary<string, string> Fields(string body)
 		{
 			Dictionary<string, string> fields = new Dictionary<string, string>();
-			foreach (Match input in Regex.Matches(body, "<input([^>]*)>"))
+			foreach (Match input in Regex.Matches(body, "<input((?:[^>\"]|\"[^\"]*\")*)>"))
 			{
 				string attributes = input.Groups[1].Value;
 				string name = Attribute(attributes, "name");

@@ -559,7 +559,8 @@ namespace Welririx.UI.Web.Controls
 					Guard(applet, () =>
 					{
 						bool found;
-						return AppletRuntime.Invoke(applet, call.Method, new object[] { call.Args }, out found);
+						Result result = AppletRuntime.Invoke(applet, call.Method, new object[] { call.Args }, out found);
+						return found ? result : new Result(-1, ResultSeverity.Error, "The applet " + applet.record.Moniker + " has no callback \"" + call.Method + "\".");
 					});
 				}
 			}
@@ -605,6 +606,10 @@ namespace Welririx.UI.Web.Controls
 			object posted = int.TryParse(argument, out number) ? (object)number : argument;
 			// A rule posted without an argument (an "Edit" button) takes the row ticked in a single-row grid, if any.
 			object selectedKey = string.IsNullOrEmpty(argument) ? SingleSelectedKey() : null;
+			// A command that saves or confirms runs only with its applet's required boxes filled.
+			VisualApplet commandApplet = CommandApplet(rule);
+			if (commandApplet != null && !commandApplet.CheckRequiredControls())
+				return;
 			object[][] shapes = string.IsNullOrEmpty(argument)
 				? new[] { new object[0], new object[] { selectedKey }, new object[] { selectedKey, false } }
 				: new[] { new object[] { posted }, new object[0], new object[] { posted, false } };
@@ -619,6 +624,28 @@ namespace Welririx.UI.Web.Controls
 				}
 			}
 			AddMessage("No applet on this page has the rule \"" + rule + "\".");
+		}
+
+		/// <summary>
+		/// The applet of the button or navigation item that posts the rule, unless it is a Cancel or Close; null when no
+		/// command posts it (pickers, grids, trees, changes).
+		/// </summary>
+		private VisualApplet CommandApplet(string rule)
+		{
+			foreach (Control control in AllControls(this))
+			{
+				Button button = control as Button;
+				NavigationBar bar = control as NavigationBar;
+				List<NavigationItem> items = bar == null ? new List<NavigationItem>() : bar.Items.OfType<NavigationItem>().ToList();
+				if (button != null)
+					items.Add(new NavigationItem { ClickRuleId = button.ClickRuleId, PredefinedType = button.PredefinedType, Text = button.Text });
+				foreach (NavigationItem item in items)
+				{
+					if (Button.EffectiveRule(item.ClickRuleId, item.PredefinedType, item.Text) == rule)
+						return Button.EffectiveRule("", item.PredefinedType, item.Text) == "DefaultCancelRule" ? null : OwnerOf(control);
+				}
+			}
+			return null;
 		}
 
 		private Control SourceControl(string elementID)
@@ -753,7 +780,9 @@ namespace Welririx.UI.Web.Controls
 				"  f.elements['" + AppletField + "'].value = applet || '';\n" +
 				"  f.submit();\n" +
 				"  return false;\n" +
-				"}\n", true);
+				"}\n" +
+				"var PageMethods = { SetFirstFocus: function (id) { var e = document.getElementById(id); if (e) e.focus(); } };\n" +
+				"window.addEventListener('load', function () { if (typeof Page_Load == 'function') Page_Load(); });\n", true);
 			ClientScript.RegisterClientScriptBlock(typeof(Page), "WelririxArea", AreaHtml(title), false);
 		}
 

@@ -381,6 +381,15 @@ namespace Welririx.UI.Web
 		/// </summary>
 		protected bool ValidatePageControls()
 		{
+			return CheckRequiredControls();
+		}
+
+		/// <summary>
+		/// Puts a message on each empty visible required box of this applet's part of the page (a disabled box counts
+		/// when a picker fills it); false when any control has a validation message.
+		/// </summary>
+		internal bool CheckRequiredControls()
+		{
 			if (page == null)
 				return true;
 			foreach (IStatefulControl control in page.StatefulControls(Container))
@@ -389,7 +398,7 @@ namespace Welririx.UI.Web
 				if (!webControl.Visible || page.OwnerOf(webControl) != this)
 					continue;
 				System.Web.UI.WebControls.WebControl web = webControl as System.Web.UI.WebControls.WebControl;
-				if (web != null && !web.Enabled)
+				if (web != null && !web.Enabled && !(web is EditBox && ((EditBox)web).HasPopupButton))
 					continue;
 				System.Reflection.PropertyInfo required = webControl.GetType().GetProperty("Required");
 				if (required != null && required.PropertyType == typeof(bool) && (bool)required.GetValue(webControl, null)
