@@ -9,6 +9,7 @@
 	<cc1:CheckBox id="IncludeWarningEntriesCheckBox" runat="server" Text="Include warning entries" CheckedRuleId="OnWarningEntriesSelected" UncheckedRuleId="OnWarningEntriesDeselected"></cc1:CheckBox>
 	<cc1:CheckBox id="RecentEntriesCheckBox" runat="server" Text="Recent entries only" CheckedRuleId="OnRecentEntriesSelected" UncheckedRuleId="OnRecentEntriesDeselected"></cc1:CheckBox>
 	<cc1:Button id="SearchButton" runat="server" Text="Search" ClickRuleId="PerformSearch"></cc1:Button>
+	<cc1:Button id="CloseButton" runat="server" PredefinedType="Close"></cc1:Button>
 </cc1:GroupBox>
 <cc1:Grid id="LogGrid" runat="server" PrimaryKey="Key">
 	<cc1:GridColumn id="Key" runat="server" HeaderText="Key" BoundProperty="LogInfo.Key" PrimaryKey="True"></cc1:GridColumn>

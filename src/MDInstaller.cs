@@ -43,6 +43,7 @@ namespace Welririx.MetaData
 
 		private const string TableClass = "Welririx.MetaData.Table";
 		private const string ProductFamilyClass = "Welririx.MetaData.ProductFamily";
+		private const string ColumnConstraintLinkCollectionClass = "Welririx.MetaData.ColumnConstraintLinkCollection";
 		/// <summary>The key of the row meaning "no domain" / "no column".</summary>
 		private const int NullKey = 1;
 		#endregion
@@ -268,6 +269,10 @@ namespace Welririx.MetaData
 					}
 					foreach (ITable table in done)
 						result += Synchronise(connection, provider, table, true);
+					// A forced re-creation drops (CASCADE) the foreign keys of the tables that refer to it: they are made again.
+					if (force)
+						foreach (ITable table in ReferencingTables(connection, done))
+							result += Synchronise(connection, provider, table, true);
 				}
 			}
 			catch (NpgsqlException exception)
@@ -275,6 +280,28 @@ namespace Welririx.MetaData
 				result += Fail(provider, exception.Message, "");
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// The tables of the database, other than these, that have foreign keys to these tables.
+		/// </summary>
+		private static List<ITable> ReferencingTables(NpgsqlConnection connection, List<ITable> tables)
+		{
+			List<ITable> referencing = new List<ITable>();
+			foreach (ITable table in tables)
+			{
+				IColumnConstraintLinkCollection links = (IColumnConstraintLinkCollection)ServerApplication.NewComponent(
+					ColumnConstraintLinkCollectionClass, null, AccessUser.Current);
+				links.LoadReferencingLinks(table.Key);
+				foreach (IColumnConstraintLink link in links)
+				{
+					ITable other = link.Column.Table;
+					if (!tables.Concat(referencing).Any(known => known.Key == other.Key)
+						&& Query(connection, "SELECT to_regclass(@p0)::text", QualifiedName(other))[0][0] != null)
+						referencing.Add(other);
+				}
+			}
+			return referencing;
 		}
 
 		/// <summary>
@@ -456,12 +483,9 @@ namespace Welririx.MetaData
 			string name = QualifiedName(table);
 			foreach (IConstraint constraint in table.Constraints)
 			{
-				string type = constraint.Type.ToString();
-				if (type.StartsWith("Foreign"))
+				if (constraint.Type == ConstraintType.ForeignKey)
 					continue;
-				bool primary = type.StartsWith("Primary");
-				if (!primary && !type.StartsWith("Unique"))
-					continue;
+				bool primary = constraint.Type == ConstraintType.PrimaryKey;
 				List<string> columns = ConstraintColumns(constraint, false);
 				wanted.Add(new DbObject
 				{
@@ -517,7 +541,7 @@ namespace Welririx.MetaData
 			List<DbObject> wanted = new List<DbObject>();
 			foreach (IConstraint constraint in table.Constraints)
 			{
-				if (!constraint.Type.ToString().StartsWith("Foreign"))
+				if (constraint.Type != ConstraintType.ForeignKey)
 					continue;
 				List<IColumnConstraintLink> links = constraint.ColumnConstraintLinks.Cast<IColumnConstraintLink>().OrderBy(link => link.ColumnOrder).ToList();
 				if (links.Count == 0)
@@ -549,7 +573,7 @@ namespace Welririx.MetaData
 		private static IColumn EffectiveColumn(IColumn column)
 		{
 			IColumn domain = column.Domain;
-			if (domain != null && domain.Key > NullKey && (column.SqlType.ToString() == "None" || string.IsNullOrEmpty(column.Name)))
+			if (domain != null && domain.Key > NullKey && (column.SqlType == SqlDatabaseType.None || string.IsNullOrEmpty(column.Name)))
 				return domain;
 			return column;
 		}
@@ -580,46 +604,32 @@ namespace Welririx.MetaData
 			int length = source.Length;
 			int precision = source.DataPrecision;
 			int scale = Math.Max(0, Math.Min(source.DataScale, precision));
-			switch (source.SqlType.ToString().ToLowerInvariant())
+			switch (source.SqlType)
 			{
-				case "string": case "varchar": case "lvarchar": case "xlvarchar": case "nvarchar":
+				case SqlDatabaseType.String: case SqlDatabaseType.VarChar: case SqlDatabaseType.LVarChar: case SqlDatabaseType.XLVarChar:
 					return length > 0 ? "character varying(" + length + ")" : "text";
-				case "char": case "nchar":
+				case SqlDatabaseType.Char:
 					return "character(" + Math.Max(length, 1) + ")";
-				case "text": case "clob": case "ntext": case "xml":
+				case SqlDatabaseType.Text: case SqlDatabaseType.Clob:
 					return "text";
-				case "blob": case "image": case "binary": case "varbinary":
+				case SqlDatabaseType.Blob:
 					return "bytea";
-				case "integer": case "int": case "serial":
+				case SqlDatabaseType.Integer: case SqlDatabaseType.Serial:
 					return "integer";
-				case "smallint": case "short": case "tinyint":
-					return "smallint";
-				case "bigint": case "long": case "bigserial":
-					return "bigint";
-				case "float": case "double":
-					return "double precision";
-				case "real": case "single":
-					return "real";
-				case "number": case "decimal": case "numeric":
+				case SqlDatabaseType.Number:
 					return precision > 0 ? "numeric(" + precision + "," + scale + ")" : "numeric";
-				case "money": case "currency":
-					return "numeric(19,4)";
-				case "date":
+				case SqlDatabaseType.Float: case SqlDatabaseType.Double:
+					return "double precision";
+				case SqlDatabaseType.Date:
 					return "date";
-				case "datetime": case "smalldatetime": case "timestamp":
+				case SqlDatabaseType.DateTime: case SqlDatabaseType.SmallDateTime:
 					return "timestamp without time zone";
-				case "time":
-					return "time without time zone";
-				case "bit": case "boolean": case "bool":
-					return "boolean";
-				case "guid": case "uniqueidentifier":
-					return "uuid";
 			}
 			return null;
 		}
 
 		/// <summary>
-		/// The DEFAULT expression of a column (null for none): a literal in quotes, a number or boolean as it is, the
+		/// The DEFAULT expression of a column (null for none): a literal in quotes, a number as it is, the
 		/// current date or time for the usual "now" spellings.
 		/// </summary>
 		private static string DefaultOf(IColumn column, string type)
@@ -633,11 +643,9 @@ namespace Welririx.MetaData
 			if (value.StartsWith("'"))
 				return value;
 			double number;
-			if ((type.StartsWith("numeric") || type == "integer" || type == "smallint" || type == "bigint" || type == "double precision" || type == "real")
+			if ((type.StartsWith("numeric") || type == "integer" || type == "double precision")
 				&& double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
 				return value;
-			if (type == "boolean")
-				return upper == "1" || upper == "Y" || upper == "TRUE" ? "true" : "false";
 			return "'" + value.Replace("'", "''") + "'";
 		}
 
@@ -647,7 +655,7 @@ namespace Welririx.MetaData
 		private static string IdentityColumn(ITable table)
 		{
 			foreach (IColumn column in table.Columns)
-				if (EffectiveColumn(column).SqlType.ToString().ToLowerInvariant() == "serial")
+				if (EffectiveColumn(column).SqlType == SqlDatabaseType.Serial)
 					return NameOf(column);
 			IConstraint key = PrimaryKeyOf(table);
 			if (key == null || key.IdentitySeed <= 0)
@@ -655,8 +663,7 @@ namespace Welririx.MetaData
 			List<IColumnConstraintLink> links = key.ColumnConstraintLinks.Cast<IColumnConstraintLink>().ToList();
 			if (links.Count != 1)
 				return null;
-			string type = TypeOf(links[0].Column);
-			return type == "integer" || type == "bigint" || type == "smallint" ? NameOf(links[0].Column) : null;
+			return TypeOf(links[0].Column) == "integer" ? NameOf(links[0].Column) : null;
 		}
 
 		private static string IdentityClause(ITable table)
@@ -669,7 +676,7 @@ namespace Welririx.MetaData
 
 		private static IConstraint PrimaryKeyOf(ITable table)
 		{
-			return table.Constraints.Cast<IConstraint>().FirstOrDefault(constraint => constraint.Type.ToString().StartsWith("Primary"));
+			return table.Constraints.Cast<IConstraint>().FirstOrDefault(constraint => constraint.Type == ConstraintType.PrimaryKey);
 		}
 
 		private static List<string> ConstraintColumns(IConstraint constraint, bool referenced)
@@ -749,8 +756,7 @@ namespace Welririx.MetaData
 		#region Import
 		/// <summary>
 		/// Imports the definitions of the named product families: every XML file of
-		/// "Deployment Files/ProductFamilies/&lt;family&gt;/" under the web root (the application domain's base folder), or
-		/// "&lt;arg&gt;/&lt;family&gt;/" when arg is a folder, is read as a
+		/// "Deployment Files/ProductFamilies/&lt;family&gt;/" under the web root (the application domain's base folder) is read as a
 		/// DataSet whose tables are METADATA tables; each row is added, or updated when its key is there already. One log
 		/// row per table and family. Returns code -31009 when no family is named.
 		/// </summary>
@@ -760,7 +766,7 @@ namespace Welririx.MetaData
 			Result result = Result.Success;
 			if (productFamilies == null || productFamilies.Count == 0)
 				return new Result(NoProductFamiliesCode, ResultSeverity.Error, "No product families have been selected.");
-			string root = arg as string ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DeploymentFolder);
+			string root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DeploymentFolder);
 			foreach (object family in productFamilies)
 			{
 				string folder = Path.Combine(root, family.ToString());

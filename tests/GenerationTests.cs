@@ -64,29 +64,76 @@ namespace Welririx.MetaData.Tests
 		}
 		#endregion
 
+		/// <summary>The log's Close returns to the tree with the node still chosen; Generate opens the options again.</summary>
+		private static string GenerateAgain(SchemaManagerClient client, string nodeID)
+		{
+			client.Post("DefaultCancelRule");
+			Assert.Equal(nodeID, client.Field("MetaDataTree$selnode"));
+			client.Post("OnGenerate");
+			return client.Post("OnGenerateTable");
+		}
+
 		[Fact]
-		public void GeneratingATableCreatesItOnceAndTheLogShowsTheRunFromItsFirstKey()
+		public void GeneratingATableCreatesItOnceThenAddsANewColumnAndTheLogShowsEachRunFromItsFirstKey()
 		{
 			string schema;
 			int family = NewFamily(out schema);
+			string table = "Table_" + (family + 1);
 			using (SchemaManagerClient client = new SchemaManagerClient())
 			{
-				string page = OpenGeneration(client, "Table_" + (family + 1));
+				string page = OpenGeneration(client, table);
 				Assert.Contains("Generation Options", page);
 				Assert.DoesNotContain("cbIgnoreLock", page);
 
 				page = client.Post("OnGenerateTable");
 				Assert.Contains("LogGrid", page);
+				Assert.Contains("value=\"Close\"", page);
 				Assert.DoesNotContain("CREATE TABLE", page);
 				Assert.Equal(true, SchemaManagerClient.Query("SELECT to_regclass(@p0) IS NOT NULL", schema + ".item"));
 				Assert.Contains("CREATE TABLE &quot;" + schema + "&quot;.&quot;item&quot;", SearchLog(client, schema, true, false));
+				page = client.Post("PerformSearch", "", new Dictionary<string, string> { { "AddedDateTimeSearchRange$from", "yesterday" } });
+				Assert.Contains("A date is required.", page);
+				Assert.DoesNotContain("operator does not exist", page);
 				object logged = SchemaManagerClient.Query("SELECT count(*) FROM METADATA.LOGINFO WHERE SQLSTATEMENT LIKE @p0", "%\"" + schema + "\"%");
 
-				client.Post("DefaultCancelRule");
-				client.Post("OnGenerateTable");
+				GenerateAgain(client, table);
 				Assert.DoesNotContain("data-key=", SearchLog(client, schema, true, true));
 				Assert.Contains("CREATE TABLE", SearchLog(client, schema, true, true, false));
 				Assert.Equal(logged, SchemaManagerClient.Query("SELECT count(*) FROM METADATA.LOGINFO WHERE SQLSTATEMENT LIKE @p0", "%\"" + schema + "\"%"));
+
+				SchemaManagerClient.Query("INSERT INTO METADATA.DBCOLUMN (COLUMNKEY, NAME, COMMONID, SQLTYPE, LENGTH, DEFAULTVALUE, DOMAINKEY, TABLEKEY) "
+					+ "VALUES (nextval('METADATA.KEYSEQ'), 'NOTE', 'Note', 'V', 40, 'none', 1, @p0)", family + 1);
+				GenerateAgain(client, table);
+				Assert.Contains("ADD COLUMN &quot;note&quot; character varying(40) DEFAULT &#39;none&#39;", SearchLog(client, schema, true, false));
+			}
+		}
+
+		[Fact]
+		public void ForcingATableThatOthersReferToCreatesTheirForeignKeysAgain()
+		{
+			string schema;
+			int k = NewFamily(out schema);
+			SchemaManagerClient.Query("SELECT setval('METADATA.KEYSEQ', nextval('METADATA.KEYSEQ') + 10);"
+				+ "INSERT INTO METADATA.DBCONSTRAINT (CONSTRAINTKEY, NAME, CONSTRAINTTYPE, DELETERULE, TABLEKEY) VALUES (@p0 + 3, 'PK_ITEM', 'PrimaryKey', 'NoAction', @p0 + 1);"
+				+ "INSERT INTO METADATA.DBCOLCONSTRAINTLINK (COLCONSTRAINTLINKKEY, COLUMNKEY, CONSTRAINTKEY, REFCOLUMNKEY, COLUMNORDER) VALUES (@p0 + 4, @p0 + 2, @p0 + 3, 1, 1);"
+				+ "INSERT INTO METADATA.DBTABLE (TABLEKEY, NAME, COMMONID, TABLETYPE, PRODFAMILYKEY) VALUES (@p0 + 5, 'LINE', 'Line', 'CodeTable', @p0), (@p0 + 6, 'PART', 'Part', 'CodeTable', @p0);"
+				+ "INSERT INTO METADATA.DBCOLUMN (COLUMNKEY, NAME, COMMONID, SQLTYPE, LENGTH, DOMAINKEY, TABLEKEY) VALUES (@p0 + 7, 'ITEM', 'Item', 'V', 10, 1, @p0 + 5), (@p0 + 8, 'ITEM', 'Item', 'V', 10, 1, @p0 + 6);"
+				+ "INSERT INTO METADATA.DBCONSTRAINT (CONSTRAINTKEY, NAME, CONSTRAINTTYPE, DELETERULE, TABLEKEY) VALUES (@p0 + 9, 'FK_LINE_ITEM', 'ForeignKey', 'NoAction', @p0 + 5), (@p0 + 10, 'FK_PART_ITEM', 'ForeignKey', 'NoAction', @p0 + 6);"
+				+ "INSERT INTO METADATA.DBCOLCONSTRAINTLINK (COLCONSTRAINTLINKKEY, COLUMNKEY, CONSTRAINTKEY, REFCOLUMNKEY, COLUMNORDER) VALUES (@p0 + 11, @p0 + 7, @p0 + 9, @p0 + 2, 1), (@p0 + 12, @p0 + 8, @p0 + 10, @p0 + 2, 1)", k);
+			string foreignKeys = "SELECT count(*) FROM pg_constraint c JOIN pg_namespace n ON n.oid = c.connamespace WHERE c.contype = 'f' AND n.nspname = @p0";
+			using (SchemaManagerClient client = new SchemaManagerClient())
+			{
+				OpenGeneration(client, "Family_" + k);
+				client.Post("OnGenerateTable");
+				Assert.Equal(2L, SchemaManagerClient.Query(foreignKeys, schema));
+
+				client.Post("DefaultCancelRule");
+				OpenGeneration(client, "Table_" + (k + 1));
+				client.Post("OnGenerateTable", "", new Dictionary<string, string> { { "cbForce", "on" } });
+				Assert.Equal(2L, SchemaManagerClient.Query(foreignKeys, schema));
+				string log = SearchLog(client, "FOREIGN KEY", true, false);
+				Assert.Contains("ADD CONSTRAINT &quot;fk_line_item&quot;", log);
+				Assert.Contains("ADD CONSTRAINT &quot;fk_part_item&quot;", log);
 			}
 		}
 
@@ -146,6 +193,8 @@ namespace Welririx.MetaData.Tests
 				Assert.Contains("LogGrid", page);
 				Assert.Contains("product family Inventory imported into METADATA.DBCOLUMN", SearchLog(client, "", true, false));
 				Assert.Equal("BINCODE", SchemaManagerClient.Query("SELECT NAME FROM METADATA.DBCOLUMN WHERE COLUMNKEY = 902"));
+				page = client.Post("DefaultCancelRule");
+				Assert.Contains("treeProductFamily", page);
 
 				page = client.Start(MetaDataAppletMoniker);
 				page = client.Post("PopulateNodeChildren", "WelririxProductFamilies", new Dictionary<string, string>

@@ -55,6 +55,7 @@ namespace Welririx.MetaData.Tests
 				Assert.Contains("data-node=\"Table_" + key + "\"", client.Body);
 				Assert.Equal("CodeTable Deployed", SchemaManagerClient.Query("SELECT TABLETYPE || ' ' || TABLESTATUS FROM METADATA.DBTABLE WHERE TABLEKEY = @p0", key));
 				Assert.Equal("ADDBY,ADDDTTM,CODE,DESCRIPT,EFFDATE,EXPDATE,MODBY,MODDTTM", Names("DBCOLUMN WHERE TABLEKEY = @p0", key));
+				Assert.Equal("V 10", SchemaManagerClient.Query("SELECT SQLTYPE || ' ' || LENGTH FROM METADATA.DBCOLUMN WHERE TABLEKEY = @p0 AND NAME = 'CODE'", key));
 				Assert.Equal("PK_" + name + "_CODE", Names("DBCONSTRAINT WHERE TABLEKEY = @p0", key));
 			}
 		}
@@ -87,8 +88,8 @@ namespace Welririx.MetaData.Tests
 				string commonID = Unique("Std") + "AbcDefGhiJ";
 				int key = AddTable(client, name, commonID, "StandardTable");
 				Assert.Equal(name.Substring(0, 26) + "KEY", SchemaManagerClient.Query("SELECT NAME FROM METADATA.DBCOLUMN WHERE TABLEKEY = @p0 AND DOMAINKEY = 1", key));
-				Assert.Equal("PK_" + name.Substring(0, 27) + "|" + commonID.Substring(0, 19) + "PrimaryKey",
-					SchemaManagerClient.Query("SELECT NAME || '|' || COMMONID FROM METADATA.DBCONSTRAINT WHERE TABLEKEY = @p0", key));
+				Assert.Equal("PK_" + name.Substring(0, 27) + "|" + commonID.Substring(0, 19) + "PrimaryKey|1000",
+					SchemaManagerClient.Query("SELECT NAME || '|' || COMMONID || '|' || IDENTITYSEED FROM METADATA.DBCONSTRAINT WHERE TABLEKEY = @p0", key));
 				string code = Unique("C") + "ABCDEFGHIJKLMN";
 				key = AddTable(client, code, "C" + code, "CodeTable");
 				Assert.Equal("PK_" + code.Substring(0, 21) + "_CODE", Names("DBCONSTRAINT WHERE TABLEKEY = @p0", key));

@@ -13,7 +13,7 @@ namespace Welririx.Search
 {
 	/// <summary>
 	/// A search: its view holds search fields (controls bound to qualified common IDs such as "LogInfo.ReportedError";
-	/// a filled text field searches with LIKE '%text%', a SearchRange limits its SearchField to From..To) and a grid
+	/// a filled text field searches with LIKE '%text%', a SearchRange limits its SearchField to the dates From..To) and a grid
 	/// whose columns are bound to qualified common IDs. PerformSearch (also a rule) runs the SELECT built from the fields
 	/// and the applet's own conditions and fills the grid. The product family is the conditions' one, else the last part
 	/// of the applet's namespace.
@@ -41,8 +41,18 @@ namespace Welririx.Search
 			return InitView(modal, false, url);
 		}
 
+		/// <summary>
+		/// Shows the search; a modal one called by a dialog takes the dialog's place, so that its Close returns where the
+		/// dialog's Cancel would.
+		/// </summary>
 		public Result InitView(bool modal, bool flag, string url)
 		{
+			VisualApplet caller;
+			if (modal && AppletRuntime.Live.TryGetValue(record.ParentId ?? "", out caller) && caller.record.ParentId != null)
+			{
+				record.ParentId = caller.record.ParentId;
+				caller.Dismiss();
+			}
 			return SetViewPage(url);
 		}
 
@@ -85,8 +95,9 @@ namespace Welririx.Search
 					SearchRange range = field as SearchRange;
 					if (range != null && range.SearchField.IndexOf('.') > 0 && Page.OwnerOf(range) == this)
 					{
-						AddRangeEnd(conditions, family, range.SearchField, ComparisonOperator.GreaterThanOrEqualTo, range.From);
-						AddRangeEnd(conditions, family, range.SearchField, ComparisonOperator.LessThanOrEqualTo, range.To);
+						if (!AddRangeEnd(conditions, family, range.SearchField, ComparisonOperator.GreaterThanOrEqualTo, range.From)
+							| !AddRangeEnd(conditions, family, range.SearchField, ComparisonOperator.LessThanOrEqualTo, range.To))
+							SetValidationMessage(range.ID, "A date is required.");
 						continue;
 					}
 					string text = field.Value as string;
@@ -95,6 +106,8 @@ namespace Welririx.Search
 						continue;
 					conditions.Add(new IDOperativeByCommonID(family, field.BoundProperty, ComparisonOperator.Like, "%" + text.Trim() + "%"));
 				}
+				if (Page.HasValidationMessages(this))
+					return result;
 			}
 
 			// The grid's columns are the columns selected.
@@ -141,17 +154,17 @@ namespace Welririx.Search
 		}
 
 		/// <summary>
-		/// A search range's end as a condition: a number, a date or a text; an empty end adds none.
+		/// A search range's end as a condition on a date; an empty end adds none. False when the end is not a date.
 		/// </summary>
-		private static void AddRangeEnd(List<IDOperativeByCommonID> conditions, string family, string field, ComparisonOperator op, string text)
+		private static bool AddRangeEnd(List<IDOperativeByCommonID> conditions, string family, string field, ComparisonOperator op, string text)
 		{
-			decimal number;
 			DateTime date;
 			if (string.IsNullOrWhiteSpace(text))
-				return;
-			object value = decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out number) ? (object)number
-				: DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? (object)date : text.Trim();
-			conditions.Add(new IDOperativeByCommonID(family, field, op, value));
+				return true;
+			if (!DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+				return false;
+			conditions.Add(new IDOperativeByCommonID(family, field, op, date));
+			return true;
 		}
 		#endregion
 	}
