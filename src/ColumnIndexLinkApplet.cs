@@ -128,7 +128,9 @@ namespace Welririx.MetaData
 			// Provisional value only; AddData replaces it through AssignColOrder before the link
 			// is stored.
 			if (isAddDialog)
+			{
 				columnIndexLink.ColumnOrder = DefaultColumnOrder;
+			}
 
 			// Set navigation bar button click rules
 			if (isAddDialog)

@@ -178,7 +178,7 @@ namespace Welririx.MetaData
             ArrayList keys = grid.DeletedKeys;
             // Only the first deleted key is checked for using columns; an empty key list throws
             // here.
-            string sql = "SELECT * FROM MetaData.DBCOLUMN WHERE DOMAINKEY = " + Convert.ToInt32(keys[0]);
+            string sql = "SELECT * FROM MetaData.DBCOLUMN WHERE DOMAINKEY LIKE " + Convert.ToInt32(keys[0]);
             result = DataServices.ExecSQL(CurrentUser.GetProvider(), sql, null, ref ds);
             // clear records
             if (result.IsSuccess)
@@ -217,7 +217,10 @@ namespace Welririx.MetaData
             Result result = Result.Success;
             // Get the data from the result of the dialog
             int primaryKey = (int)args[0];
-            if (primaryKey == -1) { return result; }
+            if (primaryKey == -1)
+            {
+                return result;
+            }
             IColumn column = (IColumn)ServerApplication.NewComponent(ColumnClass, null, CurrentUser);
             column.PrimaryKey = primaryKey;
             column.LoadByKey();

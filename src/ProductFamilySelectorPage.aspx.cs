@@ -15,7 +15,7 @@ namespace Welririx.MetaData
 	public class ProductFamilySelectorPage : Welririx.UI.Web.Controls.Page
 	{
 	    protected Welririx.UI.Web.Controls.GroupBox ProductFamilySelectorGroupBox;
-		protected Welririx.UI.Web.Controls.Tree MetaDataTree;
+		protected Welririx.UI.Web.Controls.Tree ProductFamilyTree;
 		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar;
 
 		#region Properties

@@ -4,6 +4,10 @@
 DROP SCHEMA IF EXISTS METADATA CASCADE;
 CREATE SCHEMA METADATA;
 
+-- The code compares integer keys with LIKE, which the databases it was written for accept: their texts are compared.
+CREATE FUNCTION METADATA.INTEGERLIKE(INTEGER, INTEGER) RETURNS BOOLEAN AS 'SELECT $1::TEXT LIKE $2::TEXT' LANGUAGE SQL IMMUTABLE;
+CREATE OPERATOR public.~~ (LEFTARG = INTEGER, RIGHTARG = INTEGER, FUNCTION = METADATA.INTEGERLIKE);
+
 -- Every new key of every component comes from this sequence (the seed uses keys below 1000).
 CREATE SEQUENCE METADATA.KEYSEQ START WITH 1000;
 

@@ -14,8 +14,6 @@ namespace Welririx.Core.Data
 	public static class PlatformVendor
 	{
 		public const string MicrosoftSQLServer = "MicrosoftSQLServer";
-		public const string Oracle = "Oracle";
-		public const string PostgreSQL = Provider.PostgreSQL;
 	}
 	#endregion
 
