@@ -1084,7 +1084,7 @@ namespace Welririx.MetaData
                 if (!column.IsNullable && column.CheckConstraints != null && column.CheckConstraints.Count > 0)
 				{
                     IEnumerationGrouping enumGroup = (( ICheckConstraint )column.CheckConstraints[0]).EnumerationGrouping;
-                    if (enumGroup != null)
+                    if (enumGroup != null && enumGroup.Key > NullPrimaryKey)
                     {
                         if (column.DefaultValue.Trim().Length == 0)
                         {
@@ -1203,8 +1203,8 @@ namespace Welririx.MetaData
         {
             bool isMandatory = false;
             // For a domain column the domain's name decides mandatory status, otherwise the
-            // column's own name does; a null Domain (after "--None--") counts as no domain.
-            string colName = (col.Domain != null && col.Domain.Key > NullPrimaryKey) ? col.Domain.Name : col.Name;
+            // column's own name does. Both col.Domain and col.Table must be set.
+            string colName = (col.Domain.Key > NullPrimaryKey) ? col.Domain.Name : col.Name;
 
             // Only code, standard and link tables have mandatory columns. Every other
             // table type returns false.

@@ -140,8 +140,9 @@ namespace Welririx.MetaData.Tests
 				Assert.Equal("YESNO", client.Field("EnumCollectionEditBox"));
 				string page = client.Post("SaveData");
 				Assert.Contains("<td>CkStatus</td><td></td><td>YESNO</td>", page);
+				Assert.Contains("A default value is required which exists within the check constraint.", client.Post("SaveData", "", Set("NullableCheckBox", null, "DefaultValueEditBox", "MAYBE")));
 				Assert.Contains("Check constraint already added", client.Post("OnNewCheckConstraint"));
-				client.Post("SaveData");
+				client.Post("SaveData", "", Set("DefaultValueEditBox", "Y"));
 				Assert.Equal(2, SchemaManagerClient.Query("SELECT ENUMGROUPINGKEY FROM METADATA.DBCHECKCONSTRAINT WHERE COLUMNKEY = @p0 AND NAME = @p1", column, name));
 
 				object key = SchemaManagerClient.Query("SELECT CHECKCONSTRAINTKEY FROM METADATA.DBCHECKCONSTRAINT WHERE COLUMNKEY = @p0", column);
@@ -164,7 +165,20 @@ namespace Welririx.MetaData.Tests
 				client.Post("OnEditColumn", column.ToString());
 				client.Post("OnNewCheckConstraint");
 				client.Post("SaveData", "", Set("NameEditBox", name, "CommonIDEditBox", "CkKind", "StatementEditBox", "KIND <> ''"));
+				client.Post("OnEditCheckConstraint", Regex.Match(client.Body, "OnEditCheckConstraint&#39;,&#39;([^&]*)").Groups[1].Value);
+				Assert.Equal("--None--", client.Field("EnumCollectionEditBox"));
+				client.Post("SaveData");
 				Assert.DoesNotContain("A default value is required", client.Post("SaveData"));
+			}
+			object key = SchemaManagerClient.Query("SELECT CHECKCONSTRAINTKEY FROM METADATA.DBCHECKCONSTRAINT WHERE COLUMNKEY = @p0 AND NAME = @p1 AND ENUMGROUPINGKEY = 1", column, name);
+			using (SchemaManagerClient client = OpenColumns(table))
+			{
+				client.Post("OnEditColumn", column.ToString());
+				client.Post("OnEditCheckConstraint", key.ToString());
+				Assert.Equal("--None--", client.Field("EnumCollectionEditBox"));
+				client.Post("SaveData");
+				Assert.DoesNotContain("A default value is required", client.Post("SaveData"));
+				Assert.Contains("MetaDataPage.aspx", client.Url.ToString());
 			}
 			Assert.Equal("KIND <> ''", SchemaManagerClient.Query("SELECT CHECKSTATEMENT FROM METADATA.DBCHECKCONSTRAINT WHERE COLUMNKEY = @p0 AND NAME = @p1", column, name));
 		}

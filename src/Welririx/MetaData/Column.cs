@@ -81,7 +81,7 @@ namespace Welririx.MetaData
 		{
 			Result result = Result.Success;
 			IColumn domain = Domain;
-			if (domain != null && domain.Key > NullKey && domain.Key != Key)
+			if (domain.Key > NullKey && domain.Key != Key)
 			{
 				if (Name.Length == 0) Name = domain.Name;
 				if (CommonID.Length == 0) CommonID = domain.CommonID;

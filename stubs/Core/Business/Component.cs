@@ -155,13 +155,13 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>
-		/// The component a reference property refers to: the one last set (null when it was set to null, until the
-		/// component is loaded again), or else a new one loaded by the stored key (an empty one when no key is stored).
+		/// The component a reference property refers to: the one last set, or else a new one loaded by the stored key
+		/// (the null record when it was set to null, an empty one when no key is stored). Never null.
 		/// </summary>
 		protected T GetReference<T>(string property) where T : class
 		{
 			Component component;
-			if (!references.TryGetValue(property, out component))
+			if (!references.TryGetValue(property, out component) || component == null)
 			{
 				FieldMap field = Map.FindField(property);
 				component = (Component)ServerApplication.NewComponent(field.ClassName, null, UserInfo);
