@@ -281,11 +281,9 @@ namespace Welririx.MetaData
 		{
 			Result result = Result.Success;
 			IIndex index = oColIndexLink.Index;
-			// Order starts at 2, so a new link never gets order 1 even if the index has no links
-			// yet.
-			short colOrder = 2;
-			// The result is one more than the highest existing order, with 2 as the minimum.
-			// Example: orders 1, 2, 5 give 6; no links gives 2; only order 1 gives 2.
+			short colOrder = 1;
+			// The result is one more than the highest existing order, with 1 as the minimum.
+			// Example: orders 1, 2, 5 give 6; no links gives 1; only order 1 gives 2.
 			foreach (IColumnIndexLink colIndexLink in index.ColumnIndexLinks)
 			{
 				if ((colIndexLink.ColumnOrder >= colOrder))

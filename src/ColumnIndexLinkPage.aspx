@@ -13,7 +13,7 @@
 				<cc1:EditBox id="IndexEditBox" runat="server" Caption="Index" Read_only="True" BoundProperty="ColumnIndexLink.Index.Name"></cc1:EditBox>
 				<cc1:EditBox id="TableEditBox" runat="server" Caption="Table" Read_only="True" BoundProperty="ColumnIndexLink.Index.Table.Name"></cc1:EditBox>
 				<cc1:EditBox id="ColumnOrderEditBox" runat="server" Caption="Column Order" BoundProperty="ColumnIndexLink.ColumnOrder"></cc1:EditBox>
-				<cc1:EditBox id="ColumnEditBox" runat="server" Caption="Column" Read_only="True" ShowPopupWhenDisabled="True" HasPopupButton="True" PopupRuleId="OnColumnPopup" BoundProperty="DisplayColumn.Name"></cc1:EditBox>
+				<cc1:EditBox id="ColumnEditBox" runat="server" Caption="Column" Required="True" Read_only="True" ShowPopupWhenDisabled="True" HasPopupButton="True" PopupRuleId="OnColumnPopup" BoundProperty="DisplayColumn.Name"></cc1:EditBox>
 			</cc1:GroupBox>
 		</form>
 	</body>

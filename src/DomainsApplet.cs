@@ -176,10 +176,16 @@ namespace Welririx.MetaData
             column = (IColumnCollection)CompList.GetByID(DomainsID);
             GridState grid = GetControlValue(ControlDecorator + DomainsGridID) as GridState;
             ArrayList keys = grid.DeletedKeys;
-            // Only the first deleted key is checked for using columns; an empty key list throws
-            // here.
-            string sql = "SELECT * FROM MetaData.DBCOLUMN WHERE DOMAINKEY LIKE " + Convert.ToInt32(keys[0]);
-            result = DataServices.ExecSQL(CurrentUser.GetProvider(), sql, null, ref ds);
+            // Each deleted key is checked for using columns until one is used; an empty key list
+            // throws here.
+            int index = 0;
+            do
+            {
+                ds = null;
+                string sql = "SELECT * FROM MetaData.DBCOLUMN WHERE DOMAINKEY LIKE " + Convert.ToInt32(keys[index]);
+                result = DataServices.ExecSQL(CurrentUser.GetProvider(), sql, null, ref ds);
+            }
+            while (result.IsSuccess && ds.Tables[0].Rows.Count == 0 && ++index < keys.Count);
             // clear records
             if (result.IsSuccess)
             {

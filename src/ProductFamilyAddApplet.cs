@@ -290,8 +290,7 @@ namespace Welririx.MetaData
         //Make sure the name does not contain a period.
         int periodIndex = iProductFamilyAddNode.Name.IndexOf(".");
 
-        // A period at index 0 is not caught here, because the check is > 0 rather than >= 0.
-        if (periodIndex > 0)
+        if (periodIndex >= 0)
         {
           SetValidationMessage(ProductFamilyNameEditBoxID, NoPeriodValidationMessage);
           isValid = false;

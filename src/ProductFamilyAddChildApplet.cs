@@ -325,7 +325,7 @@ namespace Welririx.MetaData
           //Make sure the name does not contain a period.
           int periodIndex = iProductFamilyAddNode.Name.IndexOf(".");
 
-          if (periodIndex > 0)
+          if (periodIndex >= 0)
           {
             result = LoadLocalString(ref msg, "No_Period_Validation_Message");
             if (result.IsSuccess)

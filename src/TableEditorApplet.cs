@@ -507,6 +507,7 @@ namespace Welririx.MetaData
 			Result result = Result.Success;
 
 			result += this.OnDataChanged();
+			result += this.ApplyTableTypeSelection();
 
 			return result;
 		}

@@ -229,6 +229,13 @@ namespace Welririx.MetaData.Tests
 				for (int i = 0; i < 3; i++)
 				{
 					client.Post("OnNewIndex");
+					if (i == 0)
+					{
+						client.Post("OnNewColumnIndexLink");
+						Assert.Contains("A value is required.", client.Post("AddData"));
+						client.Post("DefaultCancelRule");
+						Assert.Contains("IndexAddEditPage.aspx", client.Url.ToString());
+					}
 					foreach (int column in i == 1 ? new[] { k[5] } : new[] { k[4], k[5] })
 					{
 						client.Post("OnNewColumnIndexLink");
@@ -244,11 +251,11 @@ namespace Welririx.MetaData.Tests
 				object key = SchemaManagerClient.Query("SELECT INDEXKEY FROM METADATA.DBINDEX WHERE TABLEKEY = @p0", k[2]);
 				client.Post("OnEditIndex", key.ToString());
 				client.Post("OnEditColumnIndexLink", k[5].ToString());
-				Assert.Equal("3", client.Field("ColumnOrderEditBox"));
+				Assert.Equal("2", client.Field("ColumnOrderEditBox"));
 				client.Post("SaveData");
 				client.Post("SaveData", "", F("UniqueFlagCheckBox", "on"));
 				Assert.Equal("Y", SchemaManagerClient.Query("SELECT ISUNIQUE FROM METADATA.DBINDEX WHERE INDEXKEY = @p0", key));
-				Assert.Equal(3, SchemaManagerClient.Query("SELECT MAX(COLUMNORDER) FROM METADATA.DBCOLINDEXLINK WHERE INDEXKEY = @p0", key));
+				Assert.Equal("1,2", SchemaManagerClient.Query("SELECT string_agg(COLUMNORDER::text, ',' ORDER BY COLUMNORDER) FROM METADATA.DBCOLINDEXLINK WHERE INDEXKEY = @p0", key));
 				Assert.DoesNotContain(">NDX_ORDERS<", Tick(client, "IndicesGrid", "OnDeleteIndex", key));
 			}
 			Assert.Equal(0L, SchemaManagerClient.Query("SELECT COUNT(*) FROM METADATA.DBINDEX WHERE TABLEKEY = @p0", k[2]));

@@ -92,7 +92,8 @@ namespace Welririx.MetaData.Tests
 			{
 				Assert.Contains("<td>" + name + "U</td><td>D" + name + "U</td>", Row(client.Body, used));
 				string tick = Regex.Match(client.Body, "name=\"([^\"]*DomainsGrid\\$sel)\"").Groups[1].Value;
-				Assert.Contains("DBColumn records reference this domain. Delete has been canceled.", client.Post("OnDeleteDomain", "", Set(tick, used.ToString())));
+				Assert.Contains("DBColumn records reference this domain. Delete has been canceled.", client.Tick("OnDeleteDomain", tick, unused, used));
+				Assert.NotEqual("", Row(client.Body, unused));
 				string page = client.Post("OnDeleteDomain", "", Set(tick, unused.ToString()));
 				Assert.Equal("", Row(page, unused));
 				Assert.NotEqual("", Row(page, used));

@@ -92,7 +92,7 @@ namespace Welririx.MetaData.Tests
 				Assert.Contains("No spaces allowed.", Save(client, "Sales Parts"));
 				Assert.Contains("should have at least one character.", Save(client, "123"));
 				Assert.Contains("cannot begin with a number.", Save(client, "1abc"));
-				Assert.Contains("Product Family Name cannot contain a &quot;.&quot;", Save(client, "a.b"));
+				Assert.Contains("Product Family Name cannot contain a &quot;.&quot;", Save(client, ".ab"));
 				Assert.Contains("Product family already existed.", Save(client, "Works"));
 				Assert.Contains("ProductFamilyAddPage.aspx", client.Url.ToString());
 				Save(client, name);
@@ -132,7 +132,7 @@ namespace Welririx.MetaData.Tests
 				Assert.Contains("must not exceed 30 characters.", Save(client, "Abcdefghijklmnopqrstu"));
 				Assert.Contains("Not Valid", Save(client, "a1_x"));
 				Assert.Contains("No spaces allowed.", Save(client, "x y"));
-				Assert.Contains("cannot contain a ", Save(client, "a.b"));
+				Assert.Contains("cannot contain a ", Save(client, ".ab"));
 				string page = client.Post("DefaultCancelRule", "", new Dictionary<string, string> { { "ProductFamilyName", "Oops" } });
 				Assert.Single(System.Text.RegularExpressions.Regex.Matches(page, "data-node=\"Family_" + parentKey + "\""));
 			}

@@ -75,6 +75,22 @@ namespace Welririx.MetaData.Tests
 		}
 
 		/// <summary>
+		/// Posts the page's form with a rule and the grid rows of <paramref name="keys"/> ticked in the tick boxes named
+		/// <paramref name="field"/>, as a browser posts several ticked boxes of one name.
+		/// </summary>
+		public string Tick(string rule, string field, params object[] keys)
+		{
+			List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>(Fields(Body));
+			fields.RemoveAll(posted => posted.Key == field || posted.Key == "__WXRULE");
+			fields.Add(new KeyValuePair<string, string>("__WXRULE", rule));
+			foreach (object key in keys)
+			{
+				fields.Add(new KeyValuePair<string, string>(field, key.ToString()));
+			}
+			return Send(Action(Body), fields);
+		}
+
+		/// <summary>
 		/// The value of the field whose name is, or ends in '$' with, <paramref name="name"/>; null when there is none.
 		/// </summary>
 		public string Field(string name)
@@ -111,7 +127,7 @@ namespace Welririx.MetaData.Tests
 			client.Dispose();
 		}
 
-		private string Send(Uri action, Dictionary<string, string> fields)
+		private string Send(Uri action, IEnumerable<KeyValuePair<string, string>> fields)
 		{
 			return Show(client.PostAsync(action, new FormUrlEncodedContent(fields)).Result);
 		}

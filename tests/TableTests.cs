@@ -107,6 +107,9 @@ namespace Welririx.MetaData.Tests
 				Tree(client, "OnSelectionChanged", "select", "Table_" + key);
 				Assert.Equal("on", client.Field("ReadyForReleaseCheckBox"));
 				Assert.Equal("LIC9", client.Field("TableSystemLicenseEditBox"));
+				string box = "<input type=\"checkbox\"[^>]*NullRecCheckBox\" value=\"on\" checked=\"checked\"[^>]* disabled";
+				Assert.Matches(box, client.Post("OnTableTypeChanged", "", new Dictionary<string, string> { { "TypeDropDownBox", "Base" }, { "NullRecCheckBox", null } }));
+				Assert.DoesNotMatch(box, client.Post("OnTableTypeChanged", "", new Dictionary<string, string> { { "TypeDropDownBox", "Configuration" } }));
 				client.Post("OnSave", "", new Dictionary<string, string> { { "TypeDropDownBox", "Base" }, { "SystemLicenseEditBox", "LIC7" } });
 				client.Post("OnSave");
 				Assert.Equal("Base LIC7", SchemaManagerClient.Query("SELECT TABLETYPE || ' ' || SYSTEMLICENSE FROM METADATA.DBTABLE WHERE TABLEKEY = @p0", key));
