@@ -291,6 +291,7 @@ namespace Welririx.MetaData
 			{
 				result += domainColumn.RollBackTransaction();
 				OpenErrorBox( e );
+				result += new Result( 0L, ResultSeverity.Error, string.Empty );
 			}
 
 			if( result.IsSuccess )
@@ -330,6 +331,7 @@ namespace Welririx.MetaData
 			{
 				result += domainColumn.RollBackTransaction();
 				OpenErrorBox( e );
+				result += new Result( 0L, ResultSeverity.Error, string.Empty );
 			}
 
 			if( result.IsSuccess )
@@ -376,8 +378,12 @@ namespace Welririx.MetaData
 
 			foreach( int checkConstraint in checkConstraintsToDelete )
 			{
-				result += DeleteCheckConstraint( checkConstraint );
-				result += domainColumn.CheckConstraints.RemoveByKey( checkConstraint );
+				Result deleted = DeleteCheckConstraint( checkConstraint );
+				result += deleted;
+				if( !deleted.HasFailed )
+				{
+					result += domainColumn.CheckConstraints.RemoveByKey( checkConstraint );
+				}
 			}
 
 			gridState.Refresh(true);
@@ -476,6 +482,7 @@ namespace Welririx.MetaData
 			{
 				checkConstraint.RollBackTransaction();
 				OpenErrorBox( e );
+				result += new Result( 0L, ResultSeverity.Error, string.Empty );
 			}
 
 			return result;
@@ -506,6 +513,7 @@ namespace Welririx.MetaData
 				catch( Exception e )
 				{
 					OpenErrorBox( e );
+					result += new Result( 0L, ResultSeverity.Error, string.Empty );
 				}
 			}
 

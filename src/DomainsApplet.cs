@@ -132,9 +132,8 @@ namespace Welririx.MetaData
             Result result = Result.Success;
             CompList.Clear();
             result += SetDefaultValues();
-            // Plain assignment: a failure from SetDefaultValues is dropped and only the swap
-            // result is returned.
-            result = SwapView("MetaDataView", PageUrl);
+            // A failure from SetDefaultValues stays in the result along with the swap result.
+            result += SwapView("MetaDataView", PageUrl);
             return result;
         }
 
@@ -195,11 +194,14 @@ namespace Welririx.MetaData
                 {
                     foreach (int domainKey in keys)
                     {
-                        // The result of each delete is ignored, so a failed delete still removes
-                        // the row from the collection.
-                        DeleteDomain(domainKey);
-                        // remove from collection so it won't reload on the next request
-                        column.RemoveByKey(domainKey);
+                        // A failed delete is reported and leaves the row in the collection.
+                        Result deleted = DeleteDomain(domainKey);
+                        result += deleted;
+                        if (!deleted.HasFailed)
+                        {
+                            // remove from collection so it won't reload on the next request
+                            column.RemoveByKey(domainKey);
+                        }
                     }
                 }
                 else
@@ -209,7 +211,7 @@ namespace Welririx.MetaData
             }
             // refresh grids
             grid.Refresh(true);
-            // Reports only the reference check, not the outcome of the individual deletes.
+            // Reports the reference check and the outcome of the individual deletes.
             return result;
         }
 
@@ -308,6 +310,7 @@ namespace Welririx.MetaData
             {
                 column.RollBackTransaction();
                 OpenErrorBox(theException);
+                result += new Result(0L, ResultSeverity.Error, string.Empty);
             }
 
             return result;
@@ -342,6 +345,7 @@ namespace Welririx.MetaData
                 catch (Exception e)
                 {
                     OpenErrorBox(e);
+                    result += new Result(0L, ResultSeverity.Error, string.Empty);
                 }
             }
 

@@ -216,6 +216,7 @@ namespace Welririx.MetaData
             {
                 result += changedEnumCollection.RollBackTransaction();
                 OpenErrorBox(theException);
+                result += new Result(0L, ResultSeverity.Error, string.Empty);
             }
             if (result.IsSuccess)
             {
@@ -255,6 +256,7 @@ namespace Welririx.MetaData
             {
                 result += newEnumCollection.RollBackTransaction();
                 OpenErrorBox(theException);
+                result += new Result(0L, ResultSeverity.Error, string.Empty);
             }
 
             if (result.IsSuccess)

@@ -162,7 +162,7 @@ namespace Welririx.MetaData
 
 			CompList.Clear();
 			result = result + SetDefaultValues();	
-			result = SwapView( "MetaDataView", this.PageUrl );
+			result = result + SwapView( "MetaDataView", this.PageUrl );
 
 			return result;
 		}
@@ -270,7 +270,10 @@ namespace Welririx.MetaData
 			result = DeleteEnumerationGrouping( primaryKey );
 
 			// The node is removed from the client tree by ID rather than by reloading the parent.
-			result = result + Page.AddCommand( new CmdTreeDeleteNode( ControlDecorator + EnumerationManagerTreeID, nodeName ) );
+			if( !result.HasFailed )
+			{
+				result = result + Page.AddCommand( new CmdTreeDeleteNode( ControlDecorator + EnumerationManagerTreeID, nodeName ) );
+			}
 			
 			return result;
 		}
@@ -401,7 +404,10 @@ namespace Welririx.MetaData
 			
 			result = DeleteEnumerationValue( primaryKey );
 
-			result = result + Page.AddCommand( new CmdTreeDeleteNode( ControlDecorator + EnumerationManagerTreeID, nodeName ) );
+			if( !result.HasFailed )
+			{
+				result = result + Page.AddCommand( new CmdTreeDeleteNode( ControlDecorator + EnumerationManagerTreeID, nodeName ) );
+			}
 			
 			return result;
 		}
@@ -613,8 +619,8 @@ namespace Welririx.MetaData
 
 		/// <summary>
 		/// Deletes inside a transaction. It commits only when Delete succeeds and rolls back on a
-		/// failed result or an exception. An exception is shown in an error box, and the result
-		/// from before the exception is returned.
+		/// failed result or an exception. An exception is shown in an error box and fails the
+		/// result.
 		/// </summary>
 		protected Result DeleteEnumerationGrouping( int primaryKey )
 		{
@@ -649,6 +655,7 @@ namespace Welririx.MetaData
 			{
 				enumerationGrouping.RollBackTransaction();
 				OpenErrorBox(e);
+				result += new Result( 0L, ResultSeverity.Error, string.Empty );
 			}
 			return result;
 		}
@@ -688,6 +695,7 @@ namespace Welririx.MetaData
 			{
 				enumerationValue.RollBackTransaction();
 				OpenErrorBox(e);
+				result += new Result( 0L, ResultSeverity.Error, string.Empty );
 			}
 			
 			return result;

@@ -242,6 +242,7 @@ namespace Welririx.MetaData
 			{
 				RetVal += EnumerationValue.RollBackTransaction();
 				OpenErrorBox(e);
+				RetVal += new Result(0L, ResultSeverity.Error, string.Empty);
 			}
 			
 			if (RetVal.IsSuccess)
@@ -295,6 +296,7 @@ namespace Welririx.MetaData
 			{
 				RetVal += EnumerationValue.RollBackTransaction();
 				OpenErrorBox(e);
+				RetVal += new Result(0L, ResultSeverity.Error, string.Empty);
 			}
 			
 			if (RetVal.IsSuccess)
