@@ -444,12 +444,16 @@ namespace Welririx.MetaData
                 {
                     foreach (IColumnConstraintLink deletedLink in deletedLinks)
                     {
-                        result += deletedLink.Delete();
+                        // A link added and removed again in this dialog has no row, so its delete
+                        // finds nothing and is no failure.
+                        Result deleteResult = deletedLink.Delete();
+                        if (!deleteResult.IsNoDataFound)
+                            result += deleteResult;
                     }
                 }
 
                 // update the constraint
-                result = constraint.Update();
+                result += constraint.Update();
                 if (result.IsSuccess)
                 {
                     // The table's change date is stamped before commit. Its failure is added to
@@ -464,9 +468,8 @@ namespace Welririx.MetaData
             }
             catch (Exception exception)
             {
-                // When an exception occurs, result keeps its earlier value and may still be a
-                // success, so the close below can still run.
                 constraint.RollBackTransaction();
+                result += new Result(0L, ResultSeverity.Error, string.Empty);
                 OpenErrorBox(exception);
             }
 
@@ -568,6 +571,7 @@ namespace Welririx.MetaData
             catch (Exception exception)
             {
                 result += constraint.RollBackTransaction();
+                result += new Result(0L, ResultSeverity.Error, string.Empty);
                 OpenErrorBox(exception);
             }
 
@@ -691,19 +695,16 @@ namespace Welririx.MetaData
 				// mark for deletion
 				result += constraint.ColumnConstraintLinks.Remove(deletedConstraintLink);
 				result += deletedLinks.Add(deletedConstraintLink);
-                // Only the order of the last deleted row is remembered. If rows 2 and 4 are
-                // removed from orders 1 to 5, only the row at order 5 is shifted to 4, and orders
-                // 1, 3, 4 remain.
+                // The links after each deleted row move up by one. If rows 2 and 4 are removed
+                // from orders 1 to 5, orders 1, 2, 3 remain.
                 deletedColOrder = deletedConstraintLink.ColumnOrder;
-			}
 
-            foreach (IColumnConstraintLink colLink in constraint.ColumnConstraintLinks)
-            {
-                // When nothing is deleted, deletedColOrder stays 0 and every link with an order
-                // above 0 is decremented.
-                if (colLink.ColumnOrder > deletedColOrder)
-                    colLink.ColumnOrder--;
-            }
+                foreach (IColumnConstraintLink colLink in constraint.ColumnConstraintLinks)
+                {
+                    if (colLink.ColumnOrder > deletedColOrder)
+                        colLink.ColumnOrder--;
+                }
+			}
             if (constraint.Type == ConstraintType.ForeignKey)
             {
                 result += UpdateCardinalityControls();
@@ -743,10 +744,9 @@ namespace Welririx.MetaData
                 IConstraint constraint = (IConstraint) CompList.GetByID(ConstraintID);
                 foreach (IColumnConstraintLink link in constraint.ColumnConstraintLinks)
                 {
-                    // Only the type and length from the last mismatched link are kept in typeA and
-                    // lengthA. The loop over the table's columns below writes those values to
-                    // every changed column. With two mismatched links of different types, both
-                    // columns end up with the type of the second one.
+                    // Each changed column is listed with its link's column, so the loop over the
+                    // table's columns below gives it the type and length of its own referenced
+                    // column.
                     if (link.ReferencedColumn.SqlType != link.Column.SqlType)
                     {
                         typeA = link.ReferencedColumn.SqlType;
@@ -757,7 +757,7 @@ namespace Welririx.MetaData
                         link.Column.Length = lengthA;
 
                         // add to the list
-                        updatedColumnsHash.Add(link.Column.Key, link.Column.Key);
+                        updatedColumnsHash.Add(link.Column.Key, link.Column);
                     }
                 }
 
@@ -768,8 +768,8 @@ namespace Welririx.MetaData
                     {
                         if (updatedColumnsHash.Contains(column.Key))
                         {
-                            column.SqlType = typeA;
-                            column.Length = lengthA;
+                            column.SqlType = ((IColumn)updatedColumnsHash[column.Key]).SqlType;
+                            column.Length = ((IColumn)updatedColumnsHash[column.Key]).Length;
                         }
                     }
                 }
@@ -784,7 +784,10 @@ namespace Welririx.MetaData
                     result = table.Update();
 
 					// commit the change
-					result = table.CommitTransaction();
+					if (result.IsSuccess)
+						result = table.CommitTransaction();
+					else
+						table.RollBackTransaction();
 
 					// Must reload the constraints because when the constraint
 					// links were saved, they set the type of the column to the
@@ -793,11 +796,13 @@ namespace Welririx.MetaData
 					AddComponent(constraint,ConstraintID);
 
 					// save the constraint now that the types have been changed
-					result = AddData();
+					if (result.IsSuccess)
+						result = AddData();
                 }
                 catch (Exception exception)
 				{
 					table.RollBackTransaction();
+					result += new Result(0L, ResultSeverity.Error, string.Empty);
                     OpenErrorBox(exception);
 				}            
             }

@@ -199,9 +199,7 @@ namespace Welririx.MetaData
 			result		+= base.SetDefaultValues ();
 
 			this.tableKey	= tableKey;
-			// Assigning rather than adding means any failure from SetDefaultValues above is
-			// discarded; only the view swap result is returned.
-			result		= SwapView("MetaDataView", PagePath + "/ConstraintsView.ascx");
+			result		+= SwapView("MetaDataView", PagePath + "/ConstraintsView.ascx");
 
 			return result;
 		}
@@ -253,7 +251,8 @@ namespace Welririx.MetaData
 			System.Collections.ArrayList deletedKeys= gridState.DeletedKeys;
 
 			// Keys come from the grid's client-side deletions; mandatory constraints are silently
-			// kept in the collection and reappear when the grid is repopulated.
+			// kept in the collection and reappear when the grid is repopulated, as are constraints
+			// whose delete failed.
 			foreach (int primaryKey in deletedKeys)
 			{
 				IComponent	component			= null;
@@ -262,11 +261,13 @@ namespace Welririx.MetaData
 
 				if (!IsMandatoryConstraint(Constraint.Name))
 				{
-					// The result of DeleteConstraint is not checked, so the constraint is removed
-					// from the collection even if the database delete failed.
-					this.DeleteConstraint(primaryKey);
+					Result	deleteResult		= this.DeleteConstraint(primaryKey);
+					result			+= deleteResult;
 
-					constraints.RemoveByKey(primaryKey);
+					if (deleteResult.IsSuccess)
+					{
+						constraints.RemoveByKey(primaryKey);
+					}
 				}
 			}
 
@@ -378,6 +379,7 @@ namespace Welririx.MetaData
 			catch (System.Exception e) 
 			{
 				result			+= constraint.RollBackTransaction();
+				result			+= new Result(0L, ResultSeverity.Error, string.Empty);
 				OpenErrorBox (e);
 			}
 
@@ -480,6 +482,7 @@ namespace Welririx.MetaData
 			catch (System.Exception e) 
 			{
 				OpenErrorBox(e);
+				result			+= new Result(0L, ResultSeverity.Error, string.Empty);
 			}
 
 			return result;
@@ -499,9 +502,7 @@ namespace Welririx.MetaData
 			if (table.ProductFamily.Owner.ToUpper().CompareTo("WELRIRIX") == 0 &&
 				!CurrentUser.HasAccess(1807))
 			{
-				// FindControl here uses the bare grid ID without ControlDecorator, unlike
-				// InitialLoad.
-				Grid	grid			= (Grid)FindControl(ConstraintsGridID);
+				Grid	grid			= (Grid)FindControl(ControlDecorator + ConstraintsGridID);
 
 				grid.CanAdd				= false;
 				grid.CanDelete			= false;

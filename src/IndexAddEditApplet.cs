@@ -240,12 +240,16 @@ namespace Welririx.MetaData
                         if (deletedColumnIndexLinks != null)
                         {
                             foreach (IColumnIndexLink columnIndexLink in deletedColumnIndexLinks)
-                            result += columnIndexLink.Delete();
+                            {
+                                // A link added and removed again in this dialog has no row, so
+                                // its delete finds nothing and is no failure.
+                                Result deleteResult = columnIndexLink.Delete();
+                                if (!deleteResult.IsNoDataFound)
+                                    result += deleteResult;
+                            }
                         }
 
-                        // This is an assignment, not +=, so any earlier failure from deleting
-                        // links is overwritten by the update result.
-                        result = index.Update();
+                        result += index.Update();
                         if (result.IsSuccess)
                         {
                             // The table change date is stamped before commit; its failure is added
@@ -261,6 +265,7 @@ namespace Welririx.MetaData
                     catch (Exception ex)
                     {
                         result += index.RollBackTransaction();
+                        result += new Result(0L, ResultSeverity.Error, string.Empty);
                         OpenErrorBox(ex);
                     }
 
@@ -322,6 +327,7 @@ namespace Welririx.MetaData
                         catch (Exception ex)
                         {
                             result += index.RollBackTransaction();
+                            result += new Result(0L, ResultSeverity.Error, string.Empty);
                             OpenErrorBox(ex);
                         }
 
@@ -367,9 +373,9 @@ namespace Welririx.MetaData
 
             foreach (IColumnIndexLink tempColumnIndexLink in index.ColumnIndexLinks)
             {
-                // Lookup is by the column key only. A row keyed by a domain key finds no link here
-                // and passes null to the child dialog.
-                if ((int)tempColumnIndexLink.Column.PrimaryKey == (int)columnKey)
+                // Rows are keyed by the domain key when one is set, else by the column key, as the
+                // grid is built.
+                if ((int)(tempColumnIndexLink.Column.Domain.Key > NullPrimaryKey ? tempColumnIndexLink.Column.Domain.PrimaryKey : tempColumnIndexLink.Column.PrimaryKey) == (int)columnKey)
                 {
                     columnIndexLink = tempColumnIndexLink;
                     break;
@@ -429,17 +435,17 @@ namespace Welririx.MetaData
                     result += index.ColumnIndexLinks.Remove(foundColumnIndexLink);
                     result += deletedColumnIndexLinks.Add(foundColumnIndexLink);
 
-                    // Only the order of the last removed link is kept. If orders 2 and 4 of 1..5
-                    // are removed, 5 becomes 4 and 3 stays 3.
+                    // The links after each removed link move up by one. If orders 2 and 4 of 1..5
+                    // are removed, 3 becomes 2 and 5 becomes 3.
                     startOrderValue = foundColumnIndexLink.ColumnOrder;
-                }
-            }
 
-            foreach (IColumnIndexLink columnIndexLink in index.ColumnIndexLinks)
-            {
-                if (columnIndexLink.ColumnOrder > startOrderValue)
-                {
-                    columnIndexLink.ColumnOrder -= 1;
+                    foreach (IColumnIndexLink columnIndexLink in index.ColumnIndexLinks)
+                    {
+                        if (columnIndexLink.ColumnOrder > startOrderValue)
+                        {
+                            columnIndexLink.ColumnOrder -= 1;
+                        }
+                    }
                 }
             }
 

@@ -151,7 +151,7 @@ namespace Welririx.MetaData
 			// the previous table's indexes.
 			result += base.SetDefaultValues();
 			this.tableKey = tableKey;
-			result = this.SwapView("MetaDataView", this.PagePath+"/IndicesView.ascx");
+			result += this.SwapView("MetaDataView", this.PagePath+"/IndicesView.ascx");
 			return result;
 		}
 
@@ -186,7 +186,7 @@ namespace Welririx.MetaData
 			Result result = Result.Success;
 
 			// The row keys come from the grid state; each index is deleted from the database first
-			// and then removed from the in-memory collection so the grid matches.
+			// and, if that succeeds, removed from the in-memory collection so the grid matches.
 			IIndexCollection ics = (IIndexCollection)this.CompList.GetByID(IndicesID);
 
 			// Get the Grid control.
@@ -203,8 +203,12 @@ namespace Welririx.MetaData
 			// Delete components whose keys are in the list.
 			foreach(int key in deletedKeys)
 			{
-				result += DeleteIndex(key);
-				result += ics.RemoveByKey(key);
+				Result deleteResult = DeleteIndex(key);
+				result += deleteResult;
+				if(deleteResult.IsSuccess)
+				{
+					result += ics.RemoveByKey(key);
+				}
 			}
 
 			// Refreshing the grid clears the processed deleted keys, so a later postback does not
@@ -299,6 +303,7 @@ namespace Welririx.MetaData
 			catch(Exception e)
 			{
 				result += index.RollBackTransaction();
+				result += new Result(0L, ResultSeverity.Error, string.Empty);
 				OpenErrorBox(e);
 			}
 			
@@ -318,13 +323,14 @@ namespace Welririx.MetaData
 
 			try
 			{
-				// An exception here opens an error box but leaves the result unchanged, so the
-				// caller can still commit the delete.
+				// An exception here opens an error box and fails the result, so the caller rolls
+				// the delete back.
 				result += table.Update();
 			}
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
+				result += new Result(0L, ResultSeverity.Error, string.Empty);
 			}
 			
 			return result;
@@ -342,7 +348,7 @@ namespace Welririx.MetaData
 			if(table.ProductFamily.Owner.ToUpper().CompareTo("WELRIRIX")==0 &&
 				!this.CurrentUser.HasAccess(1807) )
 			{
-				Grid grid = (Grid)this.FindControl(IndicesGridID);
+				Grid grid = (Grid)this.FindControl(this.ControlDecorator + IndicesGridID);
 				grid.CanAdd = false;
 				grid.CanDelete = false;
 			}

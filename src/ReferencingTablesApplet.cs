@@ -194,7 +194,7 @@ namespace Welririx.MetaData
 			// the new table.
 			this.tableKey				= tableKey;
 
-			result = SwapView("MetaDataView", PageUrl);
+			result += SwapView("MetaDataView", PageUrl);
 			return result;
 		}
 

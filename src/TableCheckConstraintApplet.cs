@@ -241,8 +241,7 @@ namespace Welririx.MetaData
 
                 try
                 {
-                    // Assignment, not +=, so any earlier result from BeginTransaction is replaced.
-                    result = checkConstraint.Update();
+                    result += checkConstraint.Update();
 
                     if (result.IsSuccess)
                     {
@@ -259,6 +258,7 @@ namespace Welririx.MetaData
                 catch (Exception ex)
                 {
                     result += checkConstraint.RollBackTransaction();
+                    result += new Result(0L, ResultSeverity.Error, string.Empty);
                     OpenErrorBox(ex);
                 }
 
@@ -313,6 +313,7 @@ namespace Welririx.MetaData
                 catch (Exception ex)
                 {
                     result += checkConstraint.RollBackTransaction();
+                    result += new Result(0L, ResultSeverity.Error, string.Empty);
                     OpenErrorBox(ex);
                 }
 

@@ -156,7 +156,7 @@ namespace Welririx.MetaData {
             // against this table.
             this.tableKey = tableKey;
 
-            result = SwapView("MetaDataView",this.PagePath + "/TableCheckConstraintsView.ascx");
+            result += SwapView("MetaDataView",this.PagePath + "/TableCheckConstraintsView.ascx");
 
 
             return result;
@@ -202,10 +202,13 @@ namespace Welririx.MetaData {
             ArrayList deletedKeys = state.DeletedKeys;
             // Each key is deleted from storage and then removed from the cached collection. A
             // failed delete is added to result but does not stop the loop, so later keys are still
-            // tried and the cached entry is still removed.
+            // tried; its cached entry is kept.
             foreach(int key in deletedKeys) {
-                result += DeleteCheckConstraint(key);
-                result += checkConstraints.RemoveByKey(key);
+                Result deleteResult = DeleteCheckConstraint(key);
+                result += deleteResult;
+                if(deleteResult.IsSuccess) {
+                    result += checkConstraints.RemoveByKey(key);
+                }
             }
             // The grid is refreshed once after all deletions, so it shows the collection with
             // every removed key gone.
@@ -312,6 +315,7 @@ namespace Welririx.MetaData {
 
             } catch(Exception ex) {
                 result += checkConstraint.RollBackTransaction();
+                result += new Result( 0L, ResultSeverity.Error, string.Empty );
                 OpenErrorBox( ex );
             }
 
@@ -340,11 +344,12 @@ namespace Welririx.MetaData {
             table.LatestChangeDate = now;
 
             try {
-                // An exception from Update is shown in an error box and is not added to result, so
-                // callers still see success for that step.
+                // An exception from Update is shown in an error box and fails the result, so
+                // callers roll back.
                 result += table.Update();
             } catch(Exception ex) {
                 OpenErrorBox(ex);
+                result += new Result(0L, ResultSeverity.Error, string.Empty);
             }
 
             return result;
@@ -367,7 +372,7 @@ namespace Welririx.MetaData {
             // available either way. The table is loaded from tableKey, so RetrieveStateSettings
             // must have run before this.
             if(table.ProductFamily.Owner.ToUpper().CompareTo("WELRIRIX") == 0 && !CurrentUser.HasAccess(1807)) {
-                Grid grid = (Grid) FindControl(TableCheckConstraintsGridID);
+                Grid grid = (Grid) FindControl(ControlDecorator + TableCheckConstraintsGridID);
                 grid.CanAdd = false;
                 grid.CanDelete = false;
             }

@@ -224,6 +224,12 @@ namespace Welririx.MetaData.Tests
 		{
 			string family;
 			int[] k = NewTables(out family);
+			IColumn described = New<IColumn>("Column");
+			described.Domain = New<IColumn>("Column");
+			described.Domain.PrimaryKey = 6;
+			described.Table = New<ITable>("Table");
+			described.Table.PrimaryKey = k[2];
+			Assert.True(described.Add().IsSuccess);
 			using (SchemaManagerClient client = Show("Indices_" + k[2]))
 			{
 				for (int i = 0; i < 3; i++)
@@ -236,7 +242,7 @@ namespace Welririx.MetaData.Tests
 						client.Post("DefaultCancelRule");
 						Assert.Contains("IndexAddEditPage.aspx", client.Url.ToString());
 					}
-					foreach (int column in i == 1 ? new[] { k[5] } : new[] { k[4], k[5] })
+					foreach (int column in i == 1 ? new[] { k[5] } : new[] { described.Key, k[5] })
 					{
 						client.Post("OnNewColumnIndexLink");
 						client.Post("OnColumnPopup");
@@ -253,9 +259,17 @@ namespace Welririx.MetaData.Tests
 				client.Post("OnEditColumnIndexLink", k[5].ToString());
 				Assert.Equal("2", client.Field("ColumnOrderEditBox"));
 				client.Post("SaveData");
+				client.Post("OnEditColumnIndexLink", "6");
+				Assert.Equal("1", client.Field("ColumnOrderEditBox"));
+				client.Post("SaveData");
+				client.Post("OnNewColumnIndexLink");
+				client.Post("OnColumnPopup");
+				Pick(client, "ColumnTree", k[3]);
+				client.Post("AddData");
+				client.Tick("OnDeleteColumnIndexLink", "LinkedColumnsGrid$sel", 6, k[5]);
 				client.Post("SaveData", "", F("UniqueFlagCheckBox", "on"));
 				Assert.Equal("Y", SchemaManagerClient.Query("SELECT ISUNIQUE FROM METADATA.DBINDEX WHERE INDEXKEY = @p0", key));
-				Assert.Equal("1,2", SchemaManagerClient.Query("SELECT string_agg(COLUMNORDER::text, ',' ORDER BY COLUMNORDER) FROM METADATA.DBCOLINDEXLINK WHERE INDEXKEY = @p0", key));
+				Assert.Equal("1", SchemaManagerClient.Query("SELECT string_agg(COLUMNORDER::text, ',' ORDER BY COLUMNORDER) FROM METADATA.DBCOLINDEXLINK WHERE INDEXKEY = @p0", key));
 				Assert.DoesNotContain(">NDX_ORDERS<", Tick(client, "IndicesGrid", "OnDeleteIndex", key));
 			}
 			Assert.Equal(0L, SchemaManagerClient.Query("SELECT COUNT(*) FROM METADATA.DBINDEX WHERE TABLEKEY = @p0", k[2]));
