@@ -255,8 +255,8 @@ namespace Welririx.MetaData
 
 						result = ValidateProductFamily(newTable, out msg);
 						// ValidateProductFamily reports every refusal as NoDataFound with a
-						// message. Any other result lets the clone go ahead.
-						if (!result.IsNoDataFound)
+						// message. Only a successful validation lets the clone go ahead.
+						if (result.IsSuccess)
 						{
 							// The same family with the same CommonID would duplicate the source
 							// table's identity, so it is rejected before the lookup query runs.
@@ -347,20 +347,18 @@ namespace Welririx.MetaData
 					//foreach IT column:
 					foreach (IColumn colm in oTable.Columns)
 					{
-						// Only the result of the last column survives. Failures on earlier columns
-						// are overwritten.
-						result = CloneTheColumn(oTable, colm, cpNumber, constraintNumber, indexNumber);
+						result += CloneTheColumn(oTable, colm, cpNumber, constraintNumber, indexNumber);
 					}
 					//Clone the constraint link
 					if (hColumnKeys.Count > 0)
 					{
-						result = CloneTheConstraintLink(oTable, TableKey, constraintNumber);
+						result += CloneTheConstraintLink(oTable, TableKey, constraintNumber);
 					}
 
 					//Clone the Index link
 					if (hColumnKeys.Count > 0)
 					{
-						result = CloneTheIndexLink(oTable, TableKey, indexNumber);
+						result += CloneTheIndexLink(oTable, TableKey, indexNumber);
 					}
 
 					//foreach IT Table:
@@ -370,7 +368,7 @@ namespace Welririx.MetaData
 						{
 							// Table-level check constraints get column key 0. The isTable flag
 							// makes the clone attach to TableKey instead.
-							result = CloneTheCheckConstraint(oTable, tableCP, true, 0, cpNumber);
+							result = CloneTheCheckConstraint(oTable, tableCP, true, 0, cpNumber++);
 						}
 					}
 
@@ -423,7 +421,7 @@ namespace Welririx.MetaData
 
 					foreach (ICheckConstraint cp in oldColumn.CheckConstraints)
 					{
-						result = CloneTheCheckConstraint(oldTable, cp, false, newColumntKey, checkConstraintNumber);
+						result = CloneTheCheckConstraint(oldTable, cp, false, newColumntKey, checkConstraintNumber++);
 					}
 
 					// Maps the old column key to the new one. The link cloners use this map to

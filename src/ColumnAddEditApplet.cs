@@ -583,7 +583,7 @@ namespace Welririx.MetaData
 						    result += checkConstraint.Delete();
 					    }
                     }
-					result = column.Update();
+					result += column.Update();
 					if (result.IsSuccess)
 					{
 						result += SetTableModified();
@@ -598,6 +598,7 @@ namespace Welririx.MetaData
 				{
 					result += column.RollBackTransaction();
 					OpenErrorBox( e );
+					result += new Result( 0L, ResultSeverity.Error, string.Empty );
 				}
 			}
 
@@ -660,6 +661,7 @@ namespace Welririx.MetaData
 			{
 				result += column.RollBackTransaction();
 				OpenErrorBox( e );
+				result += new Result( 0L, ResultSeverity.Error, string.Empty );
 			}
 
 			if ( result.IsSuccess )
@@ -1006,6 +1008,7 @@ namespace Welririx.MetaData
 			catch ( Exception e )
 			{
 				OpenErrorBox( e );
+				result += new Result( 0L, ResultSeverity.Error, string.Empty );
 			}
 
 			return result;

@@ -226,9 +226,7 @@ namespace Welririx.MetaData
 			result += base.SetDefaultValues();
 
 			this.tableKey = tableKey;
-			// Assignment, not +=, so any failure from SetDefaultValues above is dropped from the
-			// result.
-			result = this.SwapView("MetaDataView", PagePath + "/ColumnsView.ascx");
+			result += this.SwapView("MetaDataView", PagePath + "/ColumnsView.ascx");
 
 			return result;
 		}
@@ -303,10 +301,14 @@ namespace Welririx.MetaData
 
 				if (!IsMandatoryColumn(col.Name))
 				{
-					result += DeleteColumn(rowPrimaryKey);
-					// The row is dropped from the in-memory collection even if DeleteColumn
-					// failed, because both results are only added together.
-					result += columns.RemoveByKey(rowPrimaryKey);
+					Result deleteResult = DeleteColumn(rowPrimaryKey);
+					result += deleteResult;
+					// The row is dropped from the in-memory collection only when its delete
+					// succeeded.
+					if (deleteResult.IsSuccess)
+					{
+						result += columns.RemoveByKey(rowPrimaryKey);
+					}
 				}
 				else
 				{
@@ -414,10 +416,9 @@ namespace Welririx.MetaData
 			}
 			catch (Exception e)
 			{
-                // After an exception the result still holds the earlier outcome, so the caller can
-                // see success even though the rollback ran.
                 column.RollBackTransaction();
 				OpenErrorBox(e);
+				result += new Result(0L, ResultSeverity.Error, string.Empty);
 			}
 
 			return result;
@@ -525,6 +526,7 @@ namespace Welririx.MetaData
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
+				result += new Result(0L, ResultSeverity.Error, string.Empty);
 			}
 			return result;
 		}
@@ -545,8 +547,7 @@ namespace Welririx.MetaData
 			if ((table.ProductFamily.Owner.Trim().ToUpper().CompareTo("WELRIRIX") == 0) &&
 				(!CurrentUser.HasAccess(ColumnModificationFeature)))
 			{
-				// The lookup uses the bare ID, while InitialLoad prefixes ControlDecorator.
-				Grid grid = (Grid)FindControl(ColumnsGridID);
+				Grid grid = (Grid)FindControl(ControlDecorator + ColumnsGridID);
 				grid.CanAdd = false;
 				grid.CanDelete = false;
 			}

@@ -222,7 +222,7 @@ namespace Welririx.MetaData
 
 			tableColumn.Table = table;
 
-			result = tableColumn.Add();
+			result += tableColumn.Add();
 
 			return result;
 		}
@@ -245,7 +245,7 @@ namespace Welririx.MetaData
 			tableColumn.Domain = domainColumn;
 			tableColumn.Table = table;
 
-			result = tableColumn.Add();
+			result += tableColumn.Add();
 
 			return result;
 		}
@@ -268,7 +268,7 @@ namespace Welririx.MetaData
 			tableColumn.Domain = domainColumn;
 			tableColumn.Table = table;
 
-			result = tableColumn.Add();
+			result += tableColumn.Add();
 
 			return result;
 		}
@@ -291,7 +291,7 @@ namespace Welririx.MetaData
 			tableColumn.Domain = domainColumn;
 			tableColumn.Table = table;
 
-			result = tableColumn.Add();
+			result += tableColumn.Add();
 
 			return result;
 		}
@@ -314,7 +314,7 @@ namespace Welririx.MetaData
 			tableColumn.Domain = domainColumn;
 			tableColumn.Table = table;
 
-			result = tableColumn.Add();
+			result += tableColumn.Add();
 
 			return result;
 		}
@@ -337,7 +337,7 @@ namespace Welririx.MetaData
 			tableColumn.Domain = domainColumn;
 			tableColumn.Table = table;
 
-			result = tableColumn.Add();
+			result += tableColumn.Add();
 
 			return result;
 		}
@@ -361,7 +361,7 @@ namespace Welririx.MetaData
 			tableColumn.Table = table;
 
 
-			result = tableColumn.Add();
+			result += tableColumn.Add();
 
 			return result;
 		}

@@ -345,6 +345,7 @@ namespace Welririx.MetaData
 					// An exception rolls back and shows an error box; the window then stays open.
 					result += newTable.RollBackTransaction();
 					OpenErrorBox(ex);
+					result += new Result(0L, ResultSeverity.Error, string.Empty);
 				}
 
 				if(result.IsSuccess)
@@ -456,13 +457,13 @@ namespace Welririx.MetaData
 					// all messages show at once.
 					if (newTable.Name.IndexOf(" ") != -1)
 					{
-                        SetValidationMessage("NameEditBox", "No space allowed.");
+                        SetValidationMessage(GetDecoratedName("NameEditBox"), "No space allowed.");
 						validated = false; 
 					}
 
 					if (newTable.CommonID.IndexOf(" ") != -1)
 					{
-                        SetValidationMessage("CommonIDEditBox", "No space allowed.");
+                        SetValidationMessage(GetDecoratedName("CommonIDEditBox"), "No space allowed.");
 						validated = false;
 					}
 

@@ -161,9 +161,10 @@ namespace Welririx.MetaData
 
 			LoadColumnsOutsideOfSchema();
 
-			// HasANullRec is set to true on every initial load, before permissions disable any
-			// controls.
-			table.HasANullRec = true;
+			// A Base table always has a null record, so HasANullRec is set to true on its initial
+			// load, before permissions disable any controls. Other types keep their stored value.
+			if(table.Type == TableType.Base)
+				table.HasANullRec = true;
 			result += this.ApplyUserPermissions();
 
 			//Check for DEVELOPMENT runtime 
@@ -428,7 +429,7 @@ namespace Welririx.MetaData
 						result += this.AddRequiredColumns(table);
 					}
 
-					result = table.Update();
+					result += table.Update();
 
 
 					if(result.IsSuccess)
@@ -444,6 +445,7 @@ namespace Welririx.MetaData
 				{
 					result += table.RollBackTransaction();
 					this.OpenErrorBox(exc);
+					result += new Result(0L, ResultSeverity.Error, string.Empty);
 				}
 			}
 			return result;
@@ -639,7 +641,7 @@ namespace Welririx.MetaData
 
 			newColumn.Domain = domain;
 			newColumn.Table = table;
-			result = newColumn.Add();
+			result += newColumn.Add();
 
 			return result;
 		}
@@ -654,7 +656,7 @@ namespace Welririx.MetaData
 
 			newColumn.Domain = domain;
 			newColumn.Table = table;
-			result = newColumn.Add();
+			result += newColumn.Add();
 
 			return result;
 		}
@@ -669,7 +671,7 @@ namespace Welririx.MetaData
 
 			newColumn.Domain = domain;
 			newColumn.Table = table;
-			result = newColumn.Add();
+			result += newColumn.Add();
 
 			return result;
 		}
@@ -684,7 +686,7 @@ namespace Welririx.MetaData
 
 			newColumn.Domain = domain;
 			newColumn.Table = table;
-			result = newColumn.Add();
+			result += newColumn.Add();
 
 			return result;
 		}
@@ -699,7 +701,7 @@ namespace Welririx.MetaData
 
 			newColumn.Domain = domain;
 			newColumn.Table = table;
-			result = newColumn.Add();
+			result += newColumn.Add();
 
 			return result;
 		}
@@ -714,7 +716,7 @@ namespace Welririx.MetaData
 
 			newColumn.Domain = domain;
 			newColumn.Table = table;
-			result = newColumn.Add();
+			result += newColumn.Add();
 
 			return result;
 		}
@@ -729,7 +731,7 @@ namespace Welririx.MetaData
 
 			newColumn.Domain = domain;
 			newColumn.Table = table;
-			result = newColumn.Add();
+			result += newColumn.Add();
 
 			return result;
 		}

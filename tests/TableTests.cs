@@ -103,8 +103,9 @@ namespace Welririx.MetaData.Tests
 			{
 				string name = Unique("TCFG");
 				int key = AddTable(client, name, "C" + name, "Configuration");
-				SchemaManagerClient.Query("UPDATE METADATA.DBTABLE SET READYFORRELEASE = 'Y', SYSTEMLICENSE = 'LIC9' WHERE TABLEKEY = @p0", key);
+				SchemaManagerClient.Query("UPDATE METADATA.DBTABLE SET READYFORRELEASE = 'Y', SYSTEMLICENSE = 'LIC9', HASANULLREC = 'N' WHERE TABLEKEY = @p0", key);
 				Tree(client, "OnSelectionChanged", "select", "Table_" + key);
+				Assert.Null(client.Field("NullRecCheckBox"));
 				Assert.Equal("on", client.Field("ReadyForReleaseCheckBox"));
 				Assert.Equal("LIC9", client.Field("TableSystemLicenseEditBox"));
 				string box = "<input type=\"checkbox\"[^>]*NullRecCheckBox\" value=\"on\" checked=\"checked\"[^>]* disabled";
@@ -148,6 +149,10 @@ namespace Welririx.MetaData.Tests
 				object unique = SchemaManagerClient.Query("INSERT INTO METADATA.DBCONSTRAINT (CONSTRAINTKEY, NAME, CONSTRAINTTYPE, TABLEKEY) VALUES (nextval('METADATA.KEYSEQ'), 'UQ_ODD', 'UniqueKey', @p0) RETURNING CONSTRAINTKEY", key);
 				object index = SchemaManagerClient.Query("INSERT INTO METADATA.DBINDEX (INDEXKEY, NAME, TABLEKEY) VALUES (nextval('METADATA.KEYSEQ'), 'IX_ODD', @p0) RETURNING INDEXKEY", key);
 				SchemaManagerClient.Query("INSERT INTO METADATA.DBCHECKCONSTRAINT (CHECKCONSTRAINTKEY, NAME, CHECKSTATEMENT, COLUMNKEY, TABLEKEY) VALUES (nextval('METADATA.KEYSEQ'), 'CHK_ODD', 'X > 0', @p0, 1)", column);
+				foreach (string check in new[] { "TCHK_A", "TCHK_B" })
+				{
+					SchemaManagerClient.Query("INSERT INTO METADATA.DBCHECKCONSTRAINT (CHECKCONSTRAINTKEY, NAME, CHECKSTATEMENT, COLUMNKEY, TABLEKEY) VALUES (nextval('METADATA.KEYSEQ'), @p0, 'X > 0', 1, @p1)", check, key);
+				}
 				Tree(client, "OnSelectionChanged", "select", "Table_" + key);
 				string copy = Unique("L") + "_ABCDEFGHIJKLMNOPQRST";
 				client.Post("OnCloneTable");
@@ -159,6 +164,8 @@ namespace Welririx.MetaData.Tests
 				Assert.Equal("NDX_" + tail.Substring(tail.Length - 24) + "_1", Names("DBINDEX WHERE TABLEKEY = @p0", copyKey));
 				tail = copy + "_" + column;
 				Assert.Equal("CC_" + tail.Substring(tail.Length - 25) + "_1", Names("DBCHECKCONSTRAINT WHERE COLUMNKEY IN (SELECT COLUMNKEY FROM METADATA.DBCOLUMN WHERE TABLEKEY = @p0)", copyKey));
+				tail = (copy + "_1").Substring(copy.Length - 23);
+				Assert.Equal("CC_" + tail + "_1,CC_" + tail + "_2", Names("DBCHECKCONSTRAINT WHERE TABLEKEY = @p0", copyKey));
 			}
 		}
 
