@@ -580,7 +580,11 @@ namespace Welririx.MetaData
 					    // save time.
 					    foreach ( ICheckConstraint checkConstraint in deletedCheckConstraints )
 					    {
-						    result += checkConstraint.Delete();
+						    // A constraint added and removed again in this dialog has no row, so
+						    // its delete finds nothing and is no failure.
+						    Result deleteResult = checkConstraint.Delete();
+						    if ( !deleteResult.IsNoDataFound )
+							    result += deleteResult;
 					    }
                     }
 					result += column.Update();

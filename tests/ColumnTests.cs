@@ -148,7 +148,11 @@ namespace Welririx.MetaData.Tests
 				object key = SchemaManagerClient.Query("SELECT CHECKCONSTRAINTKEY FROM METADATA.DBCHECKCONSTRAINT WHERE COLUMNKEY = @p0", column);
 				client.Post("OnEditColumn", column.ToString());
 				client.Post("OnDeleteCheckConstraint", "", Set("CheckConstraintsGrid$sel", key.ToString()));
+				client.Post("OnNewCheckConstraint");
+				client.Post("SaveData", "", Set("NameEditBox", name + "X", "CommonIDEditBox", "CkStatusX", "StatementEditBox", "STATUS <> ''"));
+				client.Post("OnDeleteCheckConstraint", "", Set("CheckConstraintsGrid$sel", Regex.Match(client.Body, "OnEditCheckConstraint&#39;,&#39;([^&]*)").Groups[1].Value));
 				client.Post("SaveData");
+				Assert.Contains("MetaDataPage.aspx", client.Url.ToString());
 			}
 			Assert.Equal(0L, SchemaManagerClient.Query("SELECT COUNT(*) FROM METADATA.DBCHECKCONSTRAINT WHERE COLUMNKEY = @p0", column));
 		}
