@@ -167,32 +167,37 @@ namespace Welririx.MetaData
 			
 			// Locking system for multi user network
 			result = installer.Lock(this.CurrentUser.UserName, this.CurrentUser.GetProvider());
-			string sPlatformVendor = this.CurrentUser.GetProvider().PlatformVendor;
-
-			TreeSelectionState treeState	= 
-				this.GetControlValue("treeProductFamily")	as TreeSelectionState;
-
-			ArrayList productFamilies			= new ArrayList(treeState.SelectedNodeIds.Count);
-			foreach(string selectedNodeId in treeState.SelectedNodeIds)
+			try
 			{
-				productFamilies.Add(selectedNodeId);
-			}
+				string sPlatformVendor = this.CurrentUser.GetProvider().PlatformVendor;
 
-			if(result.IsSuccess)
+				TreeSelectionState treeState	= 
+					this.GetControlValue("treeProductFamily")	as TreeSelectionState;
+
+				ArrayList productFamilies			= new ArrayList(treeState.SelectedNodeIds.Count);
+				foreach(string selectedNodeId in treeState.SelectedNodeIds)
+				{
+					productFamilies.Add(selectedNodeId);
+				}
+
+				if(result.IsSuccess)
+				{
+					// import things 
+					DataSet dataSet = new DataSet();
+					IStatusInformer statusInformer	= new WebStatusInformer();
+					result = installer.ImportMetaData(null, this.CurrentUser.GetProvider(),
+						productFamilies, statusInformer, true, false, dataSet);
+				}
+
+				if(result.IsSuccess)
+				{
+					installer.GetStartingLogKey(out oLogKey);
+				}
+			}
+			finally
 			{
-				// import things 
-				DataSet dataSet = new DataSet();
-				IStatusInformer statusInformer	= new WebStatusInformer();
-				result = installer.ImportMetaData(null, this.CurrentUser.GetProvider(),
-					productFamilies, statusInformer, true, false, dataSet);
+				installer.UnLock(this.CurrentUser.GetProvider());
 			}
-
-			if(result.IsSuccess)
-			{
-				installer.GetStartingLogKey(out oLogKey);
-			}
-
-			installer.UnLock(this.CurrentUser.GetProvider());
 
 			// Code -31009 is the import's result when no product family was selected; it is shown
 			// as a message and the log popup does not open.

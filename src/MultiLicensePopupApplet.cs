@@ -115,7 +115,7 @@ namespace Welririx.Metadata
 		{
 			Result result = Result.Success;
 			result = base.InitialLoad();
-			result = LoadLicensesIntoGrid();
+			result += LoadLicensesIntoGrid();
 
 			if(result.IsSuccess)
 			{

@@ -240,6 +240,7 @@ namespace Welririx.MetaData
             result += iProductFamilyAddNode.RollBackTransaction();
 
             OpenErrorBox(ex);
+            result += new Result(0L, ResultSeverity.Error, string.Empty);
           }
 
           // The dialog closes only after a successful add and commit; on a failure it stays open.
@@ -394,8 +395,7 @@ namespace Welririx.MetaData
 
           iProductFamilyParentNode.ProductFamilyKey = productFamilyKey;
 
-          // The load result is ignored, so the length check runs even if the parent did not load.
-          iProductFamilyParentNode.LoadByKey();
+          result = iProductFamilyParentNode.LoadByKey();
 
           if (result.IsSuccess)
           {

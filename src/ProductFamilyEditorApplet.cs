@@ -168,7 +168,7 @@ namespace Welririx.MetaData
 			AddComponent(product, ProductFamilyID);
 
 
-			result = SwapView("MetaDataView", PagePath + "/ProductFamilyEditor.ascx");
+			result += SwapView("MetaDataView", PagePath + "/ProductFamilyEditor.ascx");
 
 
 			string productName = product.Name;
@@ -219,6 +219,7 @@ namespace Welririx.MetaData
 				if (productFamily.IsEnhancementFamily && productFamily.Owner.ToUpper() == "WELRIRIX")
 				{
 					SetValidationMessage(GetDecoratedName(ProductFamilyOwnerEditBoxID), "Invalid Owner.");
+					result = new Result(this, ValidationError, ResultSeverity.Invalid, string.Empty);
 				}
 				else
 				{
@@ -239,6 +240,7 @@ namespace Welririx.MetaData
 					{
 						productFamily.RollBackTransaction();
 						OpenErrorBox(e);
+						result += new Result(0L, ResultSeverity.Error, string.Empty);
 					}
 				}
 			}
@@ -369,7 +371,7 @@ namespace Welririx.MetaData
                 // Users without the enhancement-family access item may not use the name "WELRIRIX"
                 // in any letter case.
                 if (!CurrentUser.HasAccess(Welririx.Security.AccessItem.CreateNonPublishedEnhancementFamilies) 
-                    && product.Name.ToUpper().Equals("WELRIRIX"))
+                    && GetControlValContaining<string>(ProductFamilyNameEditBoxID).ToUpper().Equals("WELRIRIX"))
                 {
                     SetValidationMessage(ControlDecorator + ProductFamilyNameEditBoxID, NoWelririxValidationMessage);
                     result = false;
@@ -379,9 +381,7 @@ namespace Welririx.MetaData
                 // Validation for product family name may not contain a period.
                 //
                 string prodFamilyName = GetControlValContaining<string>(ProductFamilyNameEditBoxID);
-                // The check is "> 0", so a period in the first position does not trigger this
-                // message.
-                if (prodFamilyName.IndexOf(".") > 0)
+                if (prodFamilyName.IndexOf(".") >= 0)
                 {
                     SetValidationMessage(ControlDecorator + ProductFamilyNameEditBoxID, NoPeriodValidationMessage);
                     result = false;

@@ -163,38 +163,43 @@ namespace Welririx.MetaData
             }
 
             // This flag stays set for the whole generation and is cleared below on every path
-            // through the branches, because none of them returns early.
+            // through the branches, including an exception.
             ServerApplication.g_bDatabaseBeingUpdated = true;
 
-			// m_sNode is dereferenced here before the null checks below, so a null node throws at
-			// this point. Both product-families root nodes generate nothing.
-			if(m_sNode.ToString().ToUpper().CompareTo("WELRIRIXPRODUCTFAMILIES")==0 || m_sNode.ToString().ToUpper().CompareTo("AGENCYPRODUCTFAMILIES")==0)
+			try
 			{
+				// m_sNode is dereferenced here before the null checks below, so a null node throws at
+				// this point. Both product-families root nodes, and any node that is neither a table
+				// nor a family, generate nothing.
+				if(m_sNode.ToString().ToUpper().CompareTo("WELRIRIXPRODUCTFAMILIES")==0 || m_sNode.ToString().ToUpper().CompareTo("AGENCYPRODUCTFAMILIES")==0)
+				{
+				}
+				else if (m_sNode!=null && m_sNode.StartsWith("Table_"))
+				{
+					// For example "Table_42" gives 42.
+					sNode			=	m_sNode.Substring("Table_".Length);
+                    // int.Parse throws a FormatException on a non-numeric key rather than returning a
+                    // failed Result.
+                    result = CreateSingle(int.Parse(sNode), bForce);
+				}
+				else if(m_sNode!=null && m_sNode!="Root" && m_sNode.StartsWith("Family_"))
+				{
+                    sNode = m_sNode.Substring("Family_".Length);
+                    result = CreateByProductFamily(sNode, bForce, bOverrideLock);
+				}
 			}
-			else if (m_sNode!=null &&
-			         (m_sNode.Length<7||m_sNode.Substring(0,7).CompareTo("Family_")!=0))
+			finally
 			{
-				// Anything not starting with "Family_" is taken as "Table_<key>". For example
-				// "Table_42" gives 42; a root ID such as "Root" would not parse.
-				sNode			=	m_sNode.Substring("Table_".Length);
-                // int.Parse throws a FormatException on a non-numeric key rather than returning a
-                // failed Result.
-                result = CreateSingle(int.Parse(sNode), bForce);
+				// Cached column offsets are cleared after every generation attempt, whatever the
+				// result.
+				ServerApplication.ClearColumnOffsets();
+                ServerApplication.g_bDatabaseBeingUpdated = false;
 			}
-			else if(m_sNode!=null && m_sNode!="Root")
-			{
-                sNode = m_sNode.Substring("Family_".Length);
-                result = CreateByProductFamily(sNode, bForce, bOverrideLock);
-			}
-			// Cached column offsets are cleared after every generation attempt, whatever the
-			// result.
-			ServerApplication.ClearColumnOffsets();
-            ServerApplication.g_bDatabaseBeingUpdated = false;
 
-            if (result.IsSuccess)
+            if (result.IsSuccess && m_iStartingLogKey != 0)
             {
-                // The log popup opens only on success, since m_iStartingLogKey is set only after a
-                // successful run.
+                // The log popup opens only after a successful run, since m_iStartingLogKey is set
+                // only then.
                 result += CallChildApplet(DatabaseLogPopupAppletMoniker, null, true, m_iStartingLogKey);
             }
 			return result;				

@@ -89,13 +89,11 @@ namespace Welririx.MetaData
 			}
 
             // Add root node for the vendor Product Families and build its tree
-            result = Page.AddCommand(new CmdAddRootTreeNode(TableTreeID, ConstructProductFamiliesRootNode(ProductFamiliesRootNodeText_Welririx)));
-            // This overwrites result with the AddCommand result, so a failure from an earlier step
-            // is lost. The same happens for the enhancement root below.
+            result += Page.AddCommand(new CmdAddRootTreeNode(TableTreeID, ConstructProductFamiliesRootNode(ProductFamiliesRootNodeText_Welririx)));
             result += PopulateProductFamiliesRootNode(ProductFamiliesRootNodeText_Welririx);
 
             // Add root node for Enhancement Product Families and build its tree
-            result = Page.AddCommand(new CmdAddRootTreeNode(TableTreeID, ConstructProductFamiliesRootNode(ProductFamiliesRootNodeText_Agency)));
+            result += Page.AddCommand(new CmdAddRootTreeNode(TableTreeID, ConstructProductFamiliesRootNode(ProductFamiliesRootNodeText_Agency)));
             result += PopulateProductFamiliesRootNode(ProductFamiliesRootNodeText_Agency);
 			
 			return result;
@@ -157,13 +155,12 @@ namespace Welririx.MetaData
 
             TreeSelectionState state = GetControlValue(TableTreeID) as TreeSelectionState;
             string nodeID = state.ActionNodeId;
-            // Only table nodes enable Select. Root nodes leave the button in whatever state it was
-            // in.
+            // Only table nodes enable Select; family and root nodes disable it.
             if (nodeID.StartsWith(TableNodePrefix))
             {
                 Page.AddCommand(new CmdSetInternalButtonDisabled("NavigationBar", "SelectButton", false));
             }
-            else if (nodeID.StartsWith(ProductFamilyNodePrefix))
+            else
             {
                 Page.AddCommand(new CmdSetInternalButtonDisabled("NavigationBar", "SelectButton", true));
             }

@@ -17,6 +17,7 @@ namespace Welririx.Core.RoleBasedFilters
 	{
 		private readonly string MONIKER_EDIT_FILTERS_APPLET = "Welririx.Core.RoleBasedFilters.FiltersEditPopupApplet";
 		private readonly string SETTING_ID_TABLE_KEY = "TableID";
+		private readonly string SETTING_ID_ROLE_KEY = "RoleID";
 		private readonly string SETTING_ID_FILTERS = "Filters";
 		private readonly string URL_FILTER_VIEW_USER_CONTROL = "/FiltersView.ascx";
 
@@ -26,24 +27,26 @@ namespace Welririx.Core.RoleBasedFilters
 		#region Applet State
 		
 		/// <summary>
-		/// Only the table key is kept across requests. _roleKey is not saved, so after a postback
-		/// it holds its default of -1.
+		/// Both keys are kept across requests.
 		/// </summary>
 		protected override void SaveStateSettings()
 		{
 			SaveStateValue(SETTING_ID_TABLE_KEY, _tableKey);
+			SaveStateValue(SETTING_ID_ROLE_KEY, _roleKey);
 			base.SaveStateSettings();
 		}
 
 		protected override Result RetrieveStateSettings()
 		{
 			_tableKey = (int)GetStateValue(SETTING_ID_TABLE_KEY);
+			_roleKey = (int)GetStateValue(SETTING_ID_ROLE_KEY);
 			return base.RetrieveStateSettings();
 		}
 
 		protected override void CleanUpStateSettings()
 		{
 			ClearStateValue(SETTING_ID_TABLE_KEY);
+			ClearStateValue(SETTING_ID_ROLE_KEY);
 			base.CleanUpStateSettings();
 		}
 

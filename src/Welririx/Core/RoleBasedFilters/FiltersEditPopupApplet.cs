@@ -81,8 +81,7 @@ namespace Welririx.Core.RoleBasedFilters
 
 		/// <summary>
 		/// Each role link is deleted in its own named transaction, so earlier deletions stay even
-		/// if a later one fails. Failures are gathered in RetVal, but the method returns Success
-		/// regardless.
+		/// if a later one fails. Failures are gathered in RetVal and returned.
 		/// </summary>
 		public Result OnRoleDeleteClicked()
 		{
@@ -105,9 +104,10 @@ namespace Welririx.Core.RoleBasedFilters
 						r += rule.RollBackTransaction("DeleteFilterRole");
 					}
 				}
-				catch
+				catch (Exception e)
 				{
 					r += rule.RollBackTransaction("DeleteFilterRole");
+					r += new Result(0L, ResultSeverity.Error, e.Message);
 				}
 
 				if (r.HasFailed)
@@ -120,7 +120,7 @@ namespace Welririx.Core.RoleBasedFilters
 				CurrentFilter.RoleFilterAssociations.Load();
 			}
 
-			return Result.Success;
+			return RetVal;
 		}
 
 		/// <summary>
