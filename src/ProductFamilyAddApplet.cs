@@ -190,6 +190,7 @@ namespace Welririx.MetaData
             result += iProductFamilyAddNode.RollBackTransaction();
 
             OpenErrorBox(ex);
+            result += new Result(0L, ResultSeverity.Error, string.Empty);
           }
         }
         else if (iProductFamilyAddNode.Name.Trim().IndexOf(" ") != -1)
