@@ -368,7 +368,7 @@ namespace Welririx.MetaData
 						{
 							// Table-level check constraints get column key 0. The isTable flag
 							// makes the clone attach to TableKey instead.
-							result = CloneTheCheckConstraint(oTable, tableCP, true, 0, cpNumber++);
+							result += CloneTheCheckConstraint(oTable, tableCP, true, 0, cpNumber++);
 						}
 					}
 
@@ -421,7 +421,7 @@ namespace Welririx.MetaData
 
 					foreach (ICheckConstraint cp in oldColumn.CheckConstraints)
 					{
-						result = CloneTheCheckConstraint(oldTable, cp, false, newColumntKey, checkConstraintNumber++);
+						result += CloneTheCheckConstraint(oldTable, cp, false, newColumntKey, checkConstraintNumber++);
 					}
 
 					// Maps the old column key to the new one. The link cloners use this map to

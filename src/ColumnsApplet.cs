@@ -303,9 +303,9 @@ namespace Welririx.MetaData
 				{
 					Result deleteResult = DeleteColumn(rowPrimaryKey);
 					result += deleteResult;
-					// The row is dropped from the in-memory collection only when its delete
-					// succeeded.
-					if (deleteResult.IsSuccess)
+					// The row is dropped from the in-memory collection unless its delete
+					// failed.
+					if (!deleteResult.HasFailed)
 					{
 						result += columns.RemoveByKey(rowPrimaryKey);
 					}

@@ -264,7 +264,7 @@ namespace Welririx.MetaData
 					Result	deleteResult		= this.DeleteConstraint(primaryKey);
 					result			+= deleteResult;
 
-					if (deleteResult.IsSuccess)
+					if (!deleteResult.HasFailed)
 					{
 						constraints.RemoveByKey(primaryKey);
 					}

@@ -186,7 +186,7 @@ namespace Welririx.MetaData
 			Result result = Result.Success;
 
 			// The row keys come from the grid state; each index is deleted from the database first
-			// and, if that succeeds, removed from the in-memory collection so the grid matches.
+			// and, unless that fails, removed from the in-memory collection so the grid matches.
 			IIndexCollection ics = (IIndexCollection)this.CompList.GetByID(IndicesID);
 
 			// Get the Grid control.
@@ -205,7 +205,7 @@ namespace Welririx.MetaData
 			{
 				Result deleteResult = DeleteIndex(key);
 				result += deleteResult;
-				if(deleteResult.IsSuccess)
+				if(!deleteResult.HasFailed)
 				{
 					result += ics.RemoveByKey(key);
 				}

@@ -198,7 +198,7 @@ namespace Welririx.MetaData
 
         public Result PopulateNodeChildren()
         {
-            return helper.PopulateNodeChildren(true, agencyProductFamiliesOnly);
+            return helper.PopulateNodeChildren(true, !agencyProductFamiliesOnly);
         }
 
 

@@ -206,7 +206,7 @@ namespace Welririx.MetaData {
             foreach(int key in deletedKeys) {
                 Result deleteResult = DeleteCheckConstraint(key);
                 result += deleteResult;
-                if(deleteResult.IsSuccess) {
+                if(!deleteResult.HasFailed) {
                     result += checkConstraints.RemoveByKey(key);
                 }
             }

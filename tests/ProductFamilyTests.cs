@@ -185,12 +185,6 @@ namespace Welririx.MetaData.Tests
 				string page = Save(client, added);
 				Assert.Contains("ProductFamilySelectorPage.aspx", client.Url.ToString());
 				Assert.Contains("data-node=\"Family_" + Key(added) + "\"", page);
-
-				// The table picker: a root chosen after a table disables Select again.
-				client.Start("Welririx.MetaData.TableSelectorApplet");
-				client.Post("PopulateNodeChildren", "Family_2", new Dictionary<string, string> { { "TableTree$op", "expand" }, { "TableTree$act", "Family_2" } });
-				Assert.DoesNotMatch("id=\"NavigationBar_SelectButton\"[^>]*disabled", client.Post("OnSelectionChanged", "Table_10", new Dictionary<string, string> { { "TableTree$op", "select" }, { "TableTree$act", "Table_10" } }));
-				Assert.Matches("id=\"NavigationBar_SelectButton\"[^>]*disabled", client.Post("OnSelectionChanged", "", new Dictionary<string, string> { { "TableTree$op", "select" }, { "TableTree$act", "ProductFamiliesRootNodeWelririx" } }));
 			}
 		}
 

@@ -185,6 +185,9 @@ namespace Welririx.MetaData.Tests
 				Assert.Matches("id=\"NavigationBar_SelectButton\"[^>]*disabled", client.Body);
 				Tree(client, "OnSelectionChanged", "select", "Table_20", "TableTree");
 				Assert.DoesNotMatch("id=\"NavigationBar_SelectButton\"[^>]*disabled", client.Body);
+				Tree(client, "OnSelectionChanged", "select", "ProductFamiliesRootNodeAgency", "TableTree");
+				Assert.Matches("id=\"NavigationBar_SelectButton\"[^>]*disabled", client.Body);
+				Tree(client, "OnSelectionChanged", "select", "Table_20", "TableTree");
 				client.Post("OnSelectButtonClicked");
 				Assert.Equal("Works.WORKORDER", client.Field("ReferencedTableEditBox"));
 			}
