@@ -216,6 +216,7 @@ namespace Welririx.MetaData.Tests
 				client.Post("OnEditColumnConstraintLink", k[5].ToString());
 				Assert.Contains("The column order needs to be a number between 1 and 3", client.Post("SaveData", "", F("ColumnOrderEditBox", "4")));
 				Assert.Equal("2,3,1", Orders(client.Post("SaveData", "", F("ColumnOrderEditBox", "3"))));
+				Assert.Equal("1", Orders(client.Tick("OnDeleteColumnConstraintLink", "LinkedColumnsGrid$sel", k[3], k[4])));
 			}
 		}
 
@@ -266,7 +267,11 @@ namespace Welririx.MetaData.Tests
 				client.Post("OnColumnPopup");
 				Pick(client, "ColumnTree", k[3]);
 				client.Post("AddData");
-				client.Tick("OnDeleteColumnIndexLink", "LinkedColumnsGrid$sel", 6, k[5]);
+				client.Post("OnNewColumnIndexLink");
+				client.Post("OnColumnPopup");
+				Pick(client, "ColumnTree", k[4]);
+				client.Post("AddData");
+				client.Tick("OnDeleteColumnIndexLink", "LinkedColumnsGrid$sel", 6, k[5], k[4]);
 				client.Post("SaveData", "", F("UniqueFlagCheckBox", "on"));
 				Assert.Equal("Y", SchemaManagerClient.Query("SELECT ISUNIQUE FROM METADATA.DBINDEX WHERE INDEXKEY = @p0", key));
 				Assert.Equal("1", SchemaManagerClient.Query("SELECT string_agg(COLUMNORDER::text, ',' ORDER BY COLUMNORDER) FROM METADATA.DBCOLINDEXLINK WHERE INDEXKEY = @p0", key));
