@@ -132,7 +132,7 @@ namespace Welririx.Core.Business
 		/// </summary>
 		public static Result Error(Exception exception)
 		{
-			return new Result(-30000, ResultSeverity.Error, exception.Message);
+			return new Result(DataServices.DatabaseErrorCode, ResultSeverity.Error, exception.Message);
 		}
 
 		private static string NameOf(IAccessUser user)
