@@ -23,7 +23,7 @@ namespace Welririx.Search
 		#region Constants
 		/// <summary>The prefix of the search view's check boxes as the applets address them.</summary>
 		protected const string SearchControlPrefix = "SearchCheck_";
-		private const string TableSVID = "__SearchTable";
+		private const string FamilySVID = "__SearchTable";
 		#endregion
 
 		#region Properties
@@ -83,9 +83,9 @@ namespace Welririx.Search
 					conditions.Add(condition);
 
 			string family = conditions.Select(c => c.ProductFamily).FirstOrDefault()
-				?? (GetStateValue(TableSVID) as string)
+				?? (GetStateValue(FamilySVID) as string)
 				?? GetType().Namespace.Substring(GetType().Namespace.LastIndexOf('.') + 1);
-			SaveStateValue(TableSVID, family);
+			SaveStateValue(FamilySVID, family);
 
 			// The search fields.
 			if (Page != null)
