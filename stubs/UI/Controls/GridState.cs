@@ -243,7 +243,7 @@ namespace Welririx.UI.Web.Controls
 			string keyColumn = Owner == null ? null : Owner.FindDataColumn(table, Owner.KeyPath);
 			foreach (DataRow dataRow in table.Rows)
 			{
-				object key = keyColumn != null ? dataRow[keyColumn] : (table.Columns.Count > 0 ? dataRow[0] : (object)rows.Count);
+				object key = keyColumn != null ? dataRow[keyColumn] : (table.Columns.Count > 0 ? dataRow[0] : rows.Count);
 				string rowID = AddRow(key == DBNull.Value ? null : key);
 				GridRow row = FindRow(rowID);
 				row.Selected = selected.ContainsKey(row.KeyText);
