@@ -115,20 +115,20 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>A node back from view state.</summary>
 		internal static TreeNodeWeb Load(object state)
 		{
-			object[] f = (object[])state;
-			TreeNodeWeb node = new TreeNodeWeb((string)f[0], (string)f[1]);
-			node.IconUrl = (string)f[2];
-			node.MightHaveChildren = (bool)f[3];
-			node.IsSortedByText = (bool)f[4];
-			node.IsInitiallyExpanded = (bool)f[5];
-			node.Loaded = (bool)f[6];
-			node.Expanded = (bool)f[7];
-			string[] menu = (string[])f[8];
+			object[] fields = (object[])state;
+			TreeNodeWeb node = new TreeNodeWeb((string)fields[0], (string)fields[1]);
+			node.IconUrl = (string)fields[2];
+			node.MightHaveChildren = (bool)fields[3];
+			node.IsSortedByText = (bool)fields[4];
+			node.IsInitiallyExpanded = (bool)fields[5];
+			node.Loaded = (bool)fields[6];
+			node.Expanded = (bool)fields[7];
+			string[] menu = (string[])fields[8];
 			for (int i = 0; i + 1 < menu.Length; i += 2)
 			{
 				node.ContextMenu.Add(new MenuCommand(menu[i], menu[i + 1]));
 			}
-			foreach (object child in (object[])f[9])
+			foreach (object child in (object[])fields[9])
 			{
 				node.Children.Add(Load(child));
 			}
