@@ -120,10 +120,10 @@ namespace Welririx.UI.Web.Controls
 			ArrayList saved = new ArrayList();
 			foreach (object item in items)
 			{
-				NavigationItem i = item as NavigationItem;
-				if (i != null)
+				NavigationItem navigationItem = item as NavigationItem;
+				if (navigationItem != null)
 				{
-					saved.Add(new object[] { i.ID ?? "", i.Text ?? "", i.ToolTip ?? "", i.ClickRuleId ?? "", (int)i.PredefinedType, i.Enabled, i.Visible });
+					saved.Add(new object[] { navigationItem.ID ?? "", navigationItem.Text ?? "", navigationItem.ToolTip ?? "", navigationItem.ClickRuleId ?? "", (int)navigationItem.PredefinedType, navigationItem.Enabled, navigationItem.Visible });
 				}
 			}
 			return new Pair(base.SaveViewState(), saved.ToArray());
@@ -137,13 +137,13 @@ namespace Welririx.UI.Web.Controls
 			int index = 0;
 			foreach (object item in items)
 			{
-				NavigationItem i = item as NavigationItem;
-				if (i != null && i.Visible)
+				NavigationItem navigationItem = item as NavigationItem;
+				if (navigationItem != null && navigationItem.Visible)
 				{
-					string text = i.PredefinedType != Button.PredefinedButtons.None ? Button.PredefinedText(i.PredefinedType) : i.Text;
-					string clientID = ClientID + "_" + (string.IsNullOrEmpty(i.ID) ? "item" + index : i.ID);
-					Button.RenderButton(writer, this, clientID, text, i.ToolTip, Button.EffectiveRule(i.ClickRuleId, i.PredefinedType, i.Text),
-						"", i.Enabled && Enabled);
+					string text = navigationItem.PredefinedType != Button.PredefinedButtons.None ? Button.PredefinedText(navigationItem.PredefinedType) : navigationItem.Text;
+					string clientID = ClientID + "_" + (string.IsNullOrEmpty(navigationItem.ID) ? "item" + index : navigationItem.ID);
+					Button.RenderButton(writer, this, clientID, text, navigationItem.ToolTip, Button.EffectiveRule(navigationItem.ClickRuleId, navigationItem.PredefinedType, navigationItem.Text),
+						"", navigationItem.Enabled && Enabled);
 					writer.Write(" ");
 				}
 				index++;
