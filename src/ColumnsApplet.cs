@@ -475,7 +475,7 @@ namespace Welririx.MetaData
 		/// <returns>True if the column is mandatory.</returns>
 		protected bool IsMandatoryColumn(string columnName)
 		{
-			bool flag = false;
+			bool isMandatory = false;
 			ITable table = (ITable)CompList.GetByID(TableID);
 			// Table types other than CodeTable, StandardTable and LinkTable fall through the switch with no
 			// mandatory columns.
@@ -484,23 +484,23 @@ namespace Welririx.MetaData
 					case TableType.CodeTable:
 						if (Array.IndexOf(MandatoryCodeTableColumnNames, columnName) >= 0)
 						{
-							flag = true;
+							isMandatory = true;
 						}
 						break;
 					case TableType.StandardTable:
 						if (Array.IndexOf(MandatoryTableColumnNames,columnName) >= 0)
 						{
-							flag = true;
+							isMandatory = true;
 						}
 						break;
 					case TableType.LinkTable:
 						if (Array.IndexOf(MandatoryLinkTableColumnNames, columnName) >= 0)
 						{
-							flag = true;
+							isMandatory = true;
 						}
 						break;
 				}
-			return flag;
+			return isMandatory;
 		}
 
 		/// <summary>
