@@ -296,7 +296,7 @@ namespace Welririx.MetaData
 				IComponent temp = null;
 				// A key missing from the collection leaves temp null, and col.Name below then
 				// throws.
-				columns.FindByKey((object)rowPrimaryKey, ref temp);
+				columns.FindByKey(rowPrimaryKey, ref temp);
 				IColumn col = (IColumn)temp;
 
 				if (!IsMandatoryColumn(col.Name))
