@@ -293,11 +293,11 @@ namespace Welririx.MetaData
 			// are deleted one by one.
 			foreach (int rowPrimaryKey in deleteRowsKey)
 			{
-				IComponent temp = null;
-				// A key missing from the collection leaves temp null, and col.Name below then
+				IComponent component = null;
+				// A key missing from the collection leaves component null, and col.Name below then
 				// throws.
-				columns.FindByKey(rowPrimaryKey, ref temp);
-				IColumn col = (IColumn)temp;
+				columns.FindByKey(rowPrimaryKey, ref component);
+				IColumn col = (IColumn)component;
 
 				if (!IsMandatoryColumn(col.Name))
 				{
