@@ -152,8 +152,8 @@ namespace Welririx.MetaData
 
 			result += this.Page.AddCommand(new CmdSetDropDownBoxSelectedValue(this.ControlDecorator + TypeDropDownBoxID, Converter.CastToString(table.Type)));
 
-			string sRunMode = Converter.CastToString(table.Type);
-			result += this.Page.AddCommand(new CmdSetControlValue(this.ControlDecorator + TypeDropDownBoxID, sRunMode));
+			string tableType = Converter.CastToString(table.Type);
+			result += this.Page.AddCommand(new CmdSetControlValue(this.ControlDecorator + TypeDropDownBoxID, tableType));
 
 			// This tests only the Deployed bit. Other status flags do not affect the checkbox.
 			bool Flag = ((table.TableStatus & MetaDataTableStatus.Deployed) == MetaDataTableStatus.Deployed);
