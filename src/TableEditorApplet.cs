@@ -156,8 +156,8 @@ namespace Welririx.MetaData
 			result += this.Page.AddCommand(new CmdSetControlValue(this.ControlDecorator + TypeDropDownBoxID, tableType));
 
 			// This tests only the Deployed bit. Other status flags do not affect the checkbox.
-			bool Flag = ((table.TableStatus & MetaDataTableStatus.Deployed) == MetaDataTableStatus.Deployed);
-			result += this.Page.AddCommand(new CmdSetControlValue(this.ControlDecorator + DeploymentCheckBoxID, Converter.CastToString(Flag)));
+			bool isDeployed = ((table.TableStatus & MetaDataTableStatus.Deployed) == MetaDataTableStatus.Deployed);
+			result += this.Page.AddCommand(new CmdSetControlValue(this.ControlDecorator + DeploymentCheckBoxID, Converter.CastToString(isDeployed)));
 
 			LoadColumnsOutsideOfSchema();
 
