@@ -948,19 +948,19 @@ namespace Welririx.MetaData
 						isValid = false;
 					}
 
-					bool existingName = false;
+					bool isReservedWord = false;
 					// Reserved words are checked against both the name and the common ID, each
 					// with its own message.
-					existingName = MetaDataApplet.IsReservedWord(tmpTable.Name);
-					if(existingName)
+					isReservedWord = MetaDataApplet.IsReservedWord(tmpTable.Name);
+					if(isReservedWord)
 					{
 						this.SetValidationMessage(this.GetDecoratedName(TableEditorApplet.NameEditBoxID), "No database reserved words allowed.");
 						isValid = false;
 					}
 
 
-					existingName = MetaDataApplet.IsReservedWord(tmpTable.CommonID);
-					if(existingName)
+					isReservedWord = MetaDataApplet.IsReservedWord(tmpTable.CommonID);
+					if(isReservedWord)
 					{
 						this.SetValidationMessage(this.GetDecoratedName(TableEditorApplet.CommonIDEditBoxID), "No database reserved words allowed.");
 						isValid = false;
