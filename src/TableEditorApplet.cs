@@ -300,12 +300,12 @@ namespace Welririx.MetaData
 
 			string returnValue = "";
 
-			object dbNullValue = "";
+			object scalarValue = "";
 			try
 			{
 				command.Connection.Open();
 
-				dbNullValue = command.ExecuteScalar();
+				scalarValue = command.ExecuteScalar();
 			}
 			finally
 			{
@@ -324,9 +324,9 @@ namespace Welririx.MetaData
 			}
 
 			// A DBNull result becomes the empty string, so callers always get a string back.
-			if(!Convert.IsDBNull(dbNullValue))
+			if(!Convert.IsDBNull(scalarValue))
 			{
-				returnValue = Convert.ToString(dbNullValue);
+				returnValue = Convert.ToString(scalarValue);
 			}
 
 			return returnValue;
