@@ -79,10 +79,10 @@ namespace Welririx.MetaData
 
 			// An empty table component is registered under NewTableID. The form fills in its
 			// family and CommonID for OnCloneTable.
-			ITable oldTable = (ITable)ServerApplication.NewComponent(TableClass, null, CurrentUser);
-			if(oldTable != null)
+			ITable newTable = (ITable)ServerApplication.NewComponent(TableClass, null, CurrentUser);
+			if(newTable != null)
 			{
-				AddComponent(oldTable, NewTableID);
+				AddComponent(newTable, NewTableID);
 			}
 
 			return result;
