@@ -508,11 +508,11 @@ namespace Welririx.MetaData
 			return result;
 		}
 
-		private Result CloneTheConstraintLink(ITable oOTable, int newTableKey, int constraintNumber)
+		private Result CloneTheConstraintLink(ITable oldTable, int newTableKey, int constraintNumber)
 		{
 			Result result = Result.Success;
 
-			foreach (IConstraint co in oOTable.Constraints)
+			foreach (IConstraint co in oldTable.Constraints)
 			{
 				IConstraint nConstraint = (IConstraint) ServerApplication.NewComponent(ConstraintClass, null, CurrentUser);
 				nConstraint.Key = co.Key;
@@ -521,7 +521,7 @@ namespace Welririx.MetaData
 				{
 					nConstraint.Table.Key = newTableKey;
 
-					result = ConvertConstraintName(ref nConstraint, oOTable.Name, constraintNumber);
+					result = ConvertConstraintName(ref nConstraint, oldTable.Name, constraintNumber);
 
 					nConstraint.BeginTransaction();
 					result = nConstraint.Add();
@@ -657,11 +657,11 @@ namespace Welririx.MetaData
 			return result;
 		}
 
-		private Result CloneTheIndexLink(ITable oOTable, int newTableKey, int indexNumber)
+		private Result CloneTheIndexLink(ITable oldTable, int newTableKey, int indexNumber)
 		{
 			Result result = Result.Success;
 
-			foreach (IIndex i in oOTable.Indices)
+			foreach (IIndex i in oldTable.Indices)
 			{
 				IIndex nIndex = (IIndex) ServerApplication.NewComponent(IndexClass, null, CurrentUser);
 				nIndex.Key = i.Key;
@@ -670,7 +670,7 @@ namespace Welririx.MetaData
 				{
 					nIndex.Table.Key = newTableKey;
 
-					result = ConvertIndexName(ref nIndex, oOTable.Name, indexNumber);
+					result = ConvertIndexName(ref nIndex, oldTable.Name, indexNumber);
 
 					nIndex.BeginTransaction();
 					result = nIndex.Add();
