@@ -970,7 +970,7 @@ namespace Welririx.MetaData
 
 		private Result ValidateProductFamily(ITable table, out string msg)
 		{
-			Result ret = Result.Success;
+			Result result = Result.Success;
 			msg = "";
 			string sProductFamilyName = table.ProductFamily.Name.Trim();
 
@@ -979,29 +979,29 @@ namespace Welririx.MetaData
 			if (table.ProductFamily.Name.IndexOf(' ') != -1)
 			{
 				msg = "Product family names cannot include spaces.";
-				ret = Result.NoDataFound;
+				result = Result.NoDataFound;
 			}
 			else
 			{
-				if (ret.IsSuccess) 
+				if (result.IsSuccess) 
 				{
-					ret = table.ProductFamily.LoadByID();
+					result = table.ProductFamily.LoadByID();
 				}
 
-				if(ret.IsNoDataFound)
+				if(result.IsNoDataFound)
 				{
 					msg = "Invalid Name.";
-					ret = Result.NoDataFound;
+					result = Result.NoDataFound;
 				}
 				else if (table.ProductFamily.Owner.ToUpper() == "WELRIRIX" && CurrentUser.HasAccess(1807) == false)
 				{
 					msg = "User does not have access to clone a table into Welririx Product Fmailies.";
-					ret = Result.NoDataFound;
+					result = Result.NoDataFound;
 				}
 
 			}
 
-			return ret;
+			return result;
 		}
 
 		#endregion
