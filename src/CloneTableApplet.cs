@@ -993,7 +993,7 @@ namespace Welririx.MetaData
 					msg = "Invalid Name.";
 					result = Result.NoDataFound;
 				}
-				else if (table.ProductFamily.Owner.ToUpper() == "WELRIRIX" && CurrentUser.HasAccess(1807) == false)
+				else if (table.ProductFamily.Owner.ToUpper() == "WELRIRIX" && CurrentUser.HasAccess(TableEditorApplet.WelririxDevelopmentPermissionID) == false)
 				{
 					msg = "User does not have access to clone a table into Welririx Product Fmailies.";
 					result = Result.NoDataFound;

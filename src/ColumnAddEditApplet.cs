@@ -1148,7 +1148,7 @@ namespace Welririx.MetaData
 			tableToEdit.LoadByKey();
 			
 			// If the user doesn't have the 'Update Table' capability, then lock it down.
-			if ( CurrentUser.HasAccess( 1807 ) == false )
+			if ( CurrentUser.HasAccess( TableEditorApplet.WelririxDevelopmentPermissionID ) == false )
 			{
 				// Also hide off the deployment button.
 				CheckBox sqlGen = ( CheckBox )FindControl( "DeploymentCheckBox" );
