@@ -1063,9 +1063,9 @@ namespace Welririx.MetaData
 				IColumn column = ( IColumn )CompList.GetByID( ColumnID );
 
 				// Check for valid name.
-				if ( column.Name.Length > 30 )
+				if ( column.Name.Length > MetaDataUtils.MaxColumnNameLength )
 				{
-					string toMsg  = String.Format( NameTooLongMessage, 30 );
+					string toMsg  = String.Format( NameTooLongMessage, MetaDataUtils.MaxColumnNameLength );
 					SetValidationMessage( NameEditBoxID, toMsg );
 					isValid  = false;
 				}
