@@ -466,9 +466,9 @@ namespace Welririx.MetaData
 				//Have to combine the two together
 				constraintName = "PK_" + table.Name + "_" + columnName;
 				//Cut off maximum lenght at the maximum of 30.
-				if (constraintName.Length > 30)
+				if (constraintName.Length > MetaDataUtils.MaxConstraintNameLength)
 				{
-					constraintName = constraintName.Substring(0, 30);
+					constraintName = constraintName.Substring(0, MetaDataUtils.MaxConstraintNameLength);
 				}
 				constraint.Name = constraintName;
 			}
