@@ -859,12 +859,12 @@ namespace Welririx.MetaData
 		/// Only one primary key and one unique key may exist per table. If the table already has
 		/// one of the chosen type, the type is switched back to ForeignKey and a message is shown.
 		/// In that case the labels are not re-applied, which is why the flag is named
-		/// changeAllowed.
+		/// changeRefused.
 		/// </summary>
 		public Result OnTypeChanged()
         {
 			Result result = Result.Success;
-            bool changeAllowed = false;
+            bool changeRefused = false;
 			// change the labels
             IConstraint constraint = (IConstraint)CompList.GetByID(ConstraintID);
 
@@ -880,7 +880,7 @@ namespace Welririx.MetaData
                 if (constraintCollectionItem.Type == ConstraintType.PrimaryKey  
                     && constraint.Type == ConstraintType.PrimaryKey)
                 {
-                    changeAllowed = true;
+                    changeRefused = true;
                     constraint.Type = ConstraintType.ForeignKey;
 
                     OpenMessageBox("A Primary Key already exists");
@@ -889,7 +889,7 @@ namespace Welririx.MetaData
                 if (constraintCollectionItem.Type == ConstraintType.UniqueKey
                     && constraint.Type == ConstraintType.UniqueKey)
                 {
-                    changeAllowed = true;
+                    changeRefused = true;
                     constraint.Type = ConstraintType.ForeignKey;
 
                     OpenMessageBox("A Unique Key already exists");
@@ -898,7 +898,7 @@ namespace Welririx.MetaData
 
             }
 
-            if (changeAllowed == false)
+            if (changeRefused == false)
             {
                 result += ApplyConstraintTypeSelection();
             }
