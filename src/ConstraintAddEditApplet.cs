@@ -946,29 +946,29 @@ namespace Welririx.MetaData
             Result result = Result.Success;
             IConstraint constraint = (IConstraint) CompList.GetByID(ConstraintID);
 
-            string c = null;
+            string linkedTableName = null;
 			IColumnConstraintLink link;
             if (constraint.ColumnConstraintLinks.Count > 0)
             {
                 link = (IColumnConstraintLink) constraint.ColumnConstraintLinks[0];
-                c = link.ReferencedColumn.Table.ProductFamily.Name +
+                linkedTableName = link.ReferencedColumn.Table.ProductFamily.Name +
                     '.' + link.ReferencedColumn.Table.Name;
             }
             else
             {
-                c = CardinalityDefaultLinkedTableName;
+                linkedTableName = CardinalityDefaultLinkedTableName;
             }
 			
-            string p = "";
+            string parentTableName = "";
 			if (isAddDialog)
-				p = CardinalityDefaultParentTableName;
+				parentTableName = CardinalityDefaultParentTableName;
 			else
-				p = constraint.Table.ProductFamily.Name +
+				parentTableName = constraint.Table.ProductFamily.Name +
                     '.' + constraint.Table.Name;
 
-			string labelStr = CardinalityLabelBeginning + c + CardinalityLabelMiddle;
+			string labelStr = CardinalityLabelBeginning + linkedTableName + CardinalityLabelMiddle;
             result += SetControlValue(CardinalityChildLabelID, labelStr);
-            labelStr = "'" + p + "' record(s)";
+            labelStr = "'" + parentTableName + "' record(s)";
             result += SetControlValue(CardinalityChildLabelEndID, labelStr);   
             return result;
         }
@@ -982,29 +982,29 @@ namespace Welririx.MetaData
             Result result = Result.Success;
             IConstraint constraint = (IConstraint)CompList.GetByID(ConstraintID);
 
-            string c = null;
+            string linkedTableName = null;
             IColumnConstraintLink link;
             if (constraint.ColumnConstraintLinks.Count > 0)
             {
                 link = (IColumnConstraintLink)constraint.ColumnConstraintLinks[0];
-                c = link.ReferencedColumn.Table.ProductFamily.Name +
+                linkedTableName = link.ReferencedColumn.Table.ProductFamily.Name +
                     '.' + link.ReferencedColumn.Table.Name;
             }
             else
             {
-                c = CardinalityDefaultLinkedTableName;
+                linkedTableName = CardinalityDefaultLinkedTableName;
             }
-            string p = "";
+            string parentTableName = "";
             if (isAddDialog)
-                p = CardinalityDefaultParentTableName;
+                parentTableName = CardinalityDefaultParentTableName;
             else
-                p = constraint.Table.ProductFamily.Name +
+                parentTableName = constraint.Table.ProductFamily.Name +
                     '.' + constraint.Table.Name;
 
 
-            string labelStr = CardinalityLabelBeginning + p + CardinalityLabelMiddle;
+            string labelStr = CardinalityLabelBeginning + parentTableName + CardinalityLabelMiddle;
             result += SetControlValue(CardinalityParentLabelID, labelStr);
-            labelStr = "'" + c + "' record(s)";
+            labelStr = "'" + linkedTableName + "' record(s)";
             result += SetControlValue(CardinalityParentLabelEndID, labelStr);
             return result;
         }
