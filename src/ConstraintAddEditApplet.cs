@@ -726,8 +726,8 @@ namespace Welririx.MetaData
 
             Hashtable updatedColumnsHash = new Hashtable();
 
-            SqlDatabaseType typeA = SqlDatabaseType.Text;
-            short lengthA = 0;
+            SqlDatabaseType referencedType = SqlDatabaseType.Text;
+            short referencedLength = 0;
 
 			// note - this applies a poor man's form of partial commit.  This should
 			// really be handled with a parent transaction
@@ -749,12 +749,12 @@ namespace Welririx.MetaData
                     // column.
                     if (link.ReferencedColumn.SqlType != link.Column.SqlType)
                     {
-                        typeA = link.ReferencedColumn.SqlType;
-                        lengthA = link.ReferencedColumn.Length;
+                        referencedType = link.ReferencedColumn.SqlType;
+                        referencedLength = link.ReferencedColumn.Length;
 
                         // change the type of the child column
-                        link.Column.SqlType = typeA;
-                        link.Column.Length = lengthA;
+                        link.Column.SqlType = referencedType;
+                        link.Column.Length = referencedLength;
 
                         // add to the list
                         updatedColumnsHash.Add(link.Column.Key, link.Column);
