@@ -77,7 +77,7 @@ namespace Welririx.MetaData
 			}
 			// Registered under ColumnListID so InitialLoad can fetch the same collection with
 			// CompList.GetByID; changing the ID in one place breaks the other.
-			this.AddComponent((IComponent)columnList, ColumnListID);
+			this.AddComponent(columnList, ColumnListID);
 
 			// Remove each excluded column from the list
 			if(excludedColumns != null)

@@ -1114,14 +1114,14 @@ namespace Welririx.MetaData
                     SetValidationMessage(NameEditBoxID, msg);
                     success = false;
                 }
-				if(((ConstraintType) constraint.Type == ConstraintType.ForeignKey) && ((DeleteRule) constraint.DeleteRule == DeleteRule.Cascade))
+				if((constraint.Type == ConstraintType.ForeignKey) && (constraint.DeleteRule == DeleteRule.Cascade))
 				{
 					// Only the first link's referenced table is compared with this table. For a
 					// foreign key, cascade is refused when the key points back at its own table.
 					if(constraint.ColumnConstraintLinks != null && constraint.ColumnConstraintLinks.Count > 0)
 					{
 						IColumnConstraintLink link = (IColumnConstraintLink) constraint.ColumnConstraintLinks[0];
-						if(((ITable) link.ReferencedColumn.Table).Key == ((ITable) constraint.Table).Key)
+						if(link.ReferencedColumn.Table.Key == constraint.Table.Key)
 						{
 							SetValidationMessage(DeleteRuleDropDownBoxID, CascadeDeleteCantLoopBack);
 							success = false;

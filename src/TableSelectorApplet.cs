@@ -380,7 +380,7 @@ namespace Welririx.MetaData
                         }
                         if (!doesFamilyAlreadyHaveANode)
                         {
-                            familyNames.Add ((object)subProductFamilyNodeText);
+                            familyNames.Add (subProductFamilyNodeText);
                             string subProductFamilyNode = ProductFamilyNodePrefix + subProductFamily.PrimaryKey;
                             result += Page.AddCommand(new CmdAddTreeNode(TableTreeID, productFamilyNode,
                             ConstructProductFamilyNode(subProductFamilyNode, subProductFamilyNodeText)));
