@@ -793,7 +793,7 @@ namespace Welririx.MetaData
 			// The owner is trimmed and compared case-insensitively. The form is locked only when
 			// the item is vendor-owned and the user lacks access right 1807.
 			if(constraint.Table.ProductFamily.Owner.Trim().ToUpper().CompareTo("WELRIRIX") == 0
-				&& !base.CurrentUser.HasAccess(1807))
+				&& !base.CurrentUser.HasAccess((int)Security.ClassAceessRights.CanEditWelririxTables))
 			{
 				ColumnConstraintLinkPage columnConstraintLinkPage = (ColumnConstraintLinkPage) Page;
 				// After RemoveAt(0) the remaining buttons shift down one place, so index 1 refers

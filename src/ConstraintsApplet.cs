@@ -500,7 +500,7 @@ namespace Welririx.MetaData
 			// against add and delete unless the user holds access right 1807. Editing stays
 			// possible.
 			if (table.ProductFamily.Owner.ToUpper().CompareTo("WELRIRIX") == 0 &&
-				!CurrentUser.HasAccess(1807))
+				!CurrentUser.HasAccess((int)Security.ClassAceessRights.CanEditWelririxTables))
 			{
 				Grid	grid			= (Grid)FindControl(ControlDecorator + ConstraintsGridID);
 
