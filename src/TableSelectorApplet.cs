@@ -393,7 +393,7 @@ namespace Welririx.MetaData
                 foreach (ITable table in productFamily.Tables)
                 {
                     // Exclude the TableName table
-                    if ((int)table.PrimaryKey != 1)
+                    if ((int)table.PrimaryKey != Table.NoTableKey)
                     {
                         result += Page.AddCommand(new CmdAddTreeNode(TableTreeID, productFamilyNode, ConstructTableNode(
                             TableNodePrefix + table.PrimaryKey, table.CommonID + " (" + table.Name + ")")));
