@@ -227,11 +227,11 @@ namespace Welririx.MetaData
 
 			// Sorts the loaded product families by name, so that they 
 			// no longer appear in a random order in the tree
-			DBOperativeCollection sortByNumber;
-			sortByNumber = new DBOperativeCollection();
-			sortByNumber.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.Name", OrderByDirection.Ascending));
+			DBOperativeCollection sortByName;
+			sortByName = new DBOperativeCollection();
+			sortByName.Add(new IDOperativeByCommonID("MetaData", "ProductFamily.Name", OrderByDirection.Ascending));
 
-	              result += productFamilies.Load(null, restrict, sortByNumber);
+	              result += productFamilies.Load(null, restrict, sortByName);
 	              
 
             // Create the root node object to store the Product Families
