@@ -84,34 +84,34 @@ namespace Welririx.MetaData
 	
 
 			// Load referencing links
-			IColumnConstraintLinkCollection grB = (IColumnConstraintLinkCollection)ServerApplication.NewComponent(
+			IColumnConstraintLinkCollection referencingLinks = (IColumnConstraintLinkCollection)ServerApplication.NewComponent(
 				ColumnConstraintLinkCollectionClass, null, CurrentUser);
 
 			// The links are capped at 6000 records and the tables at 4000, so results beyond these
 			// limits are not shown.
-			grB.MaxCollectionRecords = ReferencingLinksMaxSize;
+			referencingLinks.MaxCollectionRecords = ReferencingLinksMaxSize;
 
-			result += grB.LoadReferencingLinks(tableKey);
+			result += referencingLinks.LoadReferencingLinks(tableKey);
 
-			ITable par = (ITable)ServerApplication.NewComponent(TableClass, null, CurrentUser);
-			par.PrimaryKey = tableKey;
-			par.LoadByKey();
+			ITable table = (ITable)ServerApplication.NewComponent(TableClass, null, CurrentUser);
+			table.PrimaryKey = tableKey;
+			table.LoadByKey();
 
 			ITableCollection childCollection = (ITableCollection)ServerApplication.NewComponent(
 				TableCollectionClass, null, CurrentUser);
 
 			childCollection.MaxCollectionRecords = ReferencingTablesCollectionMaxSize;
 
-			IComponent temp = null;
+			IComponent existingTable = null;
 			// Each link adds its referencing table once; FindByKey checks for a table already
 			// collected with the same key, so tables referenced by several links are not
 			// duplicated.
-			foreach (IColumnConstraintLink crossCollB in grB)
+			foreach (IColumnConstraintLink link in referencingLinks)
 			{
-				result += childCollection.FindByKey(crossCollB.Column.Table.PrimaryKey, ref temp);
-				if (temp == null)
+				result += childCollection.FindByKey(link.Column.Table.PrimaryKey, ref existingTable);
+				if (existingTable == null)
 				{
-					childCollection.Add(crossCollB.Column.Table);	
+					childCollection.Add(link.Column.Table);	
 				}
 			}
 
