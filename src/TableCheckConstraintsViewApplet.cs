@@ -258,7 +258,7 @@ namespace Welririx.MetaData {
 
             // As with the add dialog, fewer than two arguments means nothing was saved.
             if (args.Length > 1) {
-                int productCondKey = (int) args[0];
+                int checkConstraintKey = (int) args[0];
 
                 ICheckConstraint checkConstraint = null;
                 IComponent tempComponent = null;
@@ -266,7 +266,7 @@ namespace Welririx.MetaData {
                 ICheckConstraintCollection checkConstraints = (ICheckConstraintCollection) CompList.GetByID(CheckConstraintsID);
                 // The edited constraint is looked up in the cached collection and reloaded in
                 // place, so the grid shows the saved values.
-                checkConstraints.FindByKey(productCondKey, ref tempComponent);
+                checkConstraints.FindByKey(checkConstraintKey, ref tempComponent);
                 checkConstraint = (ICheckConstraint) tempComponent;
                 // This assumes the key is already in the collection; tempComponent stays null
                 // otherwise.
