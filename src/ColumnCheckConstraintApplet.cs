@@ -255,7 +255,7 @@ namespace Welririx.MetaData
 		{
 			Result result = Result.Success;
 			result += CallChildApplet(EnumCollectionSelectorAppletMoniker, 
-				new EventDelegate(OnEnumCollectionPopupClose), (object)true);
+				new EventDelegate(OnEnumCollectionPopupClose), true);
 			
 			return result;
 		}
@@ -283,7 +283,7 @@ namespace Welririx.MetaData
 			{
 				// The existing component is reloaded under the new key instead of being replaced,
 				// so its CompList entry stays the same.
-				Welririx.Core.Business.IComponent component = (Welririx.Core.Business.IComponent)enumCollection;
+				Welririx.Core.Business.IComponent component = enumCollection;
 
 				component.PrimaryKey = primaryKeyValue;
 				result += component.LoadByKey();	

@@ -381,7 +381,7 @@ namespace Welririx.MetaData
 
             // Constraints of tables owned by "WELRIRIX" are read-only for users without development
             // access.
-            if (((IProductFamily)table.ProductFamily).Owner.ToUpper().CompareTo("WELRIRIX") == 0 &&
+            if (table.ProductFamily.Owner.ToUpper().CompareTo("WELRIRIX") == 0 &&
                 !CurrentUser.HasAccess(DevelopmentAccessID))                // The applet doesn't have access rights
             {
                 TableCheckConstraintAddEditPage TableCheckConstraintAddEditPage = Page as TableCheckConstraintAddEditPage;
