@@ -281,7 +281,7 @@ namespace Welririx.MetaData
 		{
 			Result result = Result.Success;
 			IIndex index = oColIndexLink.Index;
-			short colOrder = 1;
+			short colOrder = DefaultColumnOrder;
 			// The result is one more than the highest existing order, with 1 as the minimum.
 			// Example: orders 1, 2, 5 give 6; no links gives 1; only order 1 gives 2.
 			foreach (IColumnIndexLink colIndexLink in index.ColumnIndexLinks)

@@ -346,7 +346,7 @@ namespace Welririx.MetaData
 
 			// Check if Base Project, cannot update
 			if(table.ProductFamily.Owner.ToUpper().CompareTo("WELRIRIX")==0 &&
-				!this.CurrentUser.HasAccess(1807) )
+				!this.CurrentUser.HasAccess((int)UserRight.MaintainWelririxIndex) )
 			{
 				Grid grid = (Grid)this.FindControl(this.ControlDecorator + IndicesGridID);
 				grid.CanAdd = false;
