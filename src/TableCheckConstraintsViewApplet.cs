@@ -371,7 +371,7 @@ namespace Welririx.MetaData {
             // "WELRIRIX" case-insensitively and the user lacks access right 1807; editing stays
             // available either way. The table is loaded from tableKey, so RetrieveStateSettings
             // must have run before this.
-            if(table.ProductFamily.Owner.ToUpper().CompareTo("WELRIRIX") == 0 && !CurrentUser.HasAccess(1807)) {
+            if(table.ProductFamily.Owner.ToUpper().CompareTo("WELRIRIX") == 0 && !CurrentUser.HasAccess(TableEditorApplet.WelririxDevelopmentPermissionID)) {
                 Grid grid = (Grid) FindControl(ControlDecorator + TableCheckConstraintsGridID);
                 grid.CanAdd = false;
                 grid.CanDelete = false;
