@@ -255,12 +255,12 @@ namespace Welririx.MetaData
 
             // Fetch par object from client's collection
             IColumn column = null;
-            IComponent profObj = null;
+            IComponent component = null;
             IColumnCollection DomainsColumnCollection = (IColumnCollection)CompList.GetByID(DomainsID);
-            // FindByKey fills profObj through ref; if the key is not in the collection, profObj
+            // FindByKey fills component through ref; if the key is not in the collection, component
             // stays null.
-            DomainsColumnCollection.FindByKey(id, ref profObj);
-            column = (IColumn)profObj;
+            DomainsColumnCollection.FindByKey(id, ref component);
+            column = (IColumn)component;
             column.LoadByKey();
 
             GridState grid = GetControlValue(ControlDecorator + DomainsGridID) as GridState;
