@@ -68,13 +68,13 @@ namespace Welririx.MetaData
 
             // The domain list is loaded through the column collection, so each domain is handled
             // as an IColumn.
-            IColumnCollection column = (IColumnCollection)ServerApplication.NewComponent(ColumnCollectionClass, null, CurrentUser);
-            result += column.SetOrderBy("Name", OrderByDirection.Ascending);
+            IColumnCollection domains = (IColumnCollection)ServerApplication.NewComponent(ColumnCollectionClass, null, CurrentUser);
+            result += domains.SetOrderBy("Name", OrderByDirection.Ascending);
 
             // load client data
-            result += column.LoadDomains();
+            result += domains.LoadDomains();
             // Later handlers find this collection by DomainsID, so the ID must match theirs.
-            AddComponent(column, DomainsID);
+            AddComponent(domains, DomainsID);
             result += ApplyUserPermissions();
             return result;
         }
@@ -171,8 +171,8 @@ namespace Welririx.MetaData
         {
             Result result = Result.Success;
             DataSet ds = null;
-            IColumnCollection column;
-            column = (IColumnCollection)CompList.GetByID(DomainsID);
+            IColumnCollection domains;
+            domains = (IColumnCollection)CompList.GetByID(DomainsID);
             GridState grid = GetControlValue(ControlDecorator + DomainsGridID) as GridState;
             ArrayList keys = grid.DeletedKeys;
             // Each deleted key is checked for using columns until one is used; an empty key list
@@ -200,7 +200,7 @@ namespace Welririx.MetaData
                         if (!deleted.HasFailed)
                         {
                             // remove from collection so it won't reload on the next request
-                            column.RemoveByKey(domainKey);
+                            domains.RemoveByKey(domainKey);
                         }
                     }
                 }
