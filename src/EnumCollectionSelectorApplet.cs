@@ -83,7 +83,7 @@ namespace Welririx.MetaData
                 return result;
             }
 
-            IEnumerationGroupingCollection profParColl = (IEnumerationGroupingCollection)CompList.GetByID(EnumCollectionListID);
+            IEnumerationGroupingCollection enumColl = (IEnumerationGroupingCollection)CompList.GetByID(EnumCollectionListID);
 
             // The none option is added first, so it appears above the real collections.
             if (noneOptionEnabled)
@@ -95,7 +95,7 @@ namespace Welririx.MetaData
                 result += Page.AddCommand(new CmdAddRootTreeNode(EnumCollectionTreeID, noneOption));
             }
 
-            foreach (IEnumerationGrouping enumCol in profParColl)
+            foreach (IEnumerationGrouping enumCol in enumColl)
             {
                 TreeNodeWeb node = new TreeNodeWeb(enumCol.PrimaryKey.ToString(), enumCol.Name);
                 node.IconUrl = "none";
