@@ -530,7 +530,7 @@ namespace Welririx.MetaData
 		{
 			Result result		= Result.Success;
 
-			IEnumerationGroupingCollection	enumerationGroupingColl = (IEnumerationGroupingCollection)(object)CompList.GetByID( EnumerationGroupingsID );
+			IEnumerationGroupingCollection	enumerationGroupingColl = (IEnumerationGroupingCollection)CompList.GetByID( EnumerationGroupingsID );
 
 			// Clear treeNode
 			result = Page.AddCommand( new CmdResetNode( ControlDecorator + EnumerationManagerTreeID, EnumerationGroupingsRootNodeID ) );
