@@ -361,11 +361,11 @@ namespace Welririx.MetaData
 						// The item itself is skipped by key, so an unchanged item in edit mode is
 						// not taken for its own duplicate. The first clash found stops the loop,
 						// so only one duplicate message is shown.
-						foreach (IEnumerationItem siblingEvent in EnumerationGrouping.EnumerationItems)
+						foreach (IEnumerationItem siblingItem in EnumerationGrouping.EnumerationItems)
 						{
-							if (siblingEvent.Key != EnumerationValue.Key)
+							if (siblingItem.Key != EnumerationValue.Key)
 							{
-								if (siblingEvent.CommonID == EnumerationValue.CommonID)
+								if (siblingItem.CommonID == EnumerationValue.CommonID)
 								{
 									string commonIDText = "Duplicate Common ID Found";
 									LoadLocalString(ref commonIDText, "DupCommonIDFound");
@@ -373,7 +373,7 @@ namespace Welririx.MetaData
 									RetVal = false;
 									break;
 								}
-								else if (RetVal && siblingEvent.EnumItemVal == EnumerationValue.EnumItemVal)
+								else if (RetVal && siblingItem.EnumItemVal == EnumerationValue.EnumItemVal)
 								{	
 									string valueText = "Duplicate Value Found";
 									LoadLocalString(ref valueText, "DupValueFound");
