@@ -71,7 +71,7 @@ namespace Welririx.MetaData
 		/// </summary>
 		public Result InitView(bool isAddDialog, int EnumerationGroupingKey, int enumerationValueKey)
 		{
-			Result ret = Result.Success;
+			Result result = Result.Success;
 			this.isAddDialog = isAddDialog;
 			this.EnumerationGroupingKey = EnumerationGroupingKey;
             this.enumerationValueKey = enumerationValueKey;
@@ -81,7 +81,7 @@ namespace Welririx.MetaData
 			
 			if (!isAddDialog)
 			{
-				ret += EnumerationValue.LoadByKey();
+				result += EnumerationValue.LoadByKey();
 			}
 			
 			AddComponent(EnumerationValue, EnumerationValueID);
@@ -97,8 +97,8 @@ namespace Welririx.MetaData
 				CaptionText = EditDialogTitle;
 			}
 			
-			ret += OpenModalWindow(this.PageUrl, WindowWidth, WindowHeight, CaptionText);
-			return ret;
+			result += OpenModalWindow(this.PageUrl, WindowWidth, WindowHeight, CaptionText);
+			return result;
 		}
 		
 		#endregion
@@ -120,8 +120,8 @@ namespace Welririx.MetaData
 		/// </summary>
 		override protected Result InitialLoad()
 		{
-			Result ret = base.InitialLoad();
-			if (ret.HasFailed) return ret;
+			Result result = base.InitialLoad();
+			if (result.HasFailed) return result;
 			
 			EnumerationValuePage parentPage = this.Page as EnumerationValuePage;
 			if (this.isAddDialog)
@@ -129,7 +129,7 @@ namespace Welririx.MetaData
 				parentPage.NavBar[0].ClickRuleId = "AddData";
 			}
 			
-			return ret;
+			return result;
 		}
 		
 		/// <summary>
