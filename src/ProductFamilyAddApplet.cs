@@ -352,11 +352,11 @@ namespace Welririx.MetaData
         return result;
       }
 
-      bool isValid = false;
+      bool isReservedWord = false;
 
-      isValid = MetaDataApplet.IsReservedWord(prodFamName) || MetaDataApplet.IsCSharpReservedWord(prodFamName);
+      isReservedWord = MetaDataApplet.IsReservedWord(prodFamName) || MetaDataApplet.IsCSharpReservedWord(prodFamName);
 
-      if (isValid)
+      if (isReservedWord)
       {
         result = Result.NoDataFound;
       }
