@@ -79,8 +79,8 @@ namespace Welririx.MetaData
 
 			// Checkbox states are restored from the fields before searching, so the UI matches the
 			// filters actually applied.
-			CheckBox	fowardRead	= (CheckBox)FindControl(SearchAppletControlPrefix+IncludeSuccessEntriesCheckBoxID);
-			fowardRead.Checked		= includeSuccessEntries;
+			CheckBox	successEntries	= (CheckBox)FindControl(SearchAppletControlPrefix+IncludeSuccessEntriesCheckBoxID);
+			successEntries.Checked		= includeSuccessEntries;
 
             CheckBox warningEntries = (CheckBox)FindControl(SearchAppletControlPrefix + IncludeWarningEntriesCheckBoxID);
             warningEntries.Checked = includeWarningEntries;
