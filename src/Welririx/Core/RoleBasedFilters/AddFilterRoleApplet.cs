@@ -138,11 +138,11 @@ namespace Welririx.Core.RoleBasedFilters
                         IAccessRole role = temp.Role;
 
                         string roleName = role.RoleName;
-                        int sysUserID = role.RoleKey;
+                        int roleKey = role.RoleKey;
                         string desc = role.RoleDescription;
 
                         // Node ids are role keys, which is what OnAddClicked parses back.
-                        TreeNodeWeb child = new TreeNodeWeb(sysUserID.ToString(), roleName);
+                        TreeNodeWeb child = new TreeNodeWeb(roleKey.ToString(), roleName);
                         child.IsSortedByText = true;
                         // Children of the top level attach to "Root", others to the node that was
                         // expanded.
