@@ -134,8 +134,8 @@ namespace Welririx.Core.RoleBasedFilters
                 {
                     for (int i = 0; i < nodes.Count; i++)
                     {
-                        ISubRole temp = (Welririx.Core.AccessControl.ISubRole)nodes[i];
-                        IAccessRole role = temp.Role;
+                        ISubRole subRole = (Welririx.Core.AccessControl.ISubRole)nodes[i];
+                        IAccessRole role = subRole.Role;
 
                         string roleName = role.RoleName;
                         int roleKey = role.RoleKey;
