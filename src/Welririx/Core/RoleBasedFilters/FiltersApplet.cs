@@ -135,11 +135,11 @@ namespace Welririx.Core.RoleBasedFilters
 				{
 					foreach (int filterID in gridState.DeletedKeys)
 					{
-						Core.Business.IComponent temp = null;
+						Core.Business.IComponent component = null;
 
-						result = filters.FindByKey(filterID, out temp);
+						result = filters.FindByKey(filterID, out component);
 	
-						IRoleBasedTableFilter filter = (IRoleBasedTableFilter)temp;
+						IRoleBasedTableFilter filter = (IRoleBasedTableFilter)component;
 
 						foreach (IRoleBasedTableFilterRole rule in filter.RoleFilterAssociations)
 						{
