@@ -177,9 +177,9 @@ namespace Welririx.Core.RoleBasedFilters
 			}
 		}
 		
-		public Result OnEditFilter(object indexKey)
+		public Result OnEditFilter(object filterKey)
 		{
-			IRoleBasedTableFilter filter = RoleBasedTableFilterService.GetFilterByKey((int)indexKey);
+			IRoleBasedTableFilter filter = RoleBasedTableFilterService.GetFilterByKey((int)filterKey);
 			return OpenFilterEditor(filter);
 		}
 
