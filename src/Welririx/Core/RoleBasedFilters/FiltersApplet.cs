@@ -88,7 +88,7 @@ namespace Welririx.Core.RoleBasedFilters
 
 				Refresh();
 
-				Result result = SwapView("AccessRoleView", this.PagePath + "/FiltersView.ascx");
+				Result result = SwapView("AccessRoleView", this.PagePath + URL_FILTER_VIEW_USER_CONTROL);
 
 				if (!result.IsSuccess)
 				{
