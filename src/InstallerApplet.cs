@@ -201,7 +201,7 @@ namespace Welririx.MetaData
 
 			// Code -31009 is the import's result when no product family was selected; it is shown
 			// as a message and the log popup does not open.
-			if(result.Code == -31009)
+			if(result.Code == MDInstaller.NoProductFamiliesCode)
 			{
 				OpenMessageBox("No product families have been selected. The installer will not "+
 					"run unless there are product families to install.");
