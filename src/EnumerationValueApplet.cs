@@ -32,7 +32,7 @@ namespace Welririx.MetaData
 		private const string IsAddDialogSVID = "IsAddDialog";
 
 		/// <summary>
-		/// Declared but not read by the code shown.
+		/// Not used in this class.
 		/// </summary>
 		private const int NullPrimaryKey = 1;
 		#endregion
