@@ -1,5 +1,5 @@
 -- Schema Manager database (PostgreSQL): the METADATA schema, one table per business component, and the seed the
--- jobs need. Re-runnable: the schema is dropped and made anew. Unquoted upper-case names fold to lower case.
+-- program starts with. Re-runnable: the schema is dropped and made anew. Unquoted upper-case names fold to lower case.
 -- Flags are CHAR(1) 'Y'/'N'; enums are kept by name, DBCOLUMN.SQLTYPE by its one-character code.
 DROP SCHEMA IF EXISTS METADATA CASCADE;
 CREATE SCHEMA METADATA;
